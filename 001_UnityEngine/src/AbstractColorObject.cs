@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public abstract class AbstractColorObject: MonoBehaviour
+{
+    public abstract void Apply();
+}

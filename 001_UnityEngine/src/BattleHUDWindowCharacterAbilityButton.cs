@@ -1,0 +1,6 @@
+public class BattleHUDWindowCharacterAbilityButton : CommonButton
+{
+	public BattleHUDWindowCharacterAbilityButton()
+	{
+	}
+}

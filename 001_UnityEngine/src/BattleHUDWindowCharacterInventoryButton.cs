@@ -1,0 +1,6 @@
+public class BattleHUDWindowCharacterInventoryButton : CommonButton
+{
+	public BattleHUDWindowCharacterInventoryButton()
+	{
+	}
+}

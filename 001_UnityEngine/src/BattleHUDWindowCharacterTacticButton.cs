@@ -1,0 +1,6 @@
+public class BattleHUDWindowCharacterTacticButton : CommonButton
+{
+	public BattleHUDWindowCharacterTacticButton()
+	{
+	}
+}

@@ -1,0 +1,10 @@
+public class BattleProjectileController : AbstractProjectileController
+{
+    protected override AbstractPoolController pool
+    {
+        get
+        {
+            return BattleController.Pool;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+public class BattleRogueLikeMapEvent : AbstractBattleRogueLikeMapEvent
+{
+    protected override string titleLocaleKey
+    {
+        get
+        {
+            return "RogueLikeEvents/Battle/Name";
+        }
+    }
+}

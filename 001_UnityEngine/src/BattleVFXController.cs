@@ -1,0 +1,10 @@
+public class BattleVFXController : AbstractVFXController
+{
+    protected override AbstractPoolController pool
+    {
+        get
+        {
+            return BattleController.Pool;
+        }
+    }
+}

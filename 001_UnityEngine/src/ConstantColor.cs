@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class ConstantColor : AbstractConstantValue<Color> {
+	public ConstantColor(Color constant) : base(constant) { }
+}

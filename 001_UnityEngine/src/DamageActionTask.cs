@@ -1,0 +1,104 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class DamageActionTask : AbstractRelatedParamActionTask
+{
+    public const EValueType DAMAGE_VALUE_TYPE = EValueType.ABSOLUTE;
+
+    public static readonly CharacterParamFloat DAMAGE_RELATIVE_TYPE = CharacterParamFloat.empty;
+
+    public DamageActionTask(ActionElement element, Character owner)
+        : base(element.type, owner, element.damage_damage, DAMAGE_VALUE_TYPE, element.damage_addAbsoluteDamage, DAMAGE_RELATIVE_TYPE)
+    {
+        damageWeakness = element.damage_weakness;
+        targetPosition = element.damage_targetPosition;
+
+        damageEffects = new List<DamageEffectElement>();
+        damageEffects.AddRange(element.damage_damageEffects);
+
+        killEffects = new List<DamageEffectElement>();
+        killEffects.AddRange(element.damage_killEffects);
+    }
+
+    public ECharacterWeakness damageWeakness { get; private set; }
+
+    public EActionTaskTargetPosition targetPosition { get; private set; }
+
+    public List<DamageEffectElement> damageEffects { get; private set; }
+
+    public List<DamageEffectElement> killEffects { get; private set; }
+
+    protected override int GetRelatedParamValue()
+    {
+        return DamageHelper.CalculateRelatedDamage(damageWeakness, relatedParams, addAbsoluteValue, owner.parameters);
+    }
+
+    public override IEnumerator Run(ActionTaskTarget initiator, ActionTaskTarget target, List<ECharacterPlaceholderType> availableTargets)
+    {
+        ECharacterPlaceholderType targetPlaceholderType = GetPlaceholderTypeByTargetPosition(targetPosition, initiator, target);
+
+        Character targetCharacter = BattleController.GetCharacterByType(targetPlaceholderType);
+        if (targetCharacter != null)
+        {
+            int damage = GetRelatedParamValue();
+            DamageInfo damageInfo = DamageHelper.Damage(owner, targetCharacter, damage, damageWeakness, true);
+
+            if(damageInfo.damageFactorMask.Has(EDamageFactor.TOTAL_RESIST))
+            {
+                targetCharacter.OnDamageFactor(EDamageFactor.TOTAL_RESIST);
+            }
+            else if(damageInfo.damageFactorMask.Has(EDamageFactor.EVADE))
+            {
+                targetCharacter.OnDamageFactor(EDamageFactor.EVADE);
+            }
+            else
+            {
+                // если цель была усыплена - удаляем спячку
+                if (targetCharacter.HasPassiveEffect(EPassiveEffectType.SLEEP))
+                {
+                    targetCharacter.RemovePassiveEffect(EPassiveEffectType.SLEEP);
+                }
+
+                if (damageInfo.damageFactorMask.Has(EDamageFactor.BLOCK))
+                {
+                    targetCharacter.OnDamageFactor(EDamageFactor.BLOCK);
+                }
+
+                targetCharacter.ChangeHealth(-1 * damageInfo.damage, damageInfo.resist, damageInfo.damageWeakness, damageInfo.damageFactorMask, owner);
+
+                if (owner.isGamer && targetCharacter.isEnemy)
+                {
+                    BattleController.Counters.Increase(EBattleCounterType.TOTAL_DAMAGE, damageInfo.damage);
+                }
+
+                if (owner.isEnemy && targetCharacter.isGamer)
+                {
+                    BattleController.Counters.Increase(EBattleCounterType.TOTAL_DAMAGE_RESIST, damageInfo.resist);
+                }
+                
+                yield return DamageHelper.DamageEffect(initiator, new ActionTaskTarget(targetCharacter), damageInfo, damageEffects);
+            }
+
+            if (targetCharacter.isAlive)
+            {
+                if(owner != targetCharacter)
+                {
+                    if (damageInfo.damageFactorMask.Has(EDamageFactor.EVADE, EDamageFactor.BLOCK) && targetCharacter.ContainsScheme("defend"))
+                    {
+                        targetCharacter.RunScheme("defend", targetPlaceholderType, targetPlaceholderType, availableTargets, null);
+                    }
+                    else
+                    {
+                        targetCharacter.RunScheme("damaged", targetPlaceholderType, targetPlaceholderType, availableTargets, null);
+                    }
+                }
+            }
+            else
+            {                
+                yield return DamageHelper.DamageEffect(initiator, new ActionTaskTarget(targetCharacter), damageInfo, killEffects);
+                targetCharacter.RunDeathSchemeIfNeed();
+            }
+        }
+    }
+}

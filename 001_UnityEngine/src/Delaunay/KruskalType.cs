@@ -1,0 +1,11 @@
+using UnityEngine;
+using Delaunay.Geo;
+using Delaunay.Utils;
+
+namespace Delaunay
+{
+	public enum KruskalType
+	{
+		MINIMUM, MAXIMUM
+	}
+}

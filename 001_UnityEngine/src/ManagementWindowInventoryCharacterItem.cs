@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ManagementWindowInventoryCharacterItem : AbstractManagementWindowCharacterItem
+{
+	public override object group {
+		get { return typeof(ManagementWindowInventoryCharacterItem); }
+	}
+}

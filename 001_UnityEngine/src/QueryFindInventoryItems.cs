@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+public struct QueryFindInventoryItems
+{
+    public List<ItemSlotInfo> slots;
+
+    public QueryFindInventoryItems(List<ItemSlotInfo> slots)
+    {
+        this.slots = slots;
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace SpriteParticleEmitter
+{
+	public delegate void SimpleEvent();
+
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+namespace SpriteToParticlesAsset
+{
+    public enum RenderSystemUsing
+    {
+        SpriteRenderer,
+        ImageRenderer
+    }
+
+    public delegate void SimpleEvent();
+
+    public enum SpriteMode
+    {
+        Dynamic,
+        Static
+    }
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public static class StaticCharacters {
+	public static readonly ICharacter EMPTY = new EmptyCharacter();
+}

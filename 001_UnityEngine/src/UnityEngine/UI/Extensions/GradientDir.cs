@@ -1,0 +1,13 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace UnityEngine.UI.Extensions
+{
+	public enum GradientDir
+	{
+		Vertical,
+		Horizontal,
+		DiagonalLeftToRight,
+		DiagonalRightToLeft
+	}
+}

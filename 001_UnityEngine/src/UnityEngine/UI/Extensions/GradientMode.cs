@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace UnityEngine.UI.Extensions
+{
+	public enum GradientMode
+	{
+		Global,
+		Local
+	}
+}

@@ -1,0 +1,4 @@
+public class XBox360Wrapper : GamepadWrapper<XBox360Button>
+{
+
+}
