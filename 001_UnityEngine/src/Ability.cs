@@ -1,6 +1,3 @@
-using Core;
-using Domain.StateMachineSystem.ActionSchemeLibrary;
-using Kernel.Deps;
 
 using System.Collections.Generic;
 using System.Text.RegularExpressions;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using PropertyObservers;
 using System.Collections.Generic;
 
 public abstract class AbstractCursorController< T > : MonoBehaviour where T : Component

@@ -124,7 +124,7 @@ public abstract class AbstractGlobalState : IGlobalState
         }
     }
 
-    protected void ChangeActiveType(EGlobalStateActivateType newActiveType, IGlobalStateData stateData)
+    protected void ChangeActiveType(EGlobalStateActivateType newActiveType, IGlobalStateData stateData = null)
     {
         logger.Debug("ChangeActiveType: id=" + id + ", activeType=" + newActiveType);
         activeType = newActiveType;

@@ -3,11 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public interface IPreloaderTask
-{
-	IEnumerator CollectPreloadObjects( List<UnityEngine.Object> collection );
-}
-
 public abstract class AbstractPreloaderController : MonoBehaviour
 {
 	private         Log4Unity   _logger;

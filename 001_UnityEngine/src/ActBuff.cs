@@ -1,10 +1,9 @@
 using System.Collections.Generic;
-using Log4Unity;
 using UnityEngine;
 
 public class ActBuff : IBuff<ActPassiveEffect>, IBuff
 {
-    private static readonly Log4Unity logger = Log4Unity.Log4Unity.GetLogger<ActBuff>();
+    private static readonly Log4Unity logger = Log4Unity.GetLogger<ActBuff>();
     
     private readonly List<ActPassiveEffect> passiveEffects = new List<ActPassiveEffect>();
 

@@ -68,7 +68,7 @@ public class ActionScheme {
 	}
 
 	// === Virtual === //
-	public virtual IEnumerator Run(ActionTaskTarget initiator, ActionTaskTarget target, List<ECharacterPlaceholderType> availableTargets, Action callback) {
+	public virtual IEnumerator Run(ActionTaskTarget initiator, ActionTaskTarget target, List<ECharacterPlaceholderType> availableTargets, Action callback = null) {
 		isRunning = true;
 		for (var i = 0; i < tasks.Count; i++) {
 			yield return tasks[i].Run(initiator, target, availableTargets);

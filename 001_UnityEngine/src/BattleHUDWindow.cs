@@ -1,6 +1,3 @@
-using Bes.Localization;
-using Bes.Tooltips;
-using Bes.Utils;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -351,7 +348,7 @@ public class BattleHUDWindow : BaseWindow
     {
         if (BattleController.Team.current.selected == character)
         {
-            leftCharacterItemTemplate.OnCharacterHealthChanged((float)character.curHealth, (float)character.maxHealth);
+            leftCharacterItemTemplate.OnCharacterHealthChanged(character.curHealth, character.maxHealth);
         }
 
         var data = new DamageAndHealChangesInfoData(true, info.damageWeakness, info.damageFactor, info.delta, info.resist);

@@ -76,7 +76,7 @@ public class BattleHUDWindowCharacterTopIconItem : AbstractUIItem
 		}
 		if (backgroundIcon != null)
 		{
-			backgroundIcon.sprite = (character.team.teamType == TeamType.Left) ? leftTeamSprite : rightTeamSprite;
+			backgroundIcon.sprite = (character.team.teamType == ETeamType.TEAM_LEFT) ? leftTeamSprite : rightTeamSprite;
 		}
 		if (BattleController.Team.current != null)
 		{

@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Log4Unity;
-using UI;
 using UnityEngine;
 
 /// <summary>
@@ -10,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class ChurchController : AbstractStateController
 {
-    private static readonly Log4Unity logger = Log4Unity.Log4Unity.GetLogger<ChurchController>();
+    private static readonly Log4Unity logger = Log4Unity.GetLogger<ChurchController>();
 
     private static ChurchController instance = null;
     private static Action onInitialized = null;
@@ -439,13 +437,13 @@ public class ChurchController : AbstractStateController
 		yield break;
 	}
 
-	public static bool ChangeState(EChurchState newState, bool immediately = false)
+	public static bool ChangeState(EChurchState newState, bool force = false)
 	{
 		if (instance == null)
 		{
 			return false;
 		}
-		return instance.ChangeStateInternal(newState, immediately);
+		return instance.ChangeStateInternal(newState, force);
 	}
     
 	private bool ChangeStateInternal(EChurchState newState, bool immediately = false)

@@ -1,11 +1,10 @@
 using System;
 using System.Collections.Generic;
-using Log4Unity;
 using UnityEngine;
 
 public class ChurchQuestController : MonoBehaviour
 {
-	private static readonly Log4Unity logger = Log4Unity.Log4Unity.GetLogger<ChurchQuestController>();
+	private static readonly Log4Unity logger = Log4Unity.GetLogger<ChurchQuestController>();
 
 	private static readonly List<QuestWaitingInfo> questWaitingList = new List<QuestWaitingInfo>();
 

@@ -10,6 +10,11 @@ public class CommonEventButton : AbstractEventButton
 		text += additionalText.ToUpperInvariant();
 	}
 
+	public void SetupLocalizedText(string localeKey, string[] args)
+	{
+		SetupText(LocaleResources.GetStringByName(localeKey, args));
+	}
+
 	public void SetupLocalizedText(string localeKey)
 	{
 		SetupText(LocaleResources.GetStringByName(localeKey));

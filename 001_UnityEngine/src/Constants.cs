@@ -62,7 +62,7 @@ public class Constants
     {
         #region Static Fields
 
-        public static readonly ECharacterParam[] PARAMS_ARRAY = (ECharacterParam[])Enum.GetValues(TypeOf<ECharacterParam>.Raw);
+        public static readonly ECharacterParam[] PARAMS_ARRAY = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Distinct((ECharacterParam[])Enum.GetValues(TypeOf<ECharacterParam>.Raw)));
         public static readonly ECharacterWeakness[] WEAKNESS_ARRAY = (ECharacterWeakness[])Enum.GetValues(TypeOf<ECharacterWeakness>.Raw);
         public static readonly EActionSchemeType[] ACTION_SCHEME_TYPES_ARRAY = (EActionSchemeType[])Enum.GetValues(TypeOf<EActionSchemeType>.Raw);
         public static readonly ECraftType[] CRAFT_TYPES_ARRAY = (ECraftType[])Enum.GetValues(TypeOf<ECraftType>.Raw);

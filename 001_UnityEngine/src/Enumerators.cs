@@ -93,7 +93,7 @@ public static class Enumerators {
 		}, speedInfo, from, to, trajectoryCurve, rotationCurve);
 	}
 
-	public static System.Collections.IEnumerator Move(Transform transform, SpeedInfo speedInfo, Vector3 from, Vector3 to, AnimationCurve trajectoryCurve = null, AnimationCurve rotationCurve = null) {
+	public static System.Collections.IEnumerator Move(this Transform transform, SpeedInfo speedInfo, Vector3 from, Vector3 to, AnimationCurve trajectoryCurve = null, AnimationCurve rotationCurve = null) {
 		return Move(info => info.Apply(transform), speedInfo, from, to, trajectoryCurve, rotationCurve);
 	}
 

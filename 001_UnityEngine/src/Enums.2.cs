@@ -66,13 +66,17 @@ public enum ERogueLikeCounterType : byte
 {
 	PASSED_TURNS = 0,
 	PASSED_BATTLES = 1,
-	PASSED_ALTARS = 2
+	PASSED_ALTARS = 2,
+	BATTLE_WAITING_TURNS_COUNT = PASSED_TURNS,
+	ROUNDS_TOTAL_COUNT = PASSED_BATTLES,
+	ROGUELIKE_TILES_TOTAL_COUNT = PASSED_ALTARS
 }
 
 public enum ERogueLikeDelayedTaskResult : byte
 {
 	OK = 0,
-	FAILED = 1
+	FAILED = 1,
+	BLOCK = 2
 }
 
 public enum ERogueLikeDelayedTaskType : byte
@@ -95,7 +99,8 @@ public enum ERogueLikeEventStatePosition : byte
 {
 	BOTTOM = 0,
 	LEFT = 1,
-	RIGHT = 2
+	RIGHT = 2,
+	EXIT = BOTTOM
 }
 
 public enum ERogueLikeLocationStatsType : byte
@@ -103,7 +108,8 @@ public enum ERogueLikeLocationStatsType : byte
 	TILES_LEFT = 0,
 	ENEMIES_LEFT = 1,
 	CHESTS_LEFT = 2,
-	TRAPS_LEFT = 3
+	TRAPS_LEFT = 3,
+	BATTLES = 4
 }
 
 public enum ERogueLikePositionType : byte
@@ -111,7 +117,9 @@ public enum ERogueLikePositionType : byte
 	START = 0,
 	PREV_POSITION = 1,
 	LAST_POSITION = 2,
-	LAST_USED = 3
+	LAST_USED = 3,
+	LOGICAL_POSITION = 4,
+	USED = LAST_USED
 }
 
 public enum ERogueLikeRandomEventAnswerType : byte
@@ -144,7 +152,10 @@ public enum ERogueLikeTileMark : byte
 	NONE = 0,
 	KNOWN = 2,
 	BLOCKED = 4,
-	NEIGHBOUR = 8
+	NEIGHBOUR = 8,
+	BORDER = 16,
+	KEEPED = 32,
+	LOCKED = 64
 }
 
 public enum ERogueLikeTilePart : byte
@@ -154,7 +165,9 @@ public enum ERogueLikeTilePart : byte
 	EVENT = 4,
 	MARK = 8,
 	CLOUD_NEAR = 16,
-	CLOUD_FAR = 32
+	CLOUD_FAR = 32,
+	CLOUD_LEFT = 64,
+	CLOUD_RIGHT = 128
 }
 
 public enum ERogueLikeTilePosition : byte
@@ -164,7 +177,8 @@ public enum ERogueLikeTilePosition : byte
 	EDGE = 2,
 	OUTER_CORNER = 3,
 	INNER_CORNER = 4,
-	BLOCKER = 5
+	BLOCKER = 5,
+	NONE = DONT_EXIST
 }
 
 public enum ERogueLikeTileStatus : byte
@@ -173,7 +187,8 @@ public enum ERogueLikeTileStatus : byte
 	AVAILABLE = 2,
 	OPENED = 4,
 	VISITED = 8,
-	RESTRICTED = 16
+	RESTRICTED = 16,
+	VISITED_FOREVER = 32
 }
 
 public enum ERogueLikeTileType
@@ -231,7 +246,8 @@ public enum ESummonCharacterIdType : byte
 public enum ESummonCharacterType : byte
 {
 	INSTANT = 0,
-	OFFSCREEN = 1
+	OFFSCREEN = 1,
+	INPLACE = INSTANT
 }
 
 [Flags]
@@ -263,7 +279,10 @@ public enum ETargetingError : byte
 public enum ETeamType : byte
 {
 	TEAM_LEFT = 0,
-	TEAM_RIGHT = 1
+	TEAM_RIGHT = 1,
+	FIRST = TEAM_LEFT,
+	GAMER = TEAM_LEFT,
+	ENEMY = TEAM_RIGHT
 }
 
 public enum ETutorialRequirementType : byte
@@ -289,7 +308,8 @@ public enum EUsableItemType : byte
 [Flags]
 public enum EVFXConfigurationMask : byte
 {
-	INVERTED_IN_SOURCE_FILE = 1
+	INVERTED_IN_SOURCE_FILE = 1,
+	InvertFlip = INVERTED_IN_SOURCE_FILE
 }
 
 public enum EValueType : byte
@@ -303,13 +323,6 @@ public enum EWorldMapCameraState : byte
 	OBSERVE = 0,
 	DETAILED = 1,
 	FLYING = 2
-}
-
-public enum EWorldMapLocationDifficultyButtonAnimationResult
-{
-	NOT_AVAILABLE = 0,
-	SUCCESS = 1,
-	ALREADY_PLAYING = 2
 }
 
 public enum EWorldMapLocationDifficultySelection : byte

@@ -1183,7 +1183,7 @@ public static class GameDictionaries
                 settings = new Dictionary<ELocationSettingsType, List<int>>();
                 foreach (ELocationSettingsType value in Enum.GetValues(typeof(ELocationSettingsType)))
                 {
-                    settings.Add(value, new List<int>());
+                    settings[value] = new List<int>();
                 }
                 locationSettingsIdsByLocationSettingsType.Add(locationEntity.Id, settings);
             }

@@ -102,3 +102,91 @@ public class RogueLikeGlobalStateData : IGlobalStateData
         }
     }
 }
+
+public class GlobalSequenceController : UnityEngine.MonoBehaviour
+{
+    private static readonly Log4Unity logger = Log4Unity.GetLogger<GlobalSequenceController>();
+
+    private static GlobalSequenceController instance = null;
+
+    private readonly System.Collections.Generic.Dictionary<EGlobalStateType, IGlobalState> states = new System.Collections.Generic.Dictionary<EGlobalStateType, IGlobalState>();
+    private IGlobalState currentState = null;
+
+    public static bool IsStateChanging
+    {
+        get; private set;
+    }
+
+    private void Awake()
+    {
+        instance = this;
+        DontDestroyOnLoad(gameObject);
+
+        foreach (IGlobalState state in new IGlobalState[] { new GlobalStatePreloader(), new GlobalStateMenu(), new GlobalStateChurch(), new GlobalStateWorldMap(),
+            new GlobalStateRogueLikeLocation(), new GlobalStateBattle(), new GlobalStateCinematic() })
+        {
+            states.Add(state.id, state);
+        }
+
+        gameObject.AddComponent<RuntimeController>();
+        gameObject.AddComponent<LoadSceneController>();
+        gameObject.AddComponent<GlobalTransitionController>();
+        gameObject.AddComponent<GamerController>();
+        gameObject.AddComponent<GlobalCheatsController>();
+        gameObject.AddComponent<GlobalTooltipsController>();
+        gameObject.AddComponent<GlobalMusicController>();
+        gameObject.AddComponent<GlobalSoundController>();
+        gameObject.AddComponent<GlobalBanterController>();
+        gameObject.AddComponent<GlobalLegacyGUIController>();
+    }
+
+    private void Start()
+    {
+        ChangeState(EmptyGlobalStateData.PRELOADER);
+    }
+
+    public static IGlobalState GetState(EGlobalStateType stateType)
+    {
+        IGlobalState state = null;
+        if (instance != null)
+        {
+            instance.states.TryGetValue(stateType, out state);
+        }
+        return state;
+    }
+
+    public static IGlobalState GetCurrentState()
+    {
+        return instance != null ? instance.currentState : null;
+    }
+
+    public static void ChangeState(IGlobalStateData stateData)
+    {
+        IGlobalState nextState = GetState(stateData.stateType);
+        if (nextState == null)
+        {
+            logger.Error("ChangeState: unknown state " + stateData.stateType);
+            return;
+        }
+
+        IsStateChanging = true;
+        IGlobalState previousState = instance.currentState;
+        if (previousState != null && previousState.activeType != EGlobalStateActivateType.DEACTIVE)
+        {
+            previousState.RunOnce(EGlobalStateActivateType.DEACTIVE, delegate() { Activate(nextState, stateData); });
+            previousState.Deactivate();
+        }
+        else
+        {
+            Activate(nextState, stateData);
+        }
+    }
+
+    private static void Activate(IGlobalState nextState, IGlobalStateData stateData)
+    {
+        instance.currentState = nextState;
+        nextState.RunOnce(EGlobalStateActivateType.ACTIVE, delegate() { IsStateChanging = false; });
+        logger.Info("ChangeState: " + nextState.id);
+        nextState.Activate(stateData);
+    }
+}

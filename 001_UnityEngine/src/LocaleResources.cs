@@ -127,7 +127,7 @@ public static class LocaleResources
     /// <summary>
     /// Get locale of name
     /// </summary>
-    public static string GetStringByName(string name)
+    public static string GetStringByName(this string name)
     {
         return GetStringByName(language, name);
     }

@@ -386,7 +386,7 @@ public class ManagementWindow : BaseWindow
 	{
 		if (GlobalSequenceController.GetCurrentState().id == EGlobalStateType.WORLD_MAP)
 		{
-			if (WorldMapCamera.state != WorldMapCamera.EState.OBSERVE)
+			if (WorldMapCamera.state != EWorldMapCameraState.OBSERVE)
 			{
 				if (WorldMapCamera.FlyObserve())
 				{

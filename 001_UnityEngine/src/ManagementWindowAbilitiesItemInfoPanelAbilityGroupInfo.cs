@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Coffee.UIExtensions;
-using Assets.Scripts.UI._2DTools;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -47,7 +47,7 @@ public class ManagementWindowCraftItemListPanel : AbstractUIItem
         }
     }
 
-    public void FillCraftEntitiesByType(List<CraftEntity> entities, bool checkRecipeRequired)
+    public void FillCraftEntitiesByType(List<CraftEntity> entities, bool checkRecipeRequired = true)
     {
         this.checkRecipeRequired = checkRecipeRequired;
 

@@ -312,7 +312,7 @@ public class NPCInChurch : AbstractBaseCharacterIn
 
 	private Dialogue CreateDialogue()
 	{
-		DialogueElement mainElement = new DialogueElement(false, null, false, this.entity.ChurchDialogueDefaultLocaleKey, "Glossary/Action/Leave");
+		DialogueElement mainElement = new DialogueElement(false, null, false, this.entity.ChurchDialogueDefaultLocaleKey, new[] { "Glossary/Action/Leave" });
 		SpeakerElement playerElement = new SpeakerElement(EDialogueSpeakerType.PLAYER);
 		SpeakerElement npcElement = this.entity != null ? new SpeakerElement(EDialogueSpeakerType.NPC, this.entity.BaseId) : playerElement;
 		return Dialogue.CreateDialogue(new []{ mainElement }, playerElement, npcElement);

@@ -1,4 +1,3 @@
-using Log4;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

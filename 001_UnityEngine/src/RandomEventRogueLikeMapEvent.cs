@@ -1,5 +1,4 @@
 using System;
-using Core.Database;
 using UnityEngine;
 
 public class RandomEventRogueLikeMapEvent : AbstractRogueLikeMapEvent
@@ -176,7 +175,7 @@ public class RandomEventRogueLikeMapEvent : AbstractRogueLikeMapEvent
 			ELoadInfoMask loadInfoMask;
 			int deltaSinmeter = Randomx.Range(element.SinmeterChangeMin, element.SinmeterChangeMax + 1);
 			locationById.ChangeSinmeter(deltaSinmeter, out loadInfoMask);
-			GamerController.gamer.Save(loadInfoMask, (int?)locationById.id);
+			GamerController.gamer.Save(loadInfoMask, locationById.id);
 		}
 	}
 

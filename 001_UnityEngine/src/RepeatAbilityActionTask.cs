@@ -22,7 +22,7 @@ public class RepeatAbilityActionTask : AbstractActionTask
                 var actionScheme = owner.GetScheme(abilityEntity.Name);
                 for (int i = 0; i < actionScheme.tasks.Count; i++)
                 {
-                    if (actionScheme.tasks[i].type == EActionTaskType.DAMAGE)
+                    if (actionScheme.tasks[i].type == EActionSchemeType.DAMAGE)
                     {
                         if (owner.ContainsScheme("luck"))
                         {

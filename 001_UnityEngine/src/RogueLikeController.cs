@@ -633,7 +633,7 @@ public class RogueLikeController : AbstractStateController
                   {
                     BuffInfo data = list[index];
                     ActBuff actBuff = new ActBuff(byBaseId, data);
-                    byBaseId.buffManager.Activate((AbstractBuff) actBuff);
+                    byBaseId.buffManager.Activate(actBuff);
                   }
                 }
               }
@@ -659,7 +659,7 @@ public class RogueLikeController : AbstractStateController
         RogueLikeController.onStarted();
         RogueLikeController.onStarted = (Action) null;
       }
-      GlobalTutorialController.Triggers(ECustomTriggerType.ROGUE_LIKE_STARTED);
+      GlobalTutorialController.Triggers.Invoke(ECustomTriggerType.ROGUE_LIKE_STARTED);
       LocationEntity entityById = GameDictionaries.GetEntityById<int, LocationEntity>(this.locationId);
       if (entityById != null)
       {
@@ -816,7 +816,7 @@ public class RogueLikeController : AbstractStateController
   private void Update()
   {
     bool flag = false;
-    if (this.result.Current == EResultState.NONE && this.CanInteractInternal(true, true))
+    if (this.result.Current == ERogueLikeResult.NONE && this.CanInteractInternal(true, true))
     {
       Ray ray = Camera.main.ScreenPointToRay((Vector3) UniversalInput.mousePosition);
       this.hitsCount = Physics2D.RaycastNonAlloc((Vector2) ray.origin, (Vector2) ray.direction, this.hits);
@@ -869,7 +869,7 @@ public class RogueLikeController : AbstractStateController
         if (current != null && current.isSelected)
         {
           flag1 = true;
-          if (this.result.Current == EResultState.NONE && (UnityEngine.Object) RogueLikeController.hoveredTile != (UnityEngine.Object) null && current.isReady)
+          if (this.result.Current == ERogueLikeResult.NONE && (UnityEngine.Object) RogueLikeController.hoveredTile != (UnityEngine.Object) null && current.isReady)
           {
             bool closeEventWindow;
             this.UseAbilityInternal(current, RogueLikeController.hoveredTile, out closeEventWindow);
@@ -878,7 +878,7 @@ public class RogueLikeController : AbstractStateController
         }
       }
     }
-    if (flag1 || Result.Current != EResultState.NONE || !((UnityEngine.Object) RogueLikeController.hoveredTile != (UnityEngine.Object) null) || RogueLikeFogOfWar.IsFogOfWarHere(RogueLikeController.hoveredTile.transform))
+    if (flag1 || Result.Current != ERogueLikeResult.NONE || !((UnityEngine.Object) RogueLikeController.hoveredTile != (UnityEngine.Object) null) || RogueLikeFogOfWar.IsFogOfWarHere(RogueLikeController.hoveredTile.transform))
       return;
     this.UseTileInternal(RogueLikeController.hoveredTile);
   }

@@ -48,7 +48,7 @@ public partial class RogueLikeMapEventWindowV2
 		return null;
 	}
 
-	public T AddButton<T>(ERogueLikeEventStatePosition pos, bool gamepadSelection, T prefab, Action<T> setup, Action<T> callback) where T : AbstractEventButton
+	public T AddButton<T>(ERogueLikeEventStatePosition pos, bool gamepadSelection, T prefab, Action<T> setup, Action<T> callback = null) where T : AbstractEventButton
 	{
 		T button = AddElement(pos, prefab, setup);
 

@@ -122,7 +122,7 @@ public class RogueLikeQuestController : MonoBehaviour
         for (int i = 0; i < quests.Count; i++)
         {
             RogueLikeQuestInfo questInfo = quests[i];
-            if (questInfo.status == ERogueLikeQuestStatus.NONE)
+            if (questInfo.status == EQuestInfoStatus.NONE)
             {
                 continue;
             }

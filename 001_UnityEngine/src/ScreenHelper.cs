@@ -95,7 +95,7 @@ public static class ScreenHelper
         return result;
     }
 
-    public static Rect GetUIRect(RectTransform rectTransform, Canvas canvas)
+    public static Rect GetUIRect(this RectTransform rectTransform, Canvas canvas)
     {
         Rect screenRect = ScreenHelper.GetScreenRect(rectTransform, canvas);
         return ToUIRect(screenRect);

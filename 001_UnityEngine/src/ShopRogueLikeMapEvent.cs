@@ -1,5 +1,4 @@
 using System;
-using Core.Database;
 using UnityEngine;
 
 public class ShopRogueLikeMapEvent : AbstractRogueLikeMapEvent
@@ -112,7 +111,7 @@ public class ShopRogueLikeMapEvent : AbstractRogueLikeMapEvent
 					GamerController.gamer.inventoryInfo.RemoveItem(queryFindRequiredInventoryItem);
 					this.shopInfo.items.Remove(shopItemInfo);
 					this.window.Remove<ShopItemEventButton>(button);
-					GamerController.gamer.Save(ELoadInfoMask.INVENTORY | ELoadInfoMask.HERO_STATS, new int?(RogueLikeController.LocationId));
+					GamerController.gamer.Save(ELoadInfoMask.INVENTORY | ELoadInfoMask.HERO_STATS, RogueLikeController.LocationId);
 					GlobalSoundController.PlaySound(BuiltinSettingsController.UIActionBuySoundId);
 					if (this.shopInfo.items.Count == 0)
 					{

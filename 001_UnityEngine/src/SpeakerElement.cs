@@ -8,7 +8,7 @@ public class SpeakerElement : IBinarySerializable
 
     public SpeakerElement(
         EDialogueSpeakerType speakerType,
-        int speakerTypeId)
+        int speakerTypeId = 0)
     {
         this.speakerType = speakerType;
         this.speakerTypeId = speakerTypeId;

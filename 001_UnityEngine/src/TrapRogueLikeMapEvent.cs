@@ -1,5 +1,4 @@
 using System;
-using Core.Database;
 using UnityEngine;
 
 public class TrapRogueLikeMapEvent : AbstractRogueLikeMapEvent

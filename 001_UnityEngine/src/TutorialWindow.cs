@@ -42,7 +42,7 @@ public class TutorialWindow : BaseWindow
 		}
 	}
 
-	public static void ShowWindow(TutorialEntity entity, Action callback)
+	public static void ShowWindow(TutorialEntity entity, Action callback = null)
 	{
 		instance.entity = entity;
 		instance.callback = callback;

@@ -74,7 +74,7 @@ public class WorldMapHUDWindow : BaseWindow
 	protected override void OnHide()
 	{
 		WorldMapCamera.onStateChanged -= OnWorldMapCameraStateChanged;
-		ClearList(locationItemsList);
+		UIUtils.Clear(locationItemsList);
 	}
 
 	protected override void OnUpdate()
@@ -111,7 +111,7 @@ public class WorldMapHUDWindow : BaseWindow
 
 	private void OnWorldMapInitialized()
 	{
-		ClearList(locationItemsList);
+		UIUtils.Clear(locationItemsList);
 		var list = WorldMapController.GetLocations();
 
 		for (int i = 0; i < list.Count; i++)

@@ -1,0 +1,30 @@
+using UnityEngine;
+
+/// <summary> Applies the screen settings (size, fullscreen) now and whenever they change. </summary>
+public static class GlobalScreenController
+{
+	private static bool loaded;
+
+	public static void Load()
+	{
+		GlobalSettingsController settings = GlobalSettingsController.current;
+		settings.ScreenSize.value = SettingsHelper.GetBestScreenSize(settings.ScreenSize.value);
+		Apply();
+		if (!loaded)
+		{
+			loaded = true;
+			settings.ScreenSize.onValueChanged += delegate { Apply(); };
+			settings.ScreenFullscreen.onValueChanged += delegate { Apply(); };
+		}
+	}
+
+	private static void Apply()
+	{
+		GlobalSettingsController settings = GlobalSettingsController.current;
+		ScreenSize size = settings.ScreenSize.value;
+		if (!size.isInvalid)
+		{
+			Screen.SetResolution(size.width, size.height, settings.ScreenFullscreen.value);
+		}
+	}
+}

@@ -1,0 +1,4 @@
+public class ManagementWindowAbilitiesCharacterItem : AbstractManagementWindowCharacterItem
+{
+	public override object group { get { return typeof(ManagementWindowAbilitiesCharacterItem); } }
+}

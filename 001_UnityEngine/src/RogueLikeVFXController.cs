@@ -1,0 +1,4 @@
+public class RogueLikeVFXController : AbstractVFXController
+{
+	protected override AbstractPoolController pool => RogueLikeController.Pool;
+}

@@ -1,0 +1,118 @@
+// The host's part of Unity at Play: sets the data and save folders, creates the start object as the first scene
+// would, runs frames and clicks as a user would. Usage:
+//   dotnet run --project host -- [--save DIR] [--until STATE] [--frames N] [--click PATH | --gui LABEL | --wait STATE]...
+// Steps run in order: --wait STATE runs frames until that state is active, --click presses a UI button by object
+// path, --gui an IMGUI button by label; then frames run until --until's state is active or --frames pass.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+public static class Program
+{
+	private const float FRAME = 1F / 30F;
+
+	public static int Main(string[] args)
+	{
+		string save = Path.Combine(Path.GetTempPath(), "game-save-" + Guid.NewGuid().ToString("N"));
+		string until = null;
+		int frames = 3000;
+		var steps = new List<KeyValuePair<string, string>>();
+		for (int i = 0; i + 1 < args.Length; i += 2)
+		{
+			switch (args[i])
+			{
+				case "--save": save = args[i + 1]; break;
+				case "--until": until = args[i + 1]; break;
+				case "--frames": frames = int.Parse(args[i + 1]); break;
+				default: steps.Add(new KeyValuePair<string, string>(args[i], args[i + 1])); break;
+			}
+		}
+
+		Application.dataPath = FindDataPath();
+		Application.persistentDataPath = save;
+		Directory.CreateDirectory(save);
+		Console.WriteLine("dataPath=" + Application.dataPath + " persistentDataPath=" + save);
+
+		new GameObject(TypeOf<GlobalSequenceController>.Name).AddComponent<GlobalSequenceController>();
+
+		int frame = 0;
+		foreach (var step in steps)
+		{
+			switch (step.Key)
+			{
+				case "--wait":
+					if (!RunUntil(step.Value, ref frame, frames)) { return Fail("state " + step.Value + " not reached"); }
+					break;
+				case "--click":
+					RunFrames(10, ref frame);
+					Console.WriteLine("[host] click " + step.Value + ": " + EngineLoop.Click(step.Value));
+					break;
+				case "--gui":
+					EngineLoop.ClickGUI(step.Value);
+					Console.WriteLine("[host] gui click " + step.Value);
+					break;
+			}
+			RunFrames(10, ref frame);
+		}
+
+		if (until != null)
+		{
+			if (!RunUntil(until, ref frame, frames)) { return Fail("state " + until + " not reached"); }
+			RunFrames(30, ref frame);
+		}
+		else
+		{
+			RunFrames(frames, ref frame);
+		}
+		Console.WriteLine("[host] done after " + frame + " frames, state " + CurrentState());
+		return 0;
+	}
+
+	private static bool RunUntil(string state, ref int frame, int limit)
+	{
+		for (int i = 0; i < limit; i++)
+		{
+			IGlobalState current = GlobalSequenceController.GetCurrentState();
+			if (current != null && current.id.ToString() == state && current.activeType == EGlobalStateActivateType.ACTIVE)
+			{
+				return true;
+			}
+			RunFrames(1, ref frame);
+		}
+		return false;
+	}
+
+	private static void RunFrames(int count, ref int frame)
+	{
+		for (int i = 0; i < count && !Application.isQuitting; i++, frame++)
+		{
+			EngineLoop.Step(FRAME);
+		}
+	}
+
+	private static string CurrentState()
+	{
+		IGlobalState current = GlobalSequenceController.GetCurrentState();
+		return current == null ? "none" : current.id + " " + current.activeType;
+	}
+
+	private static int Fail(string message)
+	{
+		Console.WriteLine("[host] FAILED: " + message + " (state " + CurrentState() + ")");
+		return 1;
+	}
+
+	private static string FindDataPath()
+	{
+		for (string dir = AppContext.BaseDirectory; dir != null; dir = Path.GetDirectoryName(dir))
+		{
+			string candidate = Path.Combine(dir, "001_UnityEngine");
+			if (Directory.Exists(Path.Combine(candidate, "Resources")))
+			{
+				return candidate;
+			}
+		}
+		return Path.Combine(Directory.GetCurrentDirectory(), "001_UnityEngine");
+	}
+}

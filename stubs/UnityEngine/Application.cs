@@ -1,0 +1,68 @@
+// Stands in for Unity's engine: Application (folders set by the host or a test), Screen, Resolution and QualitySettings.
+using System.IO;
+
+namespace UnityEngine
+{
+	public static class Application
+	{
+		private static string persistentPath;
+
+		/// <summary>The folder holding Resources/; the host or a test sets it.</summary>
+		public static string dataPath { get; set; } = Directory.GetCurrentDirectory();
+
+		/// <summary>A writable folder for saves and PlayerPrefs; the host or a test sets it.</summary>
+		public static string persistentDataPath
+		{
+			get { return persistentPath ?? Path.Combine(Path.GetTempPath(), "UnityEngineStandIn"); }
+			set { persistentPath = value; }
+		}
+
+		public static bool isPlaying { get { return true; } }
+		public static bool isConsolePlatform { get { return false; } }
+		public static bool isMobilePlatform { get { return false; } }
+		public static string version { get; set; } = "1.0";
+
+		/// <summary>Set by Quit; the host reads it to stop running frames.</summary>
+		public static bool isQuitting { get; internal set; }
+
+		public static void Quit() { isQuitting = true; }
+		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
+	}
+
+	public struct Resolution
+	{
+		public int width { get; set; }
+		public int height { get; set; }
+		public int refreshRate { get; set; }
+		public override string ToString() { return width + " x " + height + " @ " + refreshRate + "Hz"; }
+	}
+
+	public static class Screen
+	{
+		public static int width { get; private set; } = 1920;
+		public static int height { get; private set; } = 1080;
+		public static bool fullScreen { get; set; } = true;
+
+		public static Resolution[] resolutions
+		{
+			get
+			{
+				return new[] { new Resolution { width = 1280, height = 720, refreshRate = 60 }, new Resolution { width = 1600, height = 900, refreshRate = 60 }, new Resolution { width = 1920, height = 1080, refreshRate = 60 } };
+			}
+		}
+
+		public static void SetResolution(int width, int height, bool fullscreen)
+		{
+			Screen.width = width;
+			Screen.height = height;
+			fullScreen = fullscreen;
+		}
+	}
+
+	public static class QualitySettings
+	{
+		public static int level { get; private set; }
+		public static void SetQualityLevel(int index) { level = index; }
+		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = index; }
+	}
+}

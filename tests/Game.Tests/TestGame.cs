@@ -1,0 +1,30 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Does the host's part for a test: a fresh world over the shipped data, a new save folder, frames.</summary>
+public static class TestGame
+{
+	public static void Reset()
+	{
+		EngineLoop.Reset();
+		string dir = AppContext.BaseDirectory;
+		while (!Directory.Exists(Path.Combine(dir, "001_UnityEngine", "Resources")))
+		{
+			dir = Path.GetDirectoryName(dir);
+		}
+		Application.dataPath = Path.Combine(dir, "001_UnityEngine");
+		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(Application.persistentDataPath);
+	}
+
+	public static void Frames(int count)
+	{
+		for (int i = 0; i < count; i++)
+		{
+			EngineLoop.Step(1F / 30F);
+		}
+	}
+}
