@@ -1,6 +1,6 @@
 // The host's part of Unity at Play: sets the data and save folders, creates the start object as the first scene
 // would, runs frames and clicks as a user would. Usage:
-//   dotnet run --project host -- [--save DIR] [--until STATE] [--frames N] [--click PATH | --gui LABEL | --wait STATE]...
+//   dotnet run --project host -- [--save DIR] [--pref KEY=INT]... [--until STATE] [--frames N] [--click PATH | --gui LABEL | --wait STATE]...
 // Steps run in order: --wait STATE runs frames until that state is active, --click presses a UI button by object
 // path, --gui an IMGUI button by label; then frames run until --until's state is active or --frames pass.
 using System;
@@ -18,6 +18,7 @@ public static class Program
 		string until = null;
 		int frames = 3000;
 		var steps = new List<KeyValuePair<string, string>>();
+		var prefs = new List<string>();
 		for (int i = 0; i + 1 < args.Length; i += 2)
 		{
 			switch (args[i])
@@ -25,6 +26,7 @@ public static class Program
 				case "--save": save = args[i + 1]; break;
 				case "--until": until = args[i + 1]; break;
 				case "--frames": frames = int.Parse(args[i + 1]); break;
+				case "--pref": prefs.Add(args[i + 1]); break;
 				default: steps.Add(new KeyValuePair<string, string>(args[i], args[i + 1])); break;
 			}
 		}
@@ -33,6 +35,11 @@ public static class Program
 		Application.persistentDataPath = save;
 		Directory.CreateDirectory(save);
 		Console.WriteLine("dataPath=" + Application.dataPath + " persistentDataPath=" + save);
+		foreach (string pref in prefs)
+		{
+			string[] pair = pref.Split('=');
+			PlayerPrefs.SetInt(pair[0], int.Parse(pair[1]));
+		}
 
 		new GameObject(TypeOf<GlobalSequenceController>.Name).AddComponent<GlobalSequenceController>();
 

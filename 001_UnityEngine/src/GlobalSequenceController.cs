@@ -133,7 +133,7 @@ public class GlobalSequenceController : UnityEngine.MonoBehaviour
         gameObject.AddComponent<GlobalTransitionController>();
         gameObject.AddComponent<GamerController>();
         gameObject.AddComponent<GlobalCheatsController>();
-        gameObject.AddComponent<GlobalTooltipsController>();
+        DontDestroyOnLoad(Instantiate(UnityEngine.Resources.Load<UnityEngine.GameObject>("UI/GlobalTooltips")));
         gameObject.AddComponent<GlobalMusicController>();
         gameObject.AddComponent<GlobalSoundController>();
         gameObject.AddComponent<GlobalBanterController>();
@@ -166,6 +166,12 @@ public class GlobalSequenceController : UnityEngine.MonoBehaviour
         if (nextState == null)
         {
             logger.Error("ChangeState: unknown state " + stateData.stateType);
+            return;
+        }
+
+        if (IsStateChanging)
+        {
+            logger.Warning("ChangeState: " + stateData.stateType + " ignored, the state is changing");
             return;
         }
 

@@ -19,6 +19,9 @@ public class LoadSceneController : MonoBehaviour
 	private static readonly Dictionary<string, Type[]> sceneObjects = new Dictionary<string, Type[]>
 	{
 		{ "SceneMenu", new Type[] { typeof(MenuController) } },
+		{ "SceneChurch", new Type[] { typeof(ChurchController) } },
+		{ "SceneWorldMap", new Type[] { typeof(WorldMapController) } },
+		{ "SceneRogueLikeLocation", new Type[] { typeof(RogueLikeController) } },
 		{ "SceneBattle", new Type[] { typeof(BattleHolder) } },
 	};
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The world map: the locations of the current act (created here, as the scene placed them) and the choice of one to play.
+/// The world map: the church and the locations of the current act (created here, as the scene placed them) and the choice of one to play.
 /// Call <see cref="WorldMapController.RunAfterInitialize"/> to use the locations.
 /// </summary>
 public class WorldMapController : AbstractStateController
@@ -26,6 +26,11 @@ public class WorldMapController : AbstractStateController
 	{
 		instance = this;
 		preloader = AddSubController<WorldMapPreloaderController>();
+
+		GameObject church = new GameObject("Church");
+		church.transform.SetParent(transform);
+		church.transform.localPosition = new Vector3(0f, -LOCATIONS_SPACING, 0f);
+		locations.Add(church.AddComponent<WorldMapChurch>());
 
 		ActEntity actEntity = GameDictionaries.GetEntityById<int, ActEntity>(GamerController.gamer.actsInfo.currentActId);
 		int[] locationIds = actEntity != null && actEntity.LocationIds != null ? actEntity.LocationIds : new int[0];

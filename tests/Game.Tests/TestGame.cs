@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -9,6 +10,13 @@ public static class TestGame
 {
 	public static void Reset()
 	{
+		foreach (Type type in typeof(BaseWindow).Assembly.GetTypes())
+		{
+			if (typeof(BaseWindow).IsAssignableFrom(type) && !type.IsAbstract)
+			{
+				type.GetMethod("DestroyWindow", BindingFlags.Public | BindingFlags.Static, Type.EmptyTypes)?.Invoke(null, null);
+			}
+		}
 		EngineLoop.Reset();
 		string dir = AppContext.BaseDirectory;
 		while (!Directory.Exists(Path.Combine(dir, "001_UnityEngine", "Resources")))
