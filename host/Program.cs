@@ -1,8 +1,8 @@
 // The host's part of Unity at Play: sets the data and save folders, creates the start object as the first scene
 // would, runs frames and clicks as a user would. Usage:
-//   dotnet run --project host -- [--save DIR] [--pref KEY=INT]... [--until STATE] [--frames N] [--click PATH | --gui LABEL | --wait STATE]...
+//   dotnet run --project host -- [--save DIR] [--pref KEY=INT]... [--until STATE] [--frames N] [--seed N] [--click PATH | --gui LABEL | --tile X,Y | --wait STATE]...
 // Steps run in order: --wait STATE runs frames until that state is active, --click presses a UI button by object
-// path, --gui an IMGUI button by label; then frames run until --until's state is active or --frames pass.
+// path (once it shows, within --frames), --gui an IMGUI button by label, --tile clicks the rogue-like map's tile X,Y with the mouse; then frames run until --until's state is active or --frames pass.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -27,6 +27,7 @@ public static class Program
 				case "--until": until = args[i + 1]; break;
 				case "--frames": frames = int.Parse(args[i + 1]); break;
 				case "--pref": prefs.Add(args[i + 1]); break;
+				case "--seed": UnityEngine.Random.InitState(int.Parse(args[i + 1])); break;
 				default: steps.Add(new KeyValuePair<string, string>(args[i], args[i + 1])); break;
 			}
 		}
@@ -53,7 +54,16 @@ public static class Program
 					break;
 				case "--click":
 					RunFrames(10, ref frame);
-					Console.WriteLine("[host] click " + step.Value + ": " + EngineLoop.Click(step.Value));
+					bool clicked = EngineLoop.Click(step.Value);
+					for (int i = 0; !clicked && i < frames; i++, clicked = EngineLoop.Click(step.Value))
+					{
+						RunFrames(1, ref frame);
+					}
+					Console.WriteLine("[host] click " + step.Value + ": " + clicked);
+					break;
+				case "--tile":
+					RunFrames(10, ref frame);
+					Console.WriteLine("[host] tile click " + step.Value + ": " + ClickTile(step.Value, ref frame));
 					break;
 				case "--gui":
 					EngineLoop.ClickGUI(step.Value);
@@ -81,7 +91,7 @@ public static class Program
 		for (int i = 0; i < limit; i++)
 		{
 			IGlobalState current = GlobalSequenceController.GetCurrentState();
-			if (current != null && current.id.ToString() == state && current.activeType == EGlobalStateActivateType.ACTIVE)
+			if (current != null && current.id == Enum.Parse<EGlobalStateType>(state) && current.activeType == EGlobalStateActivateType.ACTIVE)
 			{
 				return true;
 			}
@@ -96,6 +106,26 @@ public static class Program
 		{
 			EngineLoop.Step(FRAME);
 		}
+	}
+
+	/// <summary>A user's left click on a map tile (objects "Rooms/Tile_X_Y_TYPE"): the mouse over it, the button pressed for a frame.</summary>
+	private static string ClickTile(string xy, ref int frame)
+	{
+		Transform rooms = GameObject.Find("Rooms")?.transform;
+		if (xy == "?") { /*DBGDUMP*/ var ts = RogueLikeController.GetTiles(); Console.WriteLine("pos " + RogueLikeController.GetPosition(ERogueLikePositionType.LAST_POSITION) + " logical " + RogueLikeController.GetPosition(ERogueLikePositionType.LOGICAL_POSITION)); for (int y = ts.GetLength(1) - 1; y >= 0; y--) { var sb = new System.Text.StringBuilder(y.ToString("00") + " "); for (int x = 0; x < ts.GetLength(0); x++) { var t = ts[x, y]; sb.Append(t == null ? "  " : (t.status == ERogueLikeTileStatus.RESTRICTED ? "##" : t.type.ToString().Substring(0, 2).ToLower() + "") .Substring(0, 2)); sb.Append(t == null ? " " : t.status.ToString().Substring(0, 1)); } Console.WriteLine(sb); } return "dump"; }
+		for (int i = 0; rooms != null && Camera.main != null && i < rooms.childCount; i++)
+		{
+			Transform tile = rooms.GetChild(i);
+			if (tile.name.StartsWith("Tile_" + xy.Replace(',', '_') + "_"))
+			{
+				Input.mousePosition = Camera.main.WorldToScreenPoint(tile.position);
+				Input.SetKey(KeyCode.Mouse0, true);
+				RunFrames(1, ref frame);
+				Input.SetKey(KeyCode.Mouse0, false);
+				return tile.name;
+			}
+		}
+		return "none";
 	}
 
 	private static string CurrentState()

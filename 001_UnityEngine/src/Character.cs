@@ -162,7 +162,7 @@ public class Character : MonoBehaviour, ICharacter, IDamager, IChangesInfoTarget
 
 	private void OnDestroy()
 	{
-		if (onDestroyed != null)
+		if (onDestroyed != null && characterEntity != null) // a preloaded copy was never set up
 		{
 			onDestroyed(this);
 		}
@@ -310,6 +310,7 @@ public class Character : MonoBehaviour, ICharacter, IDamager, IChangesInfoTarget
 			lastDamagerBaseId = character.baseId;
 			lastDamagerLevel = character.level;
 		}
+		logger.Info(debugName + (value < 0 ? " takes " + (prev - curHealth) + " " + weakness + " damage" : " heals " + (curHealth - prev)) + (damageFactor != EDamageFactor.NONE ? " (" + damageFactor + ")" : "") + (character != null ? " from " + character.debugName : "") + ", health " + curHealth + "/" + maxHealth);
 		OnHealthChanged(prev, new ChangeHealthInfo(curHealth - prev, resist, weakness, damageFactor));
 	}
 
@@ -343,6 +344,7 @@ public class Character : MonoBehaviour, ICharacter, IDamager, IChangesInfoTarget
 		}
 		if (prev > 0 && curHealth == 0)
 		{
+			logger.Info(debugName + " dies");
 			selection = ECharacterSelection.NONE;
 			buffManager.OnCharacterDead();
 			if (onDeath != null)
@@ -383,6 +385,10 @@ public class Character : MonoBehaviour, ICharacter, IDamager, IChangesInfoTarget
 	public void OnDamageFactor(EDamageFactor damageFactor)
 	{
 		Action<Character> handler = damageFactor.Has(EDamageFactor.TOTAL_RESIST) ? onTotalResist : damageFactor.Has(EDamageFactor.EVADE) ? onEvaded : damageFactor.Has(EDamageFactor.BLOCK) ? onBlocked : null;
+		if (damageFactor.Has(EDamageFactor.TOTAL_RESIST) || damageFactor.Has(EDamageFactor.EVADE))
+		{
+			logger.Info(debugName + (damageFactor.Has(EDamageFactor.TOTAL_RESIST) ? " resists totally" : " evades")); // a block shows in the damage taken
+		}
 		if (handler != null)
 		{
 			handler(this);
@@ -595,6 +601,7 @@ public class Character : MonoBehaviour, ICharacter, IDamager, IChangesInfoTarget
 	// The member's turn begins: effects before its action run, then it may act.
 	public void OnSelected()
 	{
+		logger.Info("Turn of " + debugName + " (" + team.teamType + "), health " + curHealth + "/" + maxHealth + ", rage " + curRage + "/" + maxRage);
 		if (onSelected != null)
 		{
 			onSelected(this);
@@ -728,6 +735,7 @@ public class Character : MonoBehaviour, ICharacter, IDamager, IChangesInfoTarget
 
 	public void UseAbility(Ability ability)
 	{
+		logger.Info(debugName + " uses ability " + ability.entity.GameDesignName);
 		ChangeRage(-ability.entity.RageCost);
 		if (onAbilityUsed != null)
 		{
@@ -785,6 +793,7 @@ public class Character : MonoBehaviour, ICharacter, IDamager, IChangesInfoTarget
 
 	public void UseItem(Item item)
 	{
+		logger.Info(debugName + " uses item " + item.entity.GameDesignName);
 		item.DecreaseAmount();
 		if (onItemUsed != null)
 		{

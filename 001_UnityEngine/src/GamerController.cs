@@ -89,6 +89,7 @@ public class GamerController : MonoBehaviour
 		{
 			gamers[i] = LoadGamer(i);
 		}
+		logger.Info("Load: " + Array.FindAll(gamers, x => x.gamerInfo.isCreated).Length + " of " + GAMERS_COUNT + " gamer slots created");
 	}
 
 	private static Gamer LoadGamer(int idx)

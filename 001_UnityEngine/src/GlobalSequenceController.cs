@@ -120,6 +120,7 @@ public class GlobalSequenceController : UnityEngine.MonoBehaviour
     private void Awake()
     {
         instance = this;
+        IsStateChanging = false;
         DontDestroyOnLoad(gameObject);
 
         foreach (IGlobalState state in new IGlobalState[] { new GlobalStatePreloader(), new GlobalStateMenu(), new GlobalStateChurch(), new GlobalStateWorldMap(),

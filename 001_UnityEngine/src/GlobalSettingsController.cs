@@ -4,6 +4,7 @@ using UnityEngine;
 /// Load sets its values in place, Save writes them. </summary>
 public class GlobalSettingsController
 {
+	private static readonly Log4Unity logger = Log4Unity.GetLogger<GlobalSettingsController>();
 	private const string PREFIX = "Settings.";
 
 	public static readonly GlobalSettingsController current = new GlobalSettingsController();
@@ -28,6 +29,7 @@ public class GlobalSettingsController
 		s.MusicVolume.value = PlayerPrefs.GetFloat(PREFIX + "MusicVolume", s.MusicVolume.value);
 		s.SoundVolume.value = PlayerPrefs.GetFloat(PREFIX + "SoundVolume", s.SoundVolume.value);
 		s.TutorialEnabled.value = PlayerPrefs.GetInt(PREFIX + "TutorialEnabled", s.TutorialEnabled.value ? 1 : 0) != 0;
+		logger.Info("Load: language=" + s.Language.value + ", music=" + s.MusicVolume.value + ", sound=" + s.SoundVolume.value + ", fps=" + s.Fps.value);
 	}
 
 	public static void Save()

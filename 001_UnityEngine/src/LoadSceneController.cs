@@ -14,15 +14,14 @@ public class LoadSceneController : MonoBehaviour
 	public static Action<string> onSceneLoaded = null;
 
 	/// <summary>
-	/// What each scene placed: the scenes are not shipped, so their objects are created here.
+	/// What each scene placed: the scenes are not shipped, so their objects are created here
+	/// (and from the prefab Resources/Scenes/&lt;SceneName&gt; when a scene's objects hold serialized assets).
 	/// </summary>
 	private static readonly Dictionary<string, Type[]> sceneObjects = new Dictionary<string, Type[]>
 	{
 		{ "SceneMenu", new Type[] { typeof(MenuController) } },
-		{ "SceneChurch", new Type[] { typeof(ChurchController) } },
 		{ "SceneWorldMap", new Type[] { typeof(WorldMapController) } },
-		{ "SceneRogueLikeLocation", new Type[] { typeof(RogueLikeController) } },
-		{ "SceneBattle", new Type[] { typeof(BattleHolder) } },
+		{ "SceneBattle", new Type[] { typeof(BattleHolder), typeof(BattleCamera), typeof(BattleBlackFade) } },
 	};
 
 	private void Awake()
@@ -52,6 +51,11 @@ public class LoadSceneController : MonoBehaviour
 			{
 				new GameObject(type.Name).AddComponent(type);
 			}
+		}
+		GameObject scene = Resources.Load<GameObject>("Scenes/" + sceneName);
+		if (scene != null)
+		{
+			Instantiate(scene).name = sceneName;
 		}
 
 		if (onSceneInstantiated != null)

@@ -3,12 +3,14 @@ using System.Collections.Generic;
 // One round of turns: every member acts once, the fastest first; a team that flees gives up its turns to the end of the round.
 public class MemberRound
 {
+	private static readonly Log4Unity logger = Log4Unity.GetLogger<MemberRound>();
 	private readonly List<MemberOrder> orders;
 
 	public MemberRound(uint index, List<MemberOrder> orders)
 	{
 		this.index = index;
 		this.orders = orders;
+		logger.Info("Round " + index);
 	}
 
 	public uint index { get; private set; }

@@ -81,7 +81,7 @@ public static class QuestProcessor
 			{
 				Finish(callback, true);
 			}
-			else if (element.closeAfterCompletion)
+			else if (element.closeAfterCompletion || !stateInfo.isCompleted)
 			{
 				Finish(callback, false);
 			}

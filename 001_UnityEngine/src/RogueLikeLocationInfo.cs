@@ -5,7 +5,7 @@ using System.Runtime.Serialization;
 using UnityEngine;
 
 /// <summary> A saved rogue-like location: the generated map, the party's positions, turns, sinmeter, quests, delayed tasks and buffs. </summary>
-public class RogueLikeLocationInfo : AbstractLoadInfo
+public class RogueLikeLocationInfo : LocationInfo
 {
 	public static readonly Vector2i INVALID_POSITION = new Vector2i(-1, -1);
 
@@ -21,9 +21,9 @@ public class RogueLikeLocationInfo : AbstractLoadInfo
 		Reset();
 	}
 
-	public RogueLikeLocationInfo(int id) : this()
+	public RogueLikeLocationInfo(int id) : base(id)
 	{
-		this.id = id;
+		Reset();
 	}
 
 	#region Properties
@@ -31,7 +31,6 @@ public class RogueLikeLocationInfo : AbstractLoadInfo
 	[IgnoreDataMember]
 	public override int actualVersion => 1;
 
-	public int id { get; private set; }
 	public int level { get; private set; }
 	public int seed { get; private set; }
 	public int width { get; private set; }
@@ -311,7 +310,6 @@ public class RogueLikeLocationInfo : AbstractLoadInfo
 	{
 		base.Load(reader);
 		Reset();
-		id = reader.ReadInt32();
 		level = reader.ReadInt32();
 		seed = reader.ReadInt32();
 		width = reader.ReadInt32();
@@ -333,7 +331,6 @@ public class RogueLikeLocationInfo : AbstractLoadInfo
 	public override void Save(BinaryWriter writer)
 	{
 		base.Save(writer);
-		writer.Write(id);
 		writer.Write(level);
 		writer.Write(seed);
 		writer.Write(width);

@@ -27,11 +27,6 @@ public class WorldMapController : AbstractStateController
 		instance = this;
 		preloader = AddSubController<WorldMapPreloaderController>();
 
-		GameObject church = new GameObject("Church");
-		church.transform.SetParent(transform);
-		church.transform.localPosition = new Vector3(0f, -LOCATIONS_SPACING, 0f);
-		locations.Add(church.AddComponent<WorldMapChurch>());
-
 		ActEntity actEntity = GameDictionaries.GetEntityById<int, ActEntity>(GamerController.gamer.actsInfo.currentActId);
 		int[] locationIds = actEntity != null && actEntity.LocationIds != null ? actEntity.LocationIds : new int[0];
 		for (int i = 0; i < locationIds.Length; i++)
@@ -49,6 +44,11 @@ public class WorldMapController : AbstractStateController
 			location.Setup(entity);
 			locations.Add(location);
 		}
+
+		GameObject church = new GameObject("Church");
+		church.transform.SetParent(transform);
+		church.transform.localPosition = new Vector3(0f, -LOCATIONS_SPACING, 0f);
+		locations.Add(church.AddComponent<WorldMapChurch>());
 
 		isInitialized = true;
 		if (onInitialized != null)

@@ -10,20 +10,14 @@ namespace UnityEngine
 	{
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
-		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 		public bool playOnAwake { get; set; } = true;
-		public float time { get; set; }
 
 		/// <summary>Always false: the stand-in plays nothing.</summary>
 		public bool isPlaying => false;
 
 		public void Play() { }
 		public void PlayDelayed(float delay) { }
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 		public void Stop() { }
-		public void Pause() { }
 	}
 }

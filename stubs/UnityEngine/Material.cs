@@ -14,22 +14,17 @@ namespace UnityEngine
 
 		public Material() { }
 
-		public Material(Shader shader)
-		{
-			this.shader = shader;
-		}
+		public Material(Shader shader) { }
 
 		public Material(Material source)
 		{
 			if (source != null)
 			{
 				name = source.name;
-				shader = source.shader;
 				values = new Dictionary<string, object>(source.values);
 			}
 		}
 
-		public Shader shader { get; set; }
 		public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
 
 		public void SetFloat(string name, float value) => values[name] = value;

@@ -37,10 +37,14 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>A root screen-space canvas covers the screen: its rect is the screen, its corners are screen pixels.</summary>
+		/// <summary>A root screen-space canvas (no canvas above it) covers the screen: its rect is the screen, its corners are screen pixels.</summary>
 		private bool drivenByCanvas
 		{
-			get { return parentTransform == null && go != null && go.GetComponent<Canvas>() is Canvas c && (c.renderMode == RenderMode.ScreenSpaceOverlay || c.worldCamera == null && c.renderMode == RenderMode.ScreenSpaceCamera); }
+			get
+			{
+				return go != null && go.GetComponent<Canvas>() is Canvas c && (c.renderMode == RenderMode.ScreenSpaceOverlay || c.worldCamera == null && c.renderMode == RenderMode.ScreenSpaceCamera)
+					&& (parentTransform == null || parentTransform.GetComponentInParent<Canvas>(true) == null);
+			}
 		}
 
 		public override Vector3 localPosition

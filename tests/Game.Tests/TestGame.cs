@@ -26,6 +26,8 @@ public static class TestGame
 		Application.dataPath = Path.Combine(dir, "001_UnityEngine");
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(Application.persistentDataPath);
+		// Gamer keeps the save folder it saw first, as a player's run does; each test gets its own.
+		typeof(Gamer).GetField("mtApplicationPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Utils.GetApplicationPath());
 	}
 
 	public static void Frames(int count)
