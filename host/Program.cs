@@ -2,7 +2,9 @@
 // would, runs frames and clicks as a user would. Usage:
 //   dotnet run --project host -- [--save DIR] [--pref KEY=INT]... [--until STATE] [--frames N] [--seed N] [--click PATH | --gui LABEL | --tile X,Y | --wait STATE]...
 // Steps run in order: --wait STATE runs frames until that state is active, --click presses a UI button by object
-// path (once it shows, within --frames), --gui an IMGUI button by label, --tile clicks the rogue-like map's tile X,Y with the mouse; then frames run until --until's state is active or --frames pass.
+// path (once it shows, within --frames), --gui an IMGUI button by label, --tile X,Y clicks the rogue-like map's tile
+// with the mouse; then frames run until --until's state is active or --frames pass. --seed N seeds Random (else the
+// clock does, as in Unity), so a run and the maps it generates repeat.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -112,7 +114,6 @@ public static class Program
 	private static string ClickTile(string xy, ref int frame)
 	{
 		Transform rooms = GameObject.Find("Rooms")?.transform;
-		if (xy == "?") { /*DBGDUMP*/ var ts = RogueLikeController.GetTiles(); Console.WriteLine("pos " + RogueLikeController.GetPosition(ERogueLikePositionType.LAST_POSITION) + " logical " + RogueLikeController.GetPosition(ERogueLikePositionType.LOGICAL_POSITION)); for (int y = ts.GetLength(1) - 1; y >= 0; y--) { var sb = new System.Text.StringBuilder(y.ToString("00") + " "); for (int x = 0; x < ts.GetLength(0); x++) { var t = ts[x, y]; sb.Append(t == null ? "  " : (t.status == ERogueLikeTileStatus.RESTRICTED ? "##" : t.type.ToString().Substring(0, 2).ToLower() + "") .Substring(0, 2)); sb.Append(t == null ? " " : t.status.ToString().Substring(0, 1)); } Console.WriteLine(sb); } return "dump"; }
 		for (int i = 0; rooms != null && Camera.main != null && i < rooms.childCount; i++)
 		{
 			Transform tile = rooms.GetChild(i);

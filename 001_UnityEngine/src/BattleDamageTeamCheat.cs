@@ -62,5 +62,9 @@ public class BattleDamageTeamCheat : ICheat
                 member.ChangeHealth(-damage(member), 0, ECharacterWeakness.HOLY, EDamageFactor.NONE, StaticDamagers.CHEAT);
             }
         }
+        if (character != null && team.aliveCount == 0)
+        {
+            character.EndActions(); // the battle ends as a turn does
+        }
     }
 }

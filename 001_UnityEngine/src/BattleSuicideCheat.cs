@@ -49,5 +49,6 @@ public class BattleSuicideCheat : ICheat
             return;
         }
         character.ChangeHealth(-character.curHealth, 0, ECharacterWeakness.HOLY, EDamageFactor.NONE, StaticDamagers.CHEAT);
+        character.EndActions(); // the dead have no turn
     }
 }

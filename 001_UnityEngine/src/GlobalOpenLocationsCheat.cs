@@ -45,14 +45,7 @@ public class GlobalOpenLocationsCheat : ICheat
     {
         foreach (LocationEntity entity in GameDictionaries.GetAllDictionaryObjects<int, LocationEntity>())
         {
-            foreach (int difficultyId in entity.DifficultyIds)
-            {
-                LocationDifficultyEntity difficulty = GameDictionaries.GetEntityById<int, LocationDifficultyEntity>(difficultyId);
-                if (difficulty != null)
-                {
-                    GamerController.gamer.actsInfo.AddCompletedLocation(entity.Id, Mathf.Max(difficulty.Level1, Mathf.Max(difficulty.Level2, difficulty.Level3)));
-                }
-            }
+            GamerController.gamer.actsInfo.AddCompletedLocation(entity.Id, GameDictionaries.GetLocationDifficultyMax(entity.Id) - 1);
         }
         GamerController.gamer.Save(ELoadInfoMask.ACTS, -1);
     }

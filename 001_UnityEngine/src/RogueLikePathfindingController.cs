@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Pathfinding;
 using UnityEngine;
 
-/// <summary> Finds the party's way over the map: through explored tiles, never through blocked or locked ones. </summary>
+/// <summary> Finds the party's way over the map: through explored tiles to a tile beside them, never through blocked or locked ones. </summary>
 public class RogueLikePathfindingController : MonoBehaviour
 {
 	private AStar astar;
@@ -52,8 +52,9 @@ public class RogueLikePathfindingController : MonoBehaviour
 		return IsFree(tile) && tile.CheckStatus(ERogueLikeTileStatus.VISITED | ERogueLikeTileStatus.VISITED_FOREVER | ERogueLikeTileStatus.OPENED);
 	}
 
+	/// <summary> The last step may go into the unexplored (the move opens it), never into a wall. </summary>
 	private static bool CanEnter(RogueLikeTile tile)
 	{
-		return IsFree(tile) && tile.CheckStatus(ERogueLikeTileStatus.AVAILABLE | ERogueLikeTileStatus.OPENED | ERogueLikeTileStatus.VISITED | ERogueLikeTileStatus.VISITED_FOREVER);
+		return IsFree(tile) && !tile.CheckStatus(ERogueLikeTileStatus.RESTRICTED);
 	}
 }

@@ -1,0 +1,182 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class ChurchTests
+{
+	private const string ANSWER = "UI/DialogueWindow/container/Answers/AnswerButton(Clone)";
+	private const string CRAFT = "UI/ManagementWindow/container/Craft/";
+
+	/// <summary> Menu, the first slot, a new game: the intro cinematic leads to the church. </summary>
+	private static void ToChurch()
+	{
+		MenuTests.StartToMenu();
+		Assert.True(EngineLoop.Click("UI/IntroSelectGamerWindow/container/Gamers/Gamer1"));
+		TestGame.Frames(5);
+		Assert.True(EngineLoop.Click("UI/MenuWindow/container/NewGame"));
+		Assert.True(Until(() => IsActive(EGlobalStateType.CHURCH)));
+		TestGame.Frames(10);
+	}
+
+	private static bool IsActive(EGlobalStateType state)
+	{
+		IGlobalState current = GlobalSequenceController.GetCurrentState();
+		return current.id == state && current.activeType == EGlobalStateActivateType.ACTIVE;
+	}
+
+	private static bool Until(Func<bool> done, int frames = 900)
+	{
+		for (int i = 0; i < frames; i++, TestGame.Frames(1))
+		{
+			if (done())
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	private static void Answer(int times)
+	{
+		for (int i = 0; i < times; i++)
+		{
+			Assert.True(Until(() => EngineLoop.Click(ANSWER)));
+			TestGame.Frames(2);
+		}
+	}
+
+	private static uint Amount(int itemId)
+	{
+		InventoryInfo inventory = GamerController.gamer.inventoryInfo;
+		return (uint)inventory.backpack.Concat(inventory.cargo).Where(x => x != null && x.itemId == itemId).Sum(x => x.amount);
+	}
+
+	[Fact]
+	public void ChurchShowsItsNpcsTheAbbotGivesHisQuestAndTheBlacksmithCraftsWhatTheInventoryAffords()
+	{
+		ToChurch();
+		Assert.Equal(2, ChurchController.GetNPCs().Count);
+		Assert.True(ChurchHUDWindow.IsVisible);
+
+		Assert.True(EngineLoop.Click("Abbot(Clone)"));
+		Answer(3); // the quest's answer, the briefing's two phrases
+		NPCQuestInfo quest = GamerController.gamer.questsInfo.GetQuestById(1);
+		Assert.Equal(EQuestInfoStatus.IN_PROGRESS, quest.status);
+		Assert.False(DialogueWindow.IsVisible);
+		Assert.True(TutorialWindow.IsVisible); // its trigger: the first dialogue closed
+		Assert.Contains(3, GamerController.gamer.tutorialInfo.completedIds);
+		Assert.True(EngineLoop.Click("UI/TutorialWindow/container/Close"));
+
+		Assert.True(EngineLoop.Click("Blacksmith(Clone)"));
+		Answer(1);
+		Assert.True(ManagementWindow.IsVisible);
+		uint herbs = Amount(4), potions = Amount(11);
+		Assert.True(EngineLoop.Click(CRAFT + "List/Items/CraftItem(Clone)")); // the healing potion: two herbs
+		Assert.True(EngineLoop.Click(CRAFT + "List/Info/Craft"));
+		Assert.Equal(herbs - 2, Amount(4));
+		Assert.Equal(potions + 1, Amount(11));
+		TestGame.Frames(2);
+		Assert.False(EngineLoop.Click(CRAFT + "List/Info/Craft")); // no herbs left
+
+		Assert.True(EngineLoop.Click(CRAFT + "Tabs/Weapons/Folded"));
+		Assert.True(EngineLoop.Click(CRAFT + "List/Items/CraftItem(Clone)")); // the sword: no iron
+		Assert.False(EngineLoop.Click(CRAFT + "List/Info/Craft"));
+		Assert.Equal(0u, Amount(21));
+	}
+
+	[Fact]
+	public void QuestIsProgressedByItsHandlerAndItsRewardsGivenOnce()
+	{
+		MenuTests.StartToMenu();
+		Assert.True(GamerController.Select(0));
+		QuestsInfo quests = GamerController.gamer.questsInfo;
+		NPCQuestEntity entity = GameDictionaries.GetEntityById<int, NPCQuestEntity>(1);
+		NPCQuestInfo quest = new NPCQuestInfo(1, 1);
+		quest.AddStates(entity.Elements);
+		Assert.True(quests.AddQuest(EQuestType.NPC, quest));
+		Assert.False(quests.AddQuest(EQuestType.NPC, new NPCQuestInfo(1, 1)));
+		quest.ChangeStatus(EQuestInfoStatus.IN_PROGRESS);
+
+		bool? completed = null;
+		quest.states[0].IncrementKillsByMonsterId(101);
+		QuestProcessor.ProcessQuest(quest, entity, x => completed = x, 0);
+		Assert.False(completed); // one wolf of two: no dialogue, not done
+		Assert.False(quest.states[0].isCompleted);
+
+		completed = null;
+		quest.states[0].IncrementKillsByMonsterId(101);
+		QuestProcessor.ProcessQuest(quest, entity, x => completed = x, 0);
+		Assert.True(quest.states[0].isCompleted);
+		Assert.Null(completed); // the completion phrase shows first
+		Answer(1);
+		Assert.True(completed);
+
+		uint gold = Amount(1);
+		quest.ChangeStatus(EQuestInfoStatus.COMPLETED);
+		Assert.NotEqual(ELoadInfoMask.NONE, quest.ChangeStatus(EQuestInfoStatus.REWARD_CLAIM));
+		Assert.Equal(gold + 50, Amount(1));
+		Assert.Equal(1u, Amount(21));
+		Assert.True(quests.IsQuestCompleted(EQuestType.NPC, 1));
+		Assert.Null(quests.GetQuestById(1));
+		Assert.Equal(ELoadInfoMask.NONE, quest.ChangeStatus(EQuestInfoStatus.REWARD_CLAIM));
+		Assert.False(quests.AddQuest(EQuestType.NPC, new NPCQuestInfo(1, 1)));
+	}
+
+	[Fact]
+	public void FittingItemGoesOnlyInItsSlotAndTheOneItReplacesGoesBackToTheInventory()
+	{
+		MenuTests.StartToMenu();
+		Assert.True(GamerController.Select(0));
+		Gamer gamer = GamerController.gamer;
+		CharacterInfo hero = gamer.partyInfo.party[0];
+		int herbSlot = Array.FindIndex(gamer.inventoryInfo.backpack, x => x != null && x.itemId == 4);
+		ItemInfo sword = new ItemInfo(21, 1), second = new ItemInfo(21, 1);
+		Assert.True(gamer.inventoryInfo.AddItem(sword, EInventoryLocation.CARGO));
+		int swordSlot = gamer.inventoryInfo.cargo.IndexOf(sword);
+
+		Assert.False(gamer.ItemDressUp(hero, swordSlot, EInventoryLocation.CARGO, EFittingItemSlot.ARMOR));
+		Assert.False(gamer.ItemDressUp(hero, herbSlot, EInventoryLocation.BACKPACK, EFittingItemSlot.WEAPON));
+		Assert.Null(hero.fitting[EFittingItemSlot.WEAPON]);
+
+		Assert.True(gamer.ItemDressUp(hero, swordSlot, EInventoryLocation.CARGO, EFittingItemSlot.WEAPON));
+		Assert.Same(sword, hero.fitting[EFittingItemSlot.WEAPON]);
+		Assert.DoesNotContain(sword, gamer.inventoryInfo.cargo);
+
+		Assert.True(gamer.inventoryInfo.AddItem(second, EInventoryLocation.CARGO));
+		int secondSlot = gamer.inventoryInfo.cargo.IndexOf(second);
+		Assert.True(gamer.ItemDressUp(hero, secondSlot, EInventoryLocation.CARGO, EFittingItemSlot.WEAPON));
+		Assert.Same(second, hero.fitting[EFittingItemSlot.WEAPON]);
+		Assert.Same(sword, gamer.inventoryInfo.GetItemBySlot(secondSlot, EInventoryLocation.CARGO));
+
+		Assert.True(gamer.ItemPullOff(hero, EFittingItemSlot.WEAPON));
+		Assert.Null(hero.fitting[EFittingItemSlot.WEAPON]);
+		Assert.Contains(second, gamer.inventoryInfo.cargo);
+		Assert.False(gamer.ItemReplace(hero, EFittingItemSlot.WEAPON, gamer.partyInfo.party[1], EFittingItemSlot.ARMOR));
+	}
+
+	[Fact]
+	public void PartyMustBeFullToLeaveForTheWorldMapWhereALocationAndDifficultyStartIt()
+	{
+		ToChurch();
+		const string HUD = "UI/ChurchHUDWindow/container/", PARTY = "UI/ChurchCharactersWindow/container/";
+		Assert.True(EngineLoop.Click(HUD + "FuncButtons/Characters"));
+		Assert.True(Until(() => EngineLoop.Click(PARTY + "Party/CharacterItem(Clone)")));
+		Assert.True(EngineLoop.Click(PARTY + "Close"));
+		Assert.False(GamerController.gamer.partyInfo.IsPartyFull());
+		Assert.True(EngineLoop.Click(HUD + "StateButtons/Table"));
+		Assert.True(Until(() => EngineLoop.Click(HUD + "FuncButtons/ExitToWorldMap")));
+		Assert.True(Until(() => EngineLoop.Click("UI/PopupWindow/container/Yes"))); // the party is not full: choose it
+		Assert.True(Until(() => EngineLoop.Click(PARTY + "Reserved/CharacterItem(Clone)")));
+		Assert.True(EngineLoop.Click(PARTY + "Close"));
+		Assert.True(GamerController.gamer.partyInfo.IsPartyFull());
+		Assert.True(IsActive(EGlobalStateType.CHURCH));
+
+		Assert.True(EngineLoop.Click(HUD + "FuncButtons/ExitToWorldMap"));
+		Assert.True(Until(() => IsActive(EGlobalStateType.WORLD_MAP)));
+		Assert.True(Until(() => EngineLoop.Click("UI/WorldMapHUDWindow/LocationItem(Clone)")));
+		Assert.True(Until(() => EngineLoop.Click("UI/WorldMapLocationWindow/container/Difficulties/Boss")));
+		Assert.True(Until(() => IsActive(EGlobalStateType.ROGUE_LIKE_LOCATION)));
+		Assert.Equal(1, GamerController.gamer.actsInfo.currentLocationId);
+	}
+}
