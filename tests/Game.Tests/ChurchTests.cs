@@ -8,13 +8,14 @@ public class ChurchTests
 	private const string ANSWER = "UI/DialogueWindow/container/Answers/AnswerButton(Clone)";
 	private const string CRAFT = "UI/ManagementWindow/container/Craft/";
 
-	/// <summary> Menu, the first slot, a new game: the intro cinematic leads to the church. </summary>
+	/// <summary> Menu, the first slot, a new game: the intro cinematic plays its subtitles and leads to the church. </summary>
 	private static void ToChurch()
 	{
 		MenuTests.StartToMenu();
 		Assert.True(EngineLoop.Click("UI/IntroSelectGamerWindow/container/Gamers/Gamer1"));
 		TestGame.Frames(5);
 		Assert.True(EngineLoop.Click("UI/MenuWindow/container/NewGame"));
+		Assert.True(Until(() => GameObject.Find("UI/CinematicWindow/container/Cinematic/Intro(Clone)/Subtitles")?.GetComponent<UnityEngine.UI.Text>().text.Length > 0));
 		Assert.True(Until(() => IsActive(EGlobalStateType.CHURCH)));
 		TestGame.Frames(10);
 	}
