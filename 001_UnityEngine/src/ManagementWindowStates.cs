@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-/// <summary> Which parts of the management window a caller opens: one state per part, found by its type. </summary>
+/// <summary> How a caller opens the parts of the management window: one state per part, found by its type. </summary>
 public class ManagementWindowStates
 {
 	private readonly List<IManagementWindowState> states;
@@ -15,8 +15,9 @@ public class ManagementWindowStates
 		return new ManagementWindowStates(states);
 	}
 
+	// A part the caller does not name is shown and usable: callers name only the parts they restrict or set up.
 	public IManagementWindowState GetStateByStateType(EManagementWindowState stateType)
 	{
-		return states.Find(x => x != null && x.stateType == stateType);
+		return states.Find(x => x != null && x.stateType == stateType) ?? new EmptyManagementWindowState(stateType, true, true);
 	}
 }
