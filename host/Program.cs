@@ -1,10 +1,11 @@
 // The host's part of Unity at Play: sets the data and save folders, creates the start object as the first scene
 // would, runs frames and clicks as a user would. Usage:
-//   dotnet run --project host -- [--save DIR] [--pref KEY=INT]... [--until STATE] [--frames N] [--seed N] [--click PATH | --gui LABEL | --tile X,Y | --wait STATE]...
+//   dotnet run --project host -- [--save DIR] [--pref KEY=INT]... [--until STATE] [--frames N] [--seed N] [--click PATH | --gui LABEL | --tile X,Y | --drag PATH PATH | --wait STATE]...
 // Steps run in order: --wait STATE runs frames until that state is active, --click presses a UI button by object
 // path (once it shows, within --frames), --gui an IMGUI button by label, --tile X,Y clicks the rogue-like map's tile
-// with the mouse; then frames run until --until's state is active or --frames pass. --seed N seeds Random (else the
-// clock does, as in Unity), so a run and the maps it generates repeat.
+// with the mouse, --drag FROM TO drags with the mouse from one UI object to another (a PATH ending in #N is the Nth
+// object of that name among its siblings); then frames run until --until's state is active or --frames pass.
+// --seed N seeds Random (else the clock does, as in Unity), so a run and the maps it generates repeat.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -30,6 +31,7 @@ public static class Program
 				case "--frames": frames = int.Parse(args[i + 1]); break;
 				case "--pref": prefs.Add(args[i + 1]); break;
 				case "--seed": UnityEngine.Random.InitState(int.Parse(args[i + 1])); break;
+				case "--drag": steps.Add(new KeyValuePair<string, string>(args[i], args[i + 1] + "|" + args[++i + 1])); break;
 				default: steps.Add(new KeyValuePair<string, string>(args[i], args[i + 1])); break;
 			}
 		}
@@ -66,6 +68,10 @@ public static class Program
 				case "--tile":
 					RunFrames(10, ref frame);
 					Console.WriteLine("[host] tile click " + step.Value + ": " + ClickTile(step.Value, ref frame));
+					break;
+				case "--drag":
+					RunFrames(10, ref frame);
+					Console.WriteLine("[host] drag " + step.Value.Replace("|", " to ") + ": " + Drag(step.Value.Split('|'), ref frame));
 					break;
 				case "--gui":
 					EngineLoop.ClickGUI(step.Value);
@@ -127,6 +133,30 @@ public static class Program
 			}
 		}
 		return "none";
+	}
+
+	/// <summary>A user's drag with the left button: the mouse over FROM's object, pressed, held for a few frames, moved over TO's, released.</summary>
+	private static bool Drag(string[] paths, ref int frame)
+	{
+		GameObject from = EngineLoop.Find(paths[0]), to = EngineLoop.Find(paths[1]);
+		if (from == null || to == null)
+		{
+			return false;
+		}
+		Input.mousePosition = Center(from);
+		Input.SetKey(KeyCode.Mouse0, true);
+		RunFrames(6, ref frame);
+		Input.mousePosition = Center(to);
+		RunFrames(1, ref frame);
+		Input.SetKey(KeyCode.Mouse0, false);
+		RunFrames(1, ref frame);
+		return true;
+	}
+
+	private static Vector3 Center(GameObject go)
+	{
+		RectTransform rect = (RectTransform)go.transform;
+		return rect.TransformPoint(rect.rect.center);
 	}
 
 	private static string CurrentState()

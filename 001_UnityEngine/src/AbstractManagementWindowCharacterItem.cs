@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary> A hero's button in the management and church windows: icon, name, health; its health changes go to the window's queue. </summary>
+/// <summary> A hero's button in the management and church windows: icon, name, health, the fitting slots (by EFittingItemSlot) where it has them; its health changes go to the window's queue. </summary>
 public abstract class AbstractManagementWindowCharacterItem : AbstractSelectableUIItem, IChangesInfoTarget
 {
 	[SerializeField]
@@ -13,6 +13,8 @@ public abstract class AbstractManagementWindowCharacterItem : AbstractSelectable
 	private LocalizedText nameLabel;
 	[SerializeField]
 	private Text healthLabel;
+	[SerializeField]
+	private ManagementWindowInventoryFittingItem[] fittingItems;
 
 	private ChangesInfoQueue changesInfoQueue;
 
@@ -25,6 +27,7 @@ public abstract class AbstractManagementWindowCharacterItem : AbstractSelectable
 		if (characterInfo != null)
 		{
 			characterInfo.onHealthChanged -= OnHealthChanged;
+			characterInfo.onFittingChanged -= OnFittingChanged;
 			characterInfo = null;
 		}
 		changesInfoQueue = null;
@@ -36,6 +39,13 @@ public abstract class AbstractManagementWindowCharacterItem : AbstractSelectable
 		this.characterInfo = characterInfo;
 		changesInfoQueue = queue;
 		characterInfo.onHealthChanged += OnHealthChanged;
+		characterInfo.onFittingChanged += OnFittingChanged;
+		for (int i = 0; fittingItems != null && i < fittingItems.Length; i++)
+		{
+			fittingItems[i].SetupSlot((EFittingItemSlot)i, characterInfo);
+			fittingItems[i].gameObject.SetActive(characterInfo.fitting.ContainsKey((EFittingItemSlot)i));
+			OnFittingChanged((EFittingItemSlot)i);
+		}
 
 		CharacterEntity entity = GameDictionaries.GetCharacterEntityByBaseIdAndLevel(characterInfo.baseId, characterInfo.level);
 		if (icon != null && entity != null)
@@ -67,6 +77,14 @@ public abstract class AbstractManagementWindowCharacterItem : AbstractSelectable
 		if (changesInfoQueue != null)
 		{
 			changesInfoQueue.Add(new ChangesInfo(this, Vector2.zero, new DamageAndHealChangesInfoData(false, info.damageWeakness, info.damageFactor, info.delta, info.resist)));
+		}
+	}
+
+	private void OnFittingChanged(EFittingItemSlot slot)
+	{
+		if (fittingItems != null && (int)slot < fittingItems.Length)
+		{
+			fittingItems[(int)slot].SetupItem(characterInfo.fitting.TryGetValue(slot, out ItemInfo item) ? item : null);
 		}
 	}
 

@@ -6,6 +6,8 @@ using System.Runtime.Serialization;
 /// <summary> A hero's saved record (party, inventory, abilities); also the target of act tasks and buffs out of battle. </summary>
 public class CharacterInfo : AbstractLoadInfo, ICharacter
 {
+	private static readonly Log4Unity logger = Log4Unity.GetLogger<CharacterInfo>();
+
 	[IgnoreDataMember]
 	public override int actualVersion { get { return 1; } }
 
@@ -22,6 +24,7 @@ public class CharacterInfo : AbstractLoadInfo, ICharacter
 
 	#region Runtime
 	public Action<ChangeHealthInfo> onHealthChanged;
+	public Action<EFittingItemSlot> onFittingChanged;
 	public Action onEvaded;
 	public Action onBlocked;
 	public Action onTotalResist;
@@ -349,6 +352,8 @@ public class CharacterInfo : AbstractLoadInfo, ICharacter
 		}
 		fitting[slot] = itemInfo;
 		AddFittingPassiveEffects(itemInfo);
+		logger.Info("SetFittingItemBySlot: " + (entity != null ? entity.GameDesignName : baseId.ToString()) + " " + slot + " = " + (itemInfo != null ? GameDictionaries.GetBaseItemEntityById(itemInfo.itemId)?.GameDesignName : "none"));
+		onFittingChanged?.Invoke(slot);
 	}
 
 	private void AddFittingPassiveEffects(ItemInfo itemInfo)

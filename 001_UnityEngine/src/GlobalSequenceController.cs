@@ -129,6 +129,7 @@ public class GlobalSequenceController : UnityEngine.MonoBehaviour
             states.Add(state.id, state);
         }
 
+        gameObject.AddComponent<UnityEngine.EventSystems.EventSystem>();
         gameObject.AddComponent<RuntimeController>();
         gameObject.AddComponent<LoadSceneController>();
         gameObject.AddComponent<GlobalTransitionController>();

@@ -47,11 +47,15 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>A grid layout on the parent places this active child in its cell (as Unity's layout rebuild does).</summary>
+		private UI.GridLayoutGroup drivingGrid { get { return go != null && go.activeSelf && parentTransform != null && parentTransform.GetComponent<UI.GridLayoutGroup>() is UI.GridLayoutGroup g && g.enabled ? g : null; } }
+
 		public override Vector3 localPosition
 		{
 			get
 			{
-				Vector2 a = drivenByCanvas ? new Vector2(Screen.width * pivotValue.x, Screen.height * pivotValue.y) : anchorReference + anchoredPosition;
+				UI.GridLayoutGroup grid = drivingGrid;
+				Vector2 a = drivenByCanvas ? new Vector2(Screen.width * pivotValue.x, Screen.height * pivotValue.y) : grid != null ? grid.CellPosition(this) : anchorReference + anchoredPosition;
 				return new Vector3(a.x, a.y, localPositionValue.z);
 			}
 			set { anchoredPosition = (Vector2)value - anchorReference; localPositionValue.z = value.z; }
@@ -61,7 +65,8 @@ namespace UnityEngine
 		{
 			get
 			{
-				Vector2 size = drivenByCanvas ? new Vector2(Screen.width, Screen.height) : parentRect.size * (anchorMaxValue - anchorMinValue) + sizeDeltaValue;
+				UI.GridLayoutGroup grid = drivingGrid;
+				Vector2 size = drivenByCanvas ? new Vector2(Screen.width, Screen.height) : grid != null ? grid.cellSize : parentRect.size * (anchorMaxValue - anchorMinValue) + sizeDeltaValue;
 				return new Rect(-pivotValue.x * size.x, -pivotValue.y * size.y, size.x, size.y);
 			}
 		}

@@ -156,6 +156,57 @@ public class ChurchTests
 		Assert.False(gamer.ItemReplace(hero, EFittingItemSlot.WEAPON, gamer.partyInfo.party[1], EFittingItemSlot.ARMOR));
 	}
 
+	/// <summary> A user's drag with the mouse from one UI object to another, held past the window's 0.1 s. </summary>
+	private static void Drag(string from, string to)
+	{
+		Input.mousePosition = Center(from);
+		Input.SetKey(KeyCode.Mouse0, true);
+		TestGame.Frames(6);
+		Input.mousePosition = Center(to);
+		TestGame.Frames(1);
+		Input.SetKey(KeyCode.Mouse0, false);
+		TestGame.Frames(2);
+	}
+
+	private static Vector3 Center(string path)
+	{
+		RectTransform rect = (RectTransform)EngineLoop.Find(path).transform;
+		return rect.TransformPoint(rect.rect.center);
+	}
+
+	[Fact]
+	public void DraggedItemsAreFittedAndTakenOffAndResearchIsPaidFromTheCargo()
+	{
+		ToChurch();
+		if (UnityEngine.Object.FindObjectOfType<UniversalInputBehaviour>() == null)
+		{
+			new GameObject("UniversalInput").AddComponent<UniversalInputBehaviour>(); // UniversalInput's static start made it once, before an earlier test's reset
+		}
+		const string WINDOW = "UI/ManagementWindow/container/", INV = WINDOW + "Inventory/", GROUP = WINDOW + "Abilities/Panel/Items/GroupItem(Clone)#2";
+		const string WEAPON = INV + "Characters/CharacterItem(Clone)/Fitting/Weapon", RESEARCH = WINDOW + "Abilities/Panel/GroupInfo/Research";
+		CharacterInfo hero = GamerController.gamer.partyInfo.party[0];
+		Assert.True(GamerController.gamer.inventoryInfo.AddItem(new ItemInfo(21, 1), EInventoryLocation.CARGO));
+		Assert.True(EngineLoop.Click("UI/ChurchHUDWindow/container/Inventory"));
+		Assert.True(EngineLoop.Click(WINDOW + "Tabs/Abilities/Folded"));
+		Assert.True(EngineLoop.Click(GROUP));
+		Assert.False(EngineLoop.Click(RESEARCH)); // its 20 gold are in the backpack
+
+		Assert.True(EngineLoop.Click(WINDOW + "Tabs/Inventory/Folded"));
+		TestGame.Frames(2);
+		Drag(INV + "Cargo/ItemTemplate(Clone)", WEAPON);
+		Assert.Equal(21, hero.fitting[EFittingItemSlot.WEAPON].itemId);
+		Drag(WEAPON, INV + "Cargo/ItemTemplate(Clone)#4");
+		Assert.Null(hero.fitting[EFittingItemSlot.WEAPON]);
+		Assert.Equal(1u, Amount(21));
+		Drag(INV + "Backpack/ItemTemplate(Clone)", INV + "Cargo/ItemTemplate(Clone)#5"); // the gold
+
+		Assert.True(EngineLoop.Click(WINDOW + "Tabs/Abilities/Folded"));
+		Assert.True(EngineLoop.Click(GROUP));
+		Assert.True(EngineLoop.Click(RESEARCH));
+		Assert.True(hero.IsAbilityGroupResearched(1));
+		Assert.Equal(30u, Amount(1));
+	}
+
 	[Fact]
 	public void PartyMustBeFullToLeaveForTheWorldMapWhereALocationAndDifficultyStartIt()
 	{

@@ -1,5 +1,7 @@
-// Stands in for Unity's engine: UnityEngine.EventSystems.EventSystem; no device, so raycasts find nothing.
+// Stands in for Unity's engine: UnityEngine.EventSystems.EventSystem; its raycast is a GraphicRaycaster's hit test on every canvas.
 using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.UI;
 
 namespace UnityEngine.EventSystems
 {
@@ -27,7 +29,38 @@ namespace UnityEngine.EventSystems
 
 		public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
 		public bool IsPointerOverGameObject() { return false; }
-		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) { raycastResults.Clear(); }
+
+		/// <summary>The active raycast-target Graphics whose rect holds the pointer, topmost first: higher canvas order, then later in the hierarchy.</summary>
+		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
+		{
+			raycastResults.Clear();
+			var hits = new List<Graphic>();
+			foreach (GameObject root in EngineLoop.gameObjects.Where(g => g.transform.parent == null).ToArray())
+			{
+				Collect(root.transform, eventData.position, hits);
+			}
+			raycastResults.AddRange(hits.Select((g, i) => (g, i)).OrderByDescending(x => x.g.GetComponentInParent<Canvas>().sortingOrder).ThenByDescending(x => x.i)
+				.Select(x => new RaycastResult { gameObject = x.g.gameObject }));
+		}
+
+		private static void Collect(Transform t, Vector2 point, List<Graphic> hits)
+		{
+			if (t.gameObject.isDestroyed || !t.gameObject.activeSelf)
+			{
+				return;
+			}
+			Graphic g = t.GetComponent<Graphic>();
+			Canvas canvas = g != null && g.enabled && g.raycastTarget ? g.GetComponentInParent<Canvas>() : null;
+			if (canvas != null && RectTransformUtility.ScreenPointToLocalPointInRectangle(g.rectTransform, point, canvas.renderMode == RenderMode.ScreenSpaceOverlay ? null : canvas.worldCamera, out Vector2 local)
+				&& g.rectTransform.rect.Contains(local))
+			{
+				hits.Add(g);
+			}
+			foreach (Transform child in t.children)
+			{
+				Collect(child, point, hits);
+			}
+		}
 	}
 
 	public class BaseEventData
