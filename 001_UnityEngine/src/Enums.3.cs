@@ -392,7 +392,6 @@ public enum EGlobalStateActivateType : byte
 }
 
 /// <summary> The global states, a mask (cheats and tooltips list the states they work in). </summary>
-[Flags]
 public enum EGlobalStateType : byte
 {
 	PRELOADER = 1,

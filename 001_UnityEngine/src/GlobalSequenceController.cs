@@ -140,6 +140,7 @@ public class GlobalSequenceController : UnityEngine.MonoBehaviour
         gameObject.AddComponent<GlobalSoundController>();
         gameObject.AddComponent<GlobalBanterController>();
         gameObject.AddComponent<GlobalLegacyGUIController>();
+        gameObject.AddComponent<GlobalColorsController>();
     }
 
     private void Start()
