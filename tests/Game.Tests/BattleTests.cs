@@ -2,33 +2,17 @@ using System;
 using System.Collections.Generic;
 using Xunit;
 using UnityEngine;
+using static TestGame;
 
 public class BattleTests
 {
-	private static bool Until(Func<bool> condition, int frames = 600)
-	{
-		for (int i = 0; i < frames && !condition(); i++)
-		{
-			TestGame.Frames(1);
-		}
-		return condition();
-	}
-
-	private static bool IsActive(EGlobalStateType state)
-	{
-		IGlobalState current = GlobalSequenceController.GetCurrentState();
-		return current != null && current.id == state && current.activeType == EGlobalStateActivateType.ACTIVE;
-	}
-
 	/// <summary> The menu with a gamer selected (showcase mode: the AI plays the gamer's side too). </summary>
 	private static void StartMenu(bool showcase)
 	{
 		TestGame.Reset();
 		UnityEngine.Random.InitState(5);
 		PlayerPrefs.SetInt("SNSLYRS_SHOWCASE_MODE_ENABLED", showcase ? 1 : 0);
-		new GameObject(TypeOf<GlobalSequenceController>.Name).AddComponent<GlobalSequenceController>();
-		Assert.True(Until(() => IsActive(EGlobalStateType.MENU)));
-		TestGame.Frames(10);
+		TestGame.StartToMenu();
 		Assert.True(EngineLoop.Click("UI/IntroSelectGamerWindow/container/Gamers/Gamer1"));
 		TestGame.Frames(10);
 	}

@@ -2,25 +2,11 @@ using System;
 using System.Collections.Generic;
 using Xunit;
 using UnityEngine;
+using static TestGame;
 
 /// <summary> The development builds' cheats, pressed on the cheats panel as a user does. </summary>
 public class CheatsTests
 {
-	private static bool Until(Func<bool> condition, int frames = 600)
-	{
-		for (int i = 0; i < frames && !condition(); i++)
-		{
-			TestGame.Frames(1);
-		}
-		return condition();
-	}
-
-	private static bool IsActive(EGlobalStateType state)
-	{
-		IGlobalState current = GlobalSequenceController.GetCurrentState();
-		return current != null && current.id == state && current.activeType == EGlobalStateActivateType.ACTIVE;
-	}
-
 	/// <summary> Presses the cheat's button on the next frame its panel is drawn and enabled. </summary>
 	private static void Cheat(string label, int frames = 5)
 	{
@@ -33,9 +19,7 @@ public class CheatsTests
 	{
 		TestGame.Reset();
 		UnityEngine.Random.InitState(5);
-		new GameObject(TypeOf<GlobalSequenceController>.Name).AddComponent<GlobalSequenceController>();
-		Assert.True(Until(() => IsActive(EGlobalStateType.MENU)));
-		TestGame.Frames(10);
+		TestGame.StartToMenu();
 		Assert.True(EngineLoop.Click("UI/IntroSelectGamerWindow/container/Gamers/Gamer1"));
 		TestGame.Frames(10);
 		Cheat("v");

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class ChurchTests
 {
@@ -11,7 +12,8 @@ public class ChurchTests
 	/// <summary> Menu, the first slot, a new game: the intro cinematic plays its subtitles and leads to the church. </summary>
 	private static void ToChurch()
 	{
-		MenuTests.StartToMenu();
+		TestGame.Reset();
+		TestGame.StartToMenu();
 		Assert.True(EngineLoop.Click("UI/IntroSelectGamerWindow/container/Gamers/Gamer1"));
 		TestGame.Frames(5);
 		Assert.True(EngineLoop.Click("UI/MenuWindow/container/NewGame"));
@@ -20,22 +22,9 @@ public class ChurchTests
 		TestGame.Frames(10);
 	}
 
-	private static bool IsActive(EGlobalStateType state)
+	private static bool Until(Func<bool> done)
 	{
-		IGlobalState current = GlobalSequenceController.GetCurrentState();
-		return current.id == state && current.activeType == EGlobalStateActivateType.ACTIVE;
-	}
-
-	private static bool Until(Func<bool> done, int frames = 900)
-	{
-		for (int i = 0; i < frames; i++, TestGame.Frames(1))
-		{
-			if (done())
-			{
-				return true;
-			}
-		}
-		return false;
+		return TestGame.Until(done, 900);
 	}
 
 	private static void Answer(int times)
@@ -89,7 +78,8 @@ public class ChurchTests
 	[Fact]
 	public void QuestIsProgressedByItsHandlerAndItsRewardsGivenOnce()
 	{
-		MenuTests.StartToMenu();
+		TestGame.Reset();
+		TestGame.StartToMenu();
 		Assert.True(GamerController.Select(0));
 		QuestsInfo quests = GamerController.gamer.questsInfo;
 		NPCQuestEntity entity = GameDictionaries.GetEntityById<int, NPCQuestEntity>(1);
@@ -127,7 +117,8 @@ public class ChurchTests
 	[Fact]
 	public void FittingItemGoesOnlyInItsSlotAndTheOneItReplacesGoesBackToTheInventory()
 	{
-		MenuTests.StartToMenu();
+		TestGame.Reset();
+		TestGame.StartToMenu();
 		Assert.True(GamerController.Select(0));
 		Gamer gamer = GamerController.gamer;
 		CharacterInfo hero = gamer.partyInfo.party[0];

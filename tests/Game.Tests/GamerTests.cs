@@ -5,7 +5,8 @@ public class GamerTests
 	[Fact]
 	public void GamerIsCreatedSavedAndLoadedBackWithItsPartyInventoryAndStats()
 	{
-		MenuTests.StartToMenu();
+		TestGame.Reset();
+		TestGame.StartToMenu();
 		Assert.True(GamerController.Select(1));
 		Gamer gamer = GamerController.gamer;
 		Assert.Equal(2, gamer.id);

@@ -1,5 +1,3 @@
-using System.IO;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -8,46 +6,11 @@ public class MenuTests
 {
 	private const string GAMER1 = "UI/IntroSelectGamerWindow/container/Gamers/Gamer1";
 
-	/// <summary> A fresh start run until the menu is active, with no gamer saved and no setting kept. Gamer keeps the save folder
-	/// of its first use (Unity's never changes), so the start runs on that folder, emptied; the handlers an earlier test's
-	/// states left on the profile and scene events are dropped. </summary>
-	public static void StartToMenu()
-	{
-		TestGame.Reset();
-		string saves = (string)typeof(Gamer).GetField("mtApplicationPath", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-		Assert.Contains("game-tests-", saves);
-		Application.persistentDataPath = saves.TrimEnd('/');
-		if (Directory.Exists(saves + "Saves"))
-		{
-			Directory.Delete(saves + "Saves", true);
-		}
-		File.Delete(saves + "PlayerPrefs.json");
-		GamerController.onSelected = null;
-		GamerController.onDeselected = null;
-		LoadSceneController.onSceneLoaded = null;
-		new GameObject(TypeOf<GlobalSequenceController>.Name).AddComponent<GlobalSequenceController>();
-		RunUntil(EGlobalStateType.MENU);
-	}
-
-	private static void RunUntil(EGlobalStateType state)
-	{
-		for (int i = 0; i < 600; i++)
-		{
-			IGlobalState current = GlobalSequenceController.GetCurrentState();
-			if (current != null && current.id == state && current.activeType == EGlobalStateActivateType.ACTIVE)
-			{
-				TestGame.Frames(10);
-				return;
-			}
-			TestGame.Frames(1);
-		}
-		Assert.Fail("state " + state + " not reached");
-	}
-
 	[Fact]
 	public void EmptySlotCreatesAGamerAndNewGameLeadsToTheIntroCinematic()
 	{
-		StartToMenu();
+		TestGame.Reset();
+		TestGame.StartToMenu();
 		Assert.True(IntroSelectGamerWindow.IsVisible);
 		Assert.False(GamerController.GetGamer(0).gamerInfo.isCreated);
 
@@ -70,7 +33,8 @@ public class MenuTests
 	[Fact]
 	public void DeletePopupAnswersItsCallbackNoKeepsYesDeletes()
 	{
-		StartToMenu();
+		TestGame.Reset();
+		TestGame.StartToMenu();
 		EngineLoop.Click(GAMER1);
 		TestGame.Frames(5);
 		EngineLoop.Click("UI/MenuWindow/container/ChangeGamer");
@@ -100,7 +64,8 @@ public class MenuTests
 	[Fact]
 	public void ItemTooltipShowsTheItemsNameTypeAndAmount()
 	{
-		StartToMenu();
+		TestGame.Reset();
+		TestGame.StartToMenu();
 		BaseItemEntity herb = GameDictionaries.GetBaseItemEntityById(4);
 		ItemInfo herbs = new ItemInfo(4, 3);
 

@@ -3,43 +3,20 @@ using System.Collections.Generic;
 using System.Linq;
 using Xunit;
 using UnityEngine;
+using static TestGame;
 
 public class RogueLikeTests
 {
-	private static bool Until(Func<bool> condition, int frames = 600)
-	{
-		for (int i = 0; i < frames; i++, TestGame.Frames(1))
-		{
-			if (condition())
-			{
-				return true;
-			}
-		}
-		return false;
-	}
-
-	private static bool IsActive(EGlobalStateType state)
-	{
-		IGlobalState current = GlobalSequenceController.GetCurrentState();
-		return current != null && current.id == state && current.activeType == EGlobalStateActivateType.ACTIVE;
-	}
-
 	/// <summary> A new game, the church's way to the world map, and the location chosen there (as its location window does),
 	/// from a known random state (the map's seed is drawn from it). </summary>
 	private static void EnterLocation(int locationId, int randomState = 1)
 	{
 		TestGame.Reset();
-		new GameObject(TypeOf<GlobalSequenceController>.Name).AddComponent<GlobalSequenceController>();
-		Assert.True(Until(() => IsActive(EGlobalStateType.MENU)));
-		TestGame.Frames(10);
+		TestGame.StartToMenu();
 		Assert.True(EngineLoop.Click("UI/IntroSelectGamerWindow/container/Gamers/Gamer1"));
 		TestGame.Frames(10);
 		Assert.True(EngineLoop.Click("UI/MenuWindow/container/NewGame"));
 		TestGame.Frames(10);
-		if (PopupWindow.IsVisible)
-		{
-			EngineLoop.Click("UI/PopupWindow/container/Yes"); // the saves of an earlier test: a new game over them
-		}
 		Assert.True(Until(() => IsActive(EGlobalStateType.CHURCH)));
 		TestGame.Frames(10);
 		Assert.True(EngineLoop.Click("UI/ChurchHUDWindow/container/StateButtons/Table"));

@@ -7,7 +7,8 @@ public class SettingsTests
 	[Fact]
 	public void SettingChangedInTheWindowIsSavedReadBackAndSwitchesTheLanguage()
 	{
-		MenuTests.StartToMenu();
+		TestGame.Reset();
+		TestGame.StartToMenu();
 		GlobalSettingsController.current.Language.value = ELanguage.ru_RU;
 		EngineLoop.Click("UI/IntroSelectGamerWindow/container/Gamers/Gamer1");
 		TestGame.Frames(5);
@@ -40,7 +41,8 @@ public class SettingsTests
 	[Fact]
 	public void KeyboardConfigAnswersAxesAndKeysByAction()
 	{
-		MenuTests.StartToMenu();
+		TestGame.Reset();
+		TestGame.StartToMenu();
 		Assert.Equal(EInputType.KEYBOARD, UniversalInput.type);
 		Input.SetAxis("Horizontal", -0.5f);
 		Input.SetKey(KeyCode.Return, true);

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using Xunit;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -18,6 +19,10 @@ public static class TestGame
 			}
 		}
 		EngineLoop.Reset();
+		// handlers an earlier test's states left on the profile and scene events
+		GamerController.onSelected = null;
+		GamerController.onDeselected = null;
+		LoadSceneController.onSceneLoaded = null;
 		string dir = AppContext.BaseDirectory;
 		while (!Directory.Exists(Path.Combine(dir, "001_UnityEngine", "Resources")))
 		{
@@ -36,5 +41,32 @@ public static class TestGame
 		{
 			EngineLoop.Step(1F / 30F);
 		}
+	}
+
+	/// <summary> Runs frames until the condition holds (asked once before each frame), at most that many frames. </summary>
+	public static bool Until(Func<bool> condition, int frames = 600)
+	{
+		for (int i = 0; i < frames; i++, Frames(1))
+		{
+			if (condition())
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	public static bool IsActive(EGlobalStateType state)
+	{
+		IGlobalState current = GlobalSequenceController.GetCurrentState();
+		return current != null && current.id == state && current.activeType == EGlobalStateActivateType.ACTIVE;
+	}
+
+	/// <summary> Creates the start object as the first scene would and runs until the menu is active. </summary>
+	public static void StartToMenu()
+	{
+		new GameObject(TypeOf<GlobalSequenceController>.Name).AddComponent<GlobalSequenceController>();
+		Assert.True(Until(() => IsActive(EGlobalStateType.MENU)), "state MENU not reached");
+		Frames(10);
 	}
 }
