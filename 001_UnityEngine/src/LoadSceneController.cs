@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -12,17 +11,6 @@ public class LoadSceneController : MonoBehaviour
 
 	public static Action<string> onSceneInstantiated = null;
 	public static Action<string> onSceneLoaded = null;
-
-	/// <summary>
-	/// What each scene placed: the scenes are not shipped, so their objects are created here
-	/// (and from the prefab Resources/Scenes/&lt;SceneName&gt; when a scene's objects hold serialized assets).
-	/// </summary>
-	private static readonly Dictionary<string, Type[]> sceneObjects = new Dictionary<string, Type[]>
-	{
-		{ "SceneMenu", new Type[] { typeof(MenuController) } },
-		{ "SceneWorldMap", new Type[] { typeof(WorldMapController) } },
-		{ "SceneBattle", new Type[] { typeof(BattleHolder), typeof(BattleCamera), typeof(BattleBlackFade) } },
-	};
 
 	private void Awake()
 	{
@@ -44,14 +32,7 @@ public class LoadSceneController : MonoBehaviour
 		logger.Debug("LoadScene: " + sceneName);
 		yield return SceneManager.LoadSceneAsync(sceneName);
 
-		Type[] types;
-		if (sceneObjects.TryGetValue(sceneName, out types))
-		{
-			foreach (Type type in types)
-			{
-				new GameObject(type.Name).AddComponent(type);
-			}
-		}
+		// The scenes are not shipped: what a scene placed stands in the prefab Resources/Scenes/<SceneName>.
 		GameObject scene = Resources.Load<GameObject>("Scenes/" + sceneName);
 		if (scene != null)
 		{
