@@ -1,9 +1,10 @@
 // The host's part of Unity at Play: sets the data and save folders, creates the start object as the first scene
 // would, runs frames and clicks as a user would. Usage:
-//   dotnet run --project host -- [--save DIR] [--pref KEY=INT]... [--until STATE] [--frames N] [--seed N] [--click PATH | --gui LABEL | --tile X,Y | --drag PATH PATH | --wait STATE]...
+//   dotnet run --project host -- [--save DIR] [--pref KEY=INT]... [--until STATE] [--frames N] [--seed N] [--click PATH | --gui LABEL | --tile X,Y | --mouse PATH | --hover PATH | --drag PATH PATH | --wait STATE]...
 // Steps run in order: --wait STATE runs frames until that state is active, --click presses a UI button by object
 // path (once it shows, within --frames), --gui an IMGUI button by label, --tile X,Y clicks the rogue-like map's tile
-// with the mouse, --drag FROM TO drags with the mouse from one UI object to another (a PATH ending in #N is the Nth
+// with the mouse, --mouse PATH clicks an object (a UI graphic or a scene object's collider) with the mouse, --hover PATH
+// moves the mouse over it and leaves it there, --drag FROM TO drags with the mouse from one UI object to another (a PATH ending in #N is the Nth
 // object of that name among its siblings); then frames run until --until's state is active or --frames pass.
 // --seed N seeds Random (else the clock does, as in Unity), so a run and the maps it generates repeat.
 using System;
@@ -68,6 +69,11 @@ public static class Program
 				case "--tile":
 					RunFrames(10, ref frame);
 					Console.WriteLine("[host] tile click " + step.Value + ": " + ClickTile(step.Value, ref frame));
+					break;
+				case "--mouse":
+				case "--hover":
+					RunFrames(10, ref frame);
+					Console.WriteLine("[host] " + step.Key.Substring(2) + " " + step.Value + ": " + MouseOn(step.Value, step.Key == "--mouse", ref frame));
 					break;
 				case "--drag":
 					RunFrames(10, ref frame);
@@ -153,10 +159,35 @@ public static class Program
 		return true;
 	}
 
+	/// <summary>The mouse moved over the object at PATH for a frame, then, for a click, the left button pressed for a frame.</summary>
+	private static bool MouseOn(string path, bool click, ref int frame)
+	{
+		GameObject go = EngineLoop.Find(path);
+		if (go == null)
+		{
+			return false;
+		}
+		Input.mousePosition = Center(go);
+		RunFrames(1, ref frame);
+		if (click)
+		{
+			Input.SetKey(KeyCode.Mouse0, true);
+			RunFrames(1, ref frame);
+			Input.SetKey(KeyCode.Mouse0, false);
+		}
+		return true;
+	}
+
+	/// <summary>The screen point over a UI object's rect, or over a scene object's collider as the main camera sees it.</summary>
 	private static Vector3 Center(GameObject go)
 	{
-		RectTransform rect = (RectTransform)go.transform;
-		return rect.TransformPoint(rect.rect.center);
+		if (go.transform is RectTransform rect)
+		{
+			return rect.TransformPoint(rect.rect.center);
+		}
+		Collider2D collider = go.GetComponent<Collider2D>();
+		Vector3 position = go.transform.position + (Vector3)(collider != null ? collider.offset : Vector2.zero);
+		return Camera.main != null ? Camera.main.WorldToScreenPoint(position) : position;
 	}
 
 	private static string CurrentState()

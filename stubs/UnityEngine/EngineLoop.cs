@@ -9,7 +9,7 @@ namespace UnityEngine
 {
 	public static partial class EngineLoop
 	{
-		internal enum Message { Awake, OnEnable, Start, Update, LateUpdate, OnGUI, OnDisable, OnDestroy }
+		internal enum Message { Awake, OnEnable, Start, Update, LateUpdate, OnGUI, OnDisable, OnDestroy, OnMouseEnter, OnMouseOver, OnMouseExit, OnMouseDown, OnMouseUp, OnMouseUpAsButton }
 
 		internal static readonly List<GameObject> gameObjects = new List<GameObject>();
 		internal static readonly List<Object> scriptableObjects = new List<Object>();
@@ -25,6 +25,7 @@ namespace UnityEngine
 			SceneManager.ApplyPendingLoad();
 			Time.Advance(deltaTime);
 			RunStarts();
+			SendMouseEvents();
 			Broadcast(Message.Update);
 			Coroutine.Run(false);
 			Broadcast(Message.LateUpdate);
@@ -49,6 +50,7 @@ namespace UnityEngine
 			SceneManager.ResetScenes();
 			Time.ResetTime();
 			Input.ResetInput();
+			mouseOver = mouseDown = null;
 			PlayerPrefs.Forget();
 			Application.isQuitting = false;
 		}

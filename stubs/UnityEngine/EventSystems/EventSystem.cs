@@ -28,7 +28,13 @@ namespace UnityEngine.EventSystems
 		}
 
 		public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
-		public bool IsPointerOverGameObject() { return false; }
+		/// <summary>Whether the raycast at the mouse position finds a UI graphic.</summary>
+		public bool IsPointerOverGameObject()
+		{
+			var results = new List<RaycastResult>();
+			RaycastAll(new PointerEventData(this) { position = Input.mousePosition }, results);
+			return results.Count > 0;
+		}
 
 		/// <summary>The active raycast-target Graphics whose rect holds the pointer, topmost first: higher canvas order, then later in the hierarchy.</summary>
 		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
