@@ -270,6 +270,7 @@ public class Character : MonoBehaviour, ICharacter, IDamager, IChangesInfoTarget
 		this.placeholder = placeholder;
 		if (placeholder != null)
 		{
+			logger.Info(debugName + " stands at " + placeholder.placeholderType);
 			transform.position = placeholder.characterPosition;
 		}
 		if (onPlaceholderChanged != null)

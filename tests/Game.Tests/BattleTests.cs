@@ -6,18 +6,16 @@ using static TestGame;
 
 public class BattleTests
 {
-	/// <summary> The menu with a gamer selected (showcase mode: the AI plays the gamer's side too). </summary>
 	private static void StartMenu(bool showcase)
 	{
-		TestGame.Reset();
+		Reset();
 		UnityEngine.Random.InitState(5);
 		PlayerPrefs.SetInt("SNSLYRS_SHOWCASE_MODE_ENABLED", showcase ? 1 : 0);
-		TestGame.StartToMenu();
+		StartToMenu();
 		Assert.True(EngineLoop.Click("UI/IntroSelectGamerWindow/container/Gamers/Gamer1"));
-		TestGame.Frames(10);
+		Frames(10);
 	}
 
-	/// <summary> The menu's custom battle (the party against up to 3 level-1 monsters), set up but not started. </summary>
 	private static void StartBattle()
 	{
 		StartMenu(false);
@@ -35,7 +33,7 @@ public class BattleTests
 	{
 		StartMenu(true);
 		EngineLoop.ClickGUI("v");
-		TestGame.Frames(5);
+		Frames(5);
 		EngineLoop.ClickGUI("Custom battle");
 		Assert.True(Until(() => BattleController.isStarted));
 		var results = new List<EBattleResultType>();
@@ -111,7 +109,7 @@ public class BattleTests
 
 		Assert.True(Until(() => BattleController.Control.isGamerControl));
 		Assert.True(EngineLoop.Click("UI/BattleHUDWindow/container/Flee"));
-		TestGame.Frames(5);
+		Frames(5);
 		Assert.True(EngineLoop.Click("UI/PopupWindow/container/Yes"));
 		Assert.True(Until(() => IsActive(EGlobalStateType.MENU), 2000));
 		Character.onSelected -= onSelected;
@@ -137,7 +135,6 @@ public class BattleTests
 		Action<Character, ChangeHealthInfo> onDamaged = (c, info) => { if (c == knight && info.damageFactor.Has(EDamageFactor.POISON)) ticks.Add(BattleController.Team.round.index); };
 		Character.onDamaged += onDamaged;
 
-		// the gamer ends each turn of the party; the enemies miss
 		Assert.True(Until(() => { EngineLoop.Click("UI/BattleHUDWindow/container/EndActions"); return BattleController.Team.round != null && BattleController.Team.round.index == 5; }, 3000));
 		Character.onDamaged -= onDamaged;
 		Assert.Equal(new uint[] { 1, 2, 3 }, ticks);
@@ -145,21 +142,26 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void AHealingPotionUsedInBattleHealsItsTargetAndEndsTheTurn()
+	public void TheHUDsAbilityOrPotionGoesToTheCharacterClicked()
 	{
 		StartBattle();
-		Character knight = Member(ETeamType.TEAM_LEFT, 1);
+		Character knight = Member(ETeamType.TEAM_LEFT, 1), ranger = Member(ETeamType.TEAM_LEFT, 2);
 		knight.GetParam(ECharacterParam.SPEED).ChangeBaseValue(50);
 		Assert.True(Until(() => BattleController.Control.isGamerControl && !knight.isActionRunning));
 		knight.SetHealth(10);
 		Item potion = knight.team.items.Find(item => item.id == 11);
-		uint amount = potion.amount;
+		const string HUD = "UI/BattleHUDWindow/container/Bottom/";
 
-		knight.SelectItem(potion);
-		Assert.True(potion.Use(knight, knight));
+		Assert.True(EngineLoop.Click(HUD + "Buttons/ActiveAbility(Clone)#1")); // aimed at an ally: refused
+		MouseClick("Ranger");
+		Frames(30);
+		Assert.Equal(ranger.maxHealth, ranger.curHealth);
+		Assert.True(EngineLoop.Click(HUD + "SwitchItems"));
+		Assert.True(EngineLoop.Click(HUD + "Buttons/InventoryItem(Clone)#2"));
+		MouseClick("Knight");
 		Assert.True(Until(() => BattleController.Team.current.selected != knight));
 		Assert.Equal(40, knight.curHealth);
-		Assert.Equal(amount - 1, potion.amount);
+		Assert.Equal(2u, potion.amount);
 		Assert.Equal(1, BattleController.Counters.GetCounter(EBattleCounterType.ITEMS_USED));
 	}
 

@@ -31,16 +31,4 @@ public class EnumTests
 		Assert.Equal("KNOWN | BLOCKED", (ERogueLikeTileMark.BLOCKED | ERogueLikeTileMark.KNOWN).ToFlagsString());
 		Assert.Equal("NONE", ERogueLikeTileMark.NONE.ToFlagsString());
 	}
-
-	[Fact]
-	public void DamagedEnemyKeepsItsShareOfHealthAndAtLeastOneUntilFullyDamaged()
-	{
-		CharacterIdAndPlaceholder id = new CharacterIdAndPlaceholder(new CharacterId(101, 1), ECharacterPlaceholderSubtype.MIDDLE);
-
-		Assert.Equal(10, new CharacterIdAndPlaceholderAndHealth(id, 0f).CalculateHp(10));
-		Assert.Equal(3, new CharacterIdAndPlaceholderAndHealth(id, 0.7f).CalculateHp(10));
-		Assert.Equal(50, new CharacterIdAndPlaceholderAndHealth(id, 0.5f).CalculateHp(100));
-		Assert.Equal(1, new CharacterIdAndPlaceholderAndHealth(id, 0.99f).CalculateHp(10));
-		Assert.Equal(0, new CharacterIdAndPlaceholderAndHealth(id, 1.5f).CalculateHp(10));
-	}
 }

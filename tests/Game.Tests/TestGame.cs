@@ -62,6 +62,17 @@ public static class TestGame
 		return current != null && current.id == state && current.activeType == EGlobalStateActivateType.ACTIVE;
 	}
 
+	/// <summary> A user's left click on a scene object: the mouse over its collider as the main camera sees it, the button pressed for a frame. </summary>
+	public static void MouseClick(string path)
+	{
+		GameObject go = EngineLoop.Find(path);
+		Input.mousePosition = Camera.main.WorldToScreenPoint(go.transform.position + (Vector3)go.GetComponent<Collider2D>().offset);
+		Frames(1);
+		Input.SetKey(KeyCode.Mouse0, true);
+		Frames(1);
+		Input.SetKey(KeyCode.Mouse0, false);
+	}
+
 	/// <summary> Creates the start object as the first scene would and runs until the menu is active. </summary>
 	public static void StartToMenu()
 	{
