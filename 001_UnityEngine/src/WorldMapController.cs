@@ -40,6 +40,7 @@ public class WorldMapController : AbstractStateController
 			GameObject go = new GameObject("Location" + entity.Id);
 			go.transform.SetParent(transform);
 			go.transform.localPosition = new Vector3((i - (locationIds.Length - 1) * 0.5f) * LOCATIONS_SPACING, 0f, 0f);
+			go.AddComponent<BoxCollider2D>();
 			WorldMapLocation location = go.AddComponent<WorldMapLocation>();
 			location.Setup(entity);
 			locations.Add(location);
@@ -48,6 +49,7 @@ public class WorldMapController : AbstractStateController
 		GameObject church = new GameObject("Church");
 		church.transform.SetParent(transform);
 		church.transform.localPosition = new Vector3(0f, -LOCATIONS_SPACING, 0f);
+		church.AddComponent<BoxCollider2D>();
 		locations.Add(church.AddComponent<WorldMapChurch>());
 
 		isInitialized = true;

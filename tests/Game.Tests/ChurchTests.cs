@@ -7,7 +7,7 @@ using static TestGame;
 public class ChurchTests
 {
 	private const string ANSWER = "UI/DialogueWindow/container/Answers/AnswerButton(Clone)";
-	private const string CRAFT = "UI/ManagementWindow/container/Craft/";
+	private const string CRAFT = "UI/ManagementWindow/container/Craft/", HUD = "UI/ChurchHUDWindow/container/";
 
 	/// <summary> Menu, the first slot, a new game: the intro cinematic plays its subtitles and leads to the church. </summary>
 	private static void ToChurch()
@@ -20,6 +20,10 @@ public class ChurchTests
 		Assert.True(Until(() => GameObject.Find("UI/CinematicWindow/container/Cinematic/Intro(Clone)/Subtitles")?.GetComponent<UnityEngine.UI.Text>().text.Length > 0));
 		Assert.True(Until(() => IsActive(EGlobalStateType.CHURCH)));
 		TestGame.Frames(10);
+		if (UnityEngine.Object.FindObjectOfType<UniversalInputBehaviour>() == null)
+		{
+			new GameObject("UniversalInput").AddComponent<UniversalInputBehaviour>(); // UniversalInput's static start made it once, before an earlier test's reset
+		}
 	}
 
 	private static bool Until(Func<bool> done)
@@ -48,8 +52,22 @@ public class ChurchTests
 		ToChurch();
 		Assert.Equal(2, ChurchController.GetNPCs().Count);
 		Assert.True(ChurchHUDWindow.IsVisible);
+		AbstractObjectIn hovered = null;
+		ChurchController.Cursor.onHoverEnter += x => hovered = x;
+		Mouse("Knight(Clone)"); // a hero says his banter
+		Assert.IsType<CharacterInChurch>(hovered);
+		Assert.NotNull(EngineLoop.Find(HUD + "Banters/BanterItem(Clone)"));
+		Assert.True(EngineLoop.Click(HUD + "StateButtons/Right"));
+		TestGame.Frames(30);
+		Assert.True(EngineLoop.Click(HUD + "Inventory"));
+		hovered = null;
+		Mouse("Abbot(Clone)"); // the window covers him
+		Assert.Null(hovered);
+		Assert.True(EngineLoop.Click("UI/ManagementWindow/container/Close"));
+		Assert.False(DialogueWindow.IsVisible);
 
-		Assert.True(EngineLoop.Click("Abbot(Clone)"));
+		Mouse("Abbot(Clone)");
+		Assert.IsType<NPCInChurch>(hovered);
 		Answer(3); // the quest's answer, the briefing's two phrases
 		NPCQuestInfo quest = GamerController.gamer.questsInfo.GetQuestById(1);
 		Assert.Equal(EQuestInfoStatus.IN_PROGRESS, quest.status);
@@ -58,7 +76,7 @@ public class ChurchTests
 		Assert.Contains(3, GamerController.gamer.tutorialInfo.completedIds);
 		Assert.True(EngineLoop.Click("UI/TutorialWindow/container/Close"));
 
-		Assert.True(EngineLoop.Click("Blacksmith(Clone)"));
+		Mouse("Blacksmith(Clone)");
 		Answer(1);
 		Assert.True(ManagementWindow.IsVisible);
 		uint herbs = Amount(4), potions = Amount(11);
@@ -114,39 +132,6 @@ public class ChurchTests
 		Assert.False(quests.AddQuest(EQuestType.NPC, new NPCQuestInfo(1, 1)));
 	}
 
-	[Fact]
-	public void FittingItemGoesOnlyInItsSlotAndTheOneItReplacesGoesBackToTheInventory()
-	{
-		TestGame.Reset();
-		TestGame.StartToMenu();
-		Assert.True(GamerController.Select(0));
-		Gamer gamer = GamerController.gamer;
-		CharacterInfo hero = gamer.partyInfo.party[0];
-		int herbSlot = Array.FindIndex(gamer.inventoryInfo.backpack, x => x != null && x.itemId == 4);
-		ItemInfo sword = new ItemInfo(21, 1), second = new ItemInfo(21, 1);
-		Assert.True(gamer.inventoryInfo.AddItem(sword, EInventoryLocation.CARGO));
-		int swordSlot = gamer.inventoryInfo.cargo.IndexOf(sword);
-
-		Assert.False(gamer.ItemDressUp(hero, swordSlot, EInventoryLocation.CARGO, EFittingItemSlot.ARMOR));
-		Assert.False(gamer.ItemDressUp(hero, herbSlot, EInventoryLocation.BACKPACK, EFittingItemSlot.WEAPON));
-		Assert.Null(hero.fitting[EFittingItemSlot.WEAPON]);
-
-		Assert.True(gamer.ItemDressUp(hero, swordSlot, EInventoryLocation.CARGO, EFittingItemSlot.WEAPON));
-		Assert.Same(sword, hero.fitting[EFittingItemSlot.WEAPON]);
-		Assert.DoesNotContain(sword, gamer.inventoryInfo.cargo);
-
-		Assert.True(gamer.inventoryInfo.AddItem(second, EInventoryLocation.CARGO));
-		int secondSlot = gamer.inventoryInfo.cargo.IndexOf(second);
-		Assert.True(gamer.ItemDressUp(hero, secondSlot, EInventoryLocation.CARGO, EFittingItemSlot.WEAPON));
-		Assert.Same(second, hero.fitting[EFittingItemSlot.WEAPON]);
-		Assert.Same(sword, gamer.inventoryInfo.GetItemBySlot(secondSlot, EInventoryLocation.CARGO));
-
-		Assert.True(gamer.ItemPullOff(hero, EFittingItemSlot.WEAPON));
-		Assert.Null(hero.fitting[EFittingItemSlot.WEAPON]);
-		Assert.Contains(second, gamer.inventoryInfo.cargo);
-		Assert.False(gamer.ItemReplace(hero, EFittingItemSlot.WEAPON, gamer.partyInfo.party[1], EFittingItemSlot.ARMOR));
-	}
-
 	/// <summary> A user's drag with the mouse from one UI object to another, held past the window's 0.1 s. </summary>
 	private static void Drag(string from, string to)
 	{
@@ -159,20 +144,29 @@ public class ChurchTests
 		TestGame.Frames(2);
 	}
 
+	/// <summary> The mouse over an object, then, for a click, the left button pressed for a frame. </summary>
+	private static void Mouse(string path, bool click = true)
+	{
+		Input.mousePosition = Center(path);
+		TestGame.Frames(1);
+		Input.SetKey(KeyCode.Mouse0, click);
+		TestGame.Frames(1);
+		Input.SetKey(KeyCode.Mouse0, false);
+		TestGame.Frames(2);
+	}
+
+	/// <summary> Over a UI object's rect, or a scene object's collider as the camera sees it. </summary>
 	private static Vector3 Center(string path)
 	{
-		RectTransform rect = (RectTransform)EngineLoop.Find(path).transform;
-		return rect.TransformPoint(rect.rect.center);
+		Transform t = EngineLoop.Find(path).transform;
+		RectTransform rect = t as RectTransform;
+		return rect != null ? rect.TransformPoint(rect.rect.center) : Camera.main.WorldToScreenPoint(t.position + (Vector3)t.GetComponent<Collider2D>().offset);
 	}
 
 	[Fact]
 	public void DraggedItemsAreFittedAndTakenOffAndResearchIsPaidFromTheCargo()
 	{
 		ToChurch();
-		if (UnityEngine.Object.FindObjectOfType<UniversalInputBehaviour>() == null)
-		{
-			new GameObject("UniversalInput").AddComponent<UniversalInputBehaviour>(); // UniversalInput's static start made it once, before an earlier test's reset
-		}
 		const string WINDOW = "UI/ManagementWindow/container/", INV = WINDOW + "Inventory/", GROUP = WINDOW + "Abilities/Panel/Items/GroupItem(Clone)#2";
 		const string WEAPON = INV + "Characters/CharacterItem(Clone)/Fitting/Weapon", RESEARCH = WINDOW + "Abilities/Panel/GroupInfo/Research";
 		CharacterInfo hero = GamerController.gamer.partyInfo.party[0];
@@ -184,6 +178,8 @@ public class ChurchTests
 
 		Assert.True(EngineLoop.Click(WINDOW + "Tabs/Inventory/Folded"));
 		TestGame.Frames(2);
+		Drag(INV + "Cargo/ItemTemplate(Clone)", INV + "Characters/CharacterItem(Clone)/Fitting/Armor"); // not its slot
+		Assert.Null(hero.fitting[EFittingItemSlot.ARMOR]);
 		Drag(INV + "Cargo/ItemTemplate(Clone)", WEAPON);
 		Assert.Equal(21, hero.fitting[EFittingItemSlot.WEAPON].itemId);
 		Drag(WEAPON, INV + "Cargo/ItemTemplate(Clone)#4");
@@ -202,7 +198,7 @@ public class ChurchTests
 	public void PartyMustBeFullToLeaveForTheWorldMapWhereALocationAndDifficultyStartIt()
 	{
 		ToChurch();
-		const string HUD = "UI/ChurchHUDWindow/container/", PARTY = "UI/ChurchCharactersWindow/container/";
+		const string PARTY = "UI/ChurchCharactersWindow/container/", LOCATION = "SceneWorldMap/WorldMapController/Location2";
 		Assert.True(EngineLoop.Click(HUD + "FuncButtons/Characters"));
 		Assert.True(Until(() => EngineLoop.Click(PARTY + "Party/CharacterItem(Clone)")));
 		Assert.True(EngineLoop.Click(PARTY + "Close"));
@@ -217,9 +213,12 @@ public class ChurchTests
 
 		Assert.True(EngineLoop.Click(HUD + "FuncButtons/ExitToWorldMap"));
 		Assert.True(Until(() => IsActive(EGlobalStateType.WORLD_MAP)));
-		Assert.True(Until(() => EngineLoop.Click("UI/WorldMapHUDWindow/LocationItem(Clone)")));
+		TestGame.Frames(10);
+		Mouse(LOCATION, false);
+		Assert.NotNull(EngineLoop.Find("UI/WorldMapHUDWindow/LocationItem(Clone)/container")); // its name shows
+		Mouse(LOCATION);
 		Assert.True(Until(() => EngineLoop.Click("UI/WorldMapLocationWindow/container/Difficulties/Boss")));
 		Assert.True(Until(() => IsActive(EGlobalStateType.ROGUE_LIKE_LOCATION)));
-		Assert.Equal(1, GamerController.gamer.actsInfo.currentLocationId);
+		Assert.Equal(2, GamerController.gamer.actsInfo.currentLocationId);
 	}
 }
