@@ -345,6 +345,10 @@ public class Character : MonoBehaviour, ICharacter, IDamager, IChangesInfoTarget
 		if (prev > 0 && curHealth == 0)
 		{
 			logger.Info(debugName + " dies");
+			if (isGamer)
+			{
+				GamerController.gamer.statsInfo.CHARACTER_DEATHS.Increment();
+			}
 			selection = ECharacterSelection.NONE;
 			buffManager.OnCharacterDead();
 			if (onDeath != null)

@@ -1,48 +1,77 @@
 using System.Collections.Generic;
 
-/// <summary> Shows a tutorial once, when the custom trigger it requires has fired the required number of times
-/// (and tutorials are enabled in the settings); the gamer's tutorial info remembers the shown ones. </summary>
+/// <summary> Shows a tutorial once, when each of its requirements is met by what the gamer's stats keep (checked when a
+/// custom trigger fires, and tutorials are enabled in the settings); the gamer's tutorial info remembers the shown ones,
+/// its stats how often each trigger fired. </summary>
 public static class GlobalTutorialController
 {
-	private static readonly Dictionary<int, int> triggerCounts = new Dictionary<int, int>();
+	private static readonly Log4Unity logger = Log4Unity.GetLogger(typeof(GlobalTutorialController));
 
 	public static TriggersInfo Triggers { get; private set; } = new TriggersInfo();
 
 	public static void Load()
 	{
 		Triggers = new TriggersInfo();
-		triggerCounts.Clear();
-		foreach (TutorialEntity entity in GameDictionaries.GetAllDictionaryObjects<int, TutorialEntity>())
+		foreach (KeyValuePair<ECustomTriggerType, TriggerInfo> pair in Triggers.dict)
 		{
-			if (entity == null || entity.IsManualInvoke || entity.Requirements == null)
-			{
-				continue;
-			}
-			foreach (TutorialRequirementElement requirement in entity.Requirements)
-			{
-				if (requirement.requirementType == ETutorialRequirementType.CUSTOM_TRIGGER_CHANGED)
-				{
-					TutorialEntity tutorial = entity;
-					int count = requirement.count;
-					Triggers.Get(requirement.customTriggers_type).onTriggered += delegate { OnTriggered(tutorial, count); };
-				}
-			}
+			ECustomTriggerType type = pair.Key;
+			pair.Value.onTriggered += delegate { OnTriggered(type); };
 		}
 	}
 
-	private static void OnTriggered(TutorialEntity entity, int count)
+	private static void OnTriggered(ECustomTriggerType type)
 	{
-		int fired;
-		triggerCounts.TryGetValue(entity.Id, out fired);
-		triggerCounts[entity.Id] = ++fired;
-
 		Gamer gamer = GamerController.gamer;
-		if (fired < count || gamer == null || !GlobalSettingsController.current.TutorialEnabled.value || gamer.tutorialInfo.completedIds.Contains(entity.Id))
+		if (gamer == null)
 		{
 			return;
 		}
-		gamer.tutorialInfo.completedIds.Add(entity.Id);
-		gamer.Save(ELoadInfoMask.TUTORIAL);
-		TutorialWindow.ShowWindow(entity, null);
+		gamer.statsInfo.CUSTOM_TRIGGERS_CHANGED[type].Increment();
+		gamer.Save(ELoadInfoMask.STATS);
+		if (!GlobalSettingsController.current.TutorialEnabled.value)
+		{
+			return;
+		}
+		foreach (TutorialEntity entity in GameDictionaries.GetAllDictionaryObjects<int, TutorialEntity>())
+		{
+			if (entity == null || entity.IsManualInvoke || entity.Requirements == null || gamer.tutorialInfo.completedIds.Contains(entity.Id) || !IsMet(entity.Requirements, gamer.statsInfo))
+			{
+				continue;
+			}
+			logger.Info("OnTriggered: " + type + " shows tutorial " + entity.Id + " (" + entity.GameDesignName + ")");
+			gamer.tutorialInfo.completedIds.Add(entity.Id);
+			gamer.Save(ELoadInfoMask.TUTORIAL);
+			TutorialWindow.ShowWindow(entity, null);
+			return;
+		}
+	}
+
+	private static bool IsMet(TutorialRequirementElement[] requirements, StatsInfo stats)
+	{
+		foreach (TutorialRequirementElement requirement in requirements)
+		{
+			if (GetCount(requirement, stats) < requirement.count)
+			{
+				return false;
+			}
+		}
+		return true;
+	}
+
+	private static long GetCount(TutorialRequirementElement requirement, StatsInfo stats)
+	{
+		switch (requirement.requirementType)
+		{
+			case ETutorialRequirementType.STATE_ACTIVATIONS: return stats.STATES_ACTIVATED[requirement.stateActivations_stateType].value;
+			case ETutorialRequirementType.ROGUE_LIKE_TYPES_OPENED: return stats.ROGUE_LIKE_TYPES_OPENED[requirement.rogueLikeTypes_type].value;
+			case ETutorialRequirementType.ROGUE_LIKE_TYPES_VISITS: return stats.ROGUE_LIKE_TYPES_VISITED[requirement.rogueLikeTypes_type].value;
+			case ETutorialRequirementType.ROGUE_LIKE_ABILITIES_USED: return stats.ROGUE_LIKE_ABILITIES_USED.value;
+			case ETutorialRequirementType.GLOBAL_QUEST_ACCEPTED: return stats.GLOBAL_QUEST_ACCEPTED.value;
+			case ETutorialRequirementType.CUSTOM_TRIGGER_CHANGED: return stats.CUSTOM_TRIGGERS_CHANGED[requirement.customTriggers_type].value;
+			case ETutorialRequirementType.ROGUE_LIKE_SINMETER_CHANGES: return stats.ROGUE_LIKE_SINMETER_CHANGES.value;
+			case ETutorialRequirementType.BATTLE_ITEM_USED: return stats.BATTLE_ITEM_USED.value;
+			case ETutorialRequirementType.CHARACTER_DEATHS: return stats.CHARACTER_DEATHS.value;
+		}
+		return 0;
 	}
 }

@@ -135,6 +135,7 @@ public class ManagementWindowCraftItemInfoPanel : AbstractUIItem
             }
 
             GamerController.gamer.inventoryInfo.AddItem(new ItemInfo(entity.ResultItemId, 1u));
+            GamerController.gamer.Save(ELoadInfoMask.INVENTORY);
 
             GlobalSoundController.PlaySound(BuiltinSettingsController.UIActionCraftDoneSoundId);
         }

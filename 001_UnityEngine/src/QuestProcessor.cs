@@ -127,7 +127,7 @@ public static class QuestProcessor
 		return null;
 	}
 
-	// Shows the phrases and runs onEnd when the last one is answered; with no phrases runs it at once.
+	// Shows the phrases and runs onEnd when the last one gets its first answer (the others close it); with no phrases runs it at once.
 	private static void ShowDialogue(DialogueElement[] elements, BaseQuestEntity questEntity, int seed, Action onEnd)
 	{
 		Dialogue dialogue = elements != null && elements.Length > 0 ? Dialogue.CreateDialogue(elements, questEntity.LeftSpeaker, questEntity.RightSpeaker, seed) : null;
@@ -136,10 +136,7 @@ public static class QuestProcessor
 			onEnd();
 			return;
 		}
-		foreach (PhraseAnswer answer in dialogue.lastPhrase.answers)
-		{
-			answer.AddCallback(onEnd);
-		}
+		dialogue.lastPhrase.answers[0].AddCallback(onEnd);
 		DialogueWindow.ShowWindow(dialogue);
 	}
 

@@ -243,6 +243,7 @@ public class RogueLikeLocationInfo : LocationInfo
 		}
 		int realDelta = value - sinmeter;
 		sinmeter = value;
+		GamerController.gamer.statsInfo.ROGUE_LIKE_SINMETER_CHANGES.Increment();
 		saveMask = ELoadInfoMask.LOCATION;
 		if (onSinmeterDelta != null)
 		{

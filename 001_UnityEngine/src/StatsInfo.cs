@@ -42,6 +42,9 @@ public class StatsInfo : AbstractLoadInfo
 	public Counter BATTLE_ITEM_USED = new Counter();
 	public Counter GLOBAL_QUEST_ACCEPTED = new Counter();
 	public Counter GLOBAL_QUEST_COMPLETED = new Counter();
+	public Counters<ECustomTriggerType> CUSTOM_TRIGGERS_CHANGED = new Counters<ECustomTriggerType>();
+	public Counter ROGUE_LIKE_SINMETER_CHANGES = new Counter();
+	public Counter CHARACTER_DEATHS = new Counter();
 
 	public void Default()
 	{
@@ -52,5 +55,8 @@ public class StatsInfo : AbstractLoadInfo
 		BATTLE_ITEM_USED.value = 0;
 		GLOBAL_QUEST_ACCEPTED.value = 0;
 		GLOBAL_QUEST_COMPLETED.value = 0;
+		CUSTOM_TRIGGERS_CHANGED.Clear();
+		ROGUE_LIKE_SINMETER_CHANGES.value = 0;
+		CHARACTER_DEATHS.value = 0;
 	}
 }

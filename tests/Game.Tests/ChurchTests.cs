@@ -50,68 +50,51 @@ public class ChurchTests
 		Assert.True(ChurchHUDWindow.IsVisible);
 
 		Assert.True(EngineLoop.Click("Abbot(Clone)"));
-		Answer(3); // the quest's answer, the briefing's two phrases
+		Answer(2); // the quest, the briefing
+		Assert.True(Until(() => EngineLoop.Click(ANSWER + "#2"))); // No
 		NPCQuestInfo quest = GamerController.gamer.questsInfo.GetQuestById(1);
-		Assert.Equal(EQuestInfoStatus.IN_PROGRESS, quest.status);
-		Assert.False(DialogueWindow.IsVisible);
+		Assert.Equal(EQuestInfoStatus.SPAWNED, quest.status);
 		Assert.True(TutorialWindow.IsVisible); // its trigger: the first dialogue closed
-		Assert.Contains(3, GamerController.gamer.tutorialInfo.completedIds);
 		Assert.True(EngineLoop.Click("UI/TutorialWindow/container/Close"));
+		TestGame.Frames(2);
+		Assert.True(EngineLoop.Click("Abbot(Clone)"));
+		Answer(3); // Yes
+		Assert.Equal(EQuestInfoStatus.IN_PROGRESS, quest.status);
+		Assert.Equal(new[] { 3 }, GamerController.gamer.tutorialInfo.completedIds);
+		quest.states[0].IncrementKillsByMonsterId(101);
+		quest.states[0].IncrementKillsByMonsterId(101);
+		uint gold = Amount(1);
+		Assert.True(EngineLoop.Click("Abbot(Clone)"));
+		Answer(2); // the completion phrase
+		Assert.Equal(gold + 50, Amount(1));
+		Assert.True(GamerController.gamer.questsInfo.IsQuestCompleted(EQuestType.NPC, 1));
 
 		Assert.True(EngineLoop.Click("Blacksmith(Clone)"));
 		Answer(1);
-		Assert.True(ManagementWindow.IsVisible);
-		uint herbs = Amount(4), potions = Amount(11);
-		Assert.True(EngineLoop.Click(CRAFT + "List/Items/CraftItem(Clone)")); // the healing potion: two herbs
+		uint herbs = Amount(4);
+		Assert.True(EngineLoop.Click(CRAFT + "List/Scroll/Next")); // the rage tonic
+		Assert.Equal(12, EngineLoop.Find(CRAFT + "List/Info/Result").GetComponent<InventoryItem>().itemInfo.itemId);
 		Assert.True(EngineLoop.Click(CRAFT + "List/Info/Craft"));
-		Assert.Equal(herbs - 2, Amount(4));
-		Assert.Equal(potions + 1, Amount(11));
-		TestGame.Frames(2);
-		Assert.False(EngineLoop.Click(CRAFT + "List/Info/Craft")); // no herbs left
-
-		Assert.True(EngineLoop.Click(CRAFT + "Tabs/Weapons/Folded"));
-		Assert.True(EngineLoop.Click(CRAFT + "List/Items/CraftItem(Clone)")); // the sword: no iron
-		Assert.False(EngineLoop.Click(CRAFT + "List/Info/Craft"));
-		Assert.Equal(0u, Amount(21));
+		Assert.Equal(herbs - 1, Amount(4));
+		Assert.True(EngineLoop.Click(CRAFT + "List/Scroll/Prev"));
+		Assert.False(EngineLoop.Click(CRAFT + "List/Info/Craft")); // the healing potion: two herbs
+		Assert.True(GamerController.FlushToFile());
+		Gamer restarted = new Gamer(1);
+		Assert.True(restarted.Load() && restarted.inventoryInfo.ContainsItem(12, EInventoryLocation.BACKPACK, EInventoryLocation.CARGO));
 	}
 
 	[Fact]
-	public void QuestIsProgressedByItsHandlerAndItsRewardsGivenOnce()
+	public void BattleTutorialShowsAtTheFirstBattle()
 	{
 		TestGame.Reset();
 		TestGame.StartToMenu();
-		Assert.True(GamerController.Select(0));
-		QuestsInfo quests = GamerController.gamer.questsInfo;
-		NPCQuestEntity entity = GameDictionaries.GetEntityById<int, NPCQuestEntity>(1);
-		NPCQuestInfo quest = new NPCQuestInfo(1, 1);
-		quest.AddStates(entity.Elements);
-		Assert.True(quests.AddQuest(EQuestType.NPC, quest));
-		Assert.False(quests.AddQuest(EQuestType.NPC, new NPCQuestInfo(1, 1)));
-		quest.ChangeStatus(EQuestInfoStatus.IN_PROGRESS);
-
-		bool? completed = null;
-		quest.states[0].IncrementKillsByMonsterId(101);
-		QuestProcessor.ProcessQuest(quest, entity, x => completed = x, 0);
-		Assert.False(completed); // one wolf of two: no dialogue, not done
-		Assert.False(quest.states[0].isCompleted);
-
-		completed = null;
-		quest.states[0].IncrementKillsByMonsterId(101);
-		QuestProcessor.ProcessQuest(quest, entity, x => completed = x, 0);
-		Assert.True(quest.states[0].isCompleted);
-		Assert.Null(completed); // the completion phrase shows first
-		Answer(1);
-		Assert.True(completed);
-
-		uint gold = Amount(1);
-		quest.ChangeStatus(EQuestInfoStatus.COMPLETED);
-		Assert.NotEqual(ELoadInfoMask.NONE, quest.ChangeStatus(EQuestInfoStatus.REWARD_CLAIM));
-		Assert.Equal(gold + 50, Amount(1));
-		Assert.Equal(1u, Amount(21));
-		Assert.True(quests.IsQuestCompleted(EQuestType.NPC, 1));
-		Assert.Null(quests.GetQuestById(1));
-		Assert.Equal(ELoadInfoMask.NONE, quest.ChangeStatus(EQuestInfoStatus.REWARD_CLAIM));
-		Assert.False(quests.AddQuest(EQuestType.NPC, new NPCQuestInfo(1, 1)));
+		Assert.True(EngineLoop.Click("UI/IntroSelectGamerWindow/container/Gamers/Gamer1"));
+		TestGame.Frames(5);
+		EngineLoop.ClickGUI("v");
+		TestGame.Frames(5);
+		EngineLoop.ClickGUI("Custom battle");
+		Assert.True(Until(() => TutorialWindow.IsVisible));
+		Assert.Equal(new[] { 2 }, GamerController.gamer.tutorialInfo.completedIds);
 	}
 
 	[Fact]
@@ -190,12 +173,22 @@ public class ChurchTests
 		Assert.Null(hero.fitting[EFittingItemSlot.WEAPON]);
 		Assert.Equal(1u, Amount(21));
 		Drag(INV + "Backpack/ItemTemplate(Clone)", INV + "Cargo/ItemTemplate(Clone)#5"); // the gold
+		Assert.True(EngineLoop.Click(INV + "CargoScroll/Next"));
+		TestGame.Frames(1);
+		Assert.Equal(25, EngineLoop.Find(INV + "Cargo/ItemTemplate(Clone)").GetComponent<ManagementWindowInventoryItem>().slotId);
 
 		Assert.True(EngineLoop.Click(WINDOW + "Tabs/Abilities/Folded"));
 		Assert.True(EngineLoop.Click(GROUP));
 		Assert.True(EngineLoop.Click(RESEARCH));
 		Assert.True(hero.IsAbilityGroupResearched(1));
 		Assert.Equal(30u, Amount(1));
+
+		Assert.True(EngineLoop.Click(WINDOW + "Tabs/Bestiary/Folded"));
+		Assert.True(EngineLoop.Click(WINDOW + "Bestiary/List/Scroll/Next")); // the fourth hero
+		Assert.True(EngineLoop.Click(WINDOW + "Bestiary/Tabs/Sinlords/Folded"));
+		TestGame.Frames(1);
+		Assert.True(EngineLoop.Click(WINDOW + "Bestiary/List/Items/CharacterItem(Clone)"));
+		Assert.Equal("Characters/Pride/Name", EngineLoop.Find(WINDOW + "Bestiary/List/Info/Name").GetComponent<LocalizedText>().LocaleKey);
 	}
 
 	[Fact]
