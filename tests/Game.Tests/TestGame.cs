@@ -23,6 +23,7 @@ public static class TestGame
 		GamerController.onSelected = null;
 		GamerController.onDeselected = null;
 		LoadSceneController.onSceneLoaded = null;
+		typeof(BattleController).GetField("onStarted", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null); // a battle left before its start
 		string dir = AppContext.BaseDirectory;
 		while (!Directory.Exists(Path.Combine(dir, "001_UnityEngine", "Resources")))
 		{
