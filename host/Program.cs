@@ -1,12 +1,15 @@
 // The host's part of Unity at Play: sets the data and save folders, creates the start object as the first scene
 // would, runs frames and clicks as a user would. Usage:
-//   dotnet run --project host -- [--save DIR] [--pref KEY=INT]... [--until STATE] [--frames N] [--seed N] [--click PATH | --gui LABEL | --tile X,Y | --mouse PATH | --hover PATH | --drag PATH PATH | --wait STATE]...
+//   dotnet run --project host -- [--save DIR] [--pref KEY=INT]... [--until STATE] [--frames N] [--seed N] [--click PATH | --gui LABEL | --tile X,Y | --mouse PATH | --hover PATH | --drag PATH PATH | --key KEY[:N] | --axis NAME=VALUE[:N] | --wait STATE]...
 // Steps run in order: --wait STATE runs frames until that state is active, --click presses a UI button by object
-// path (once it shows, within --frames), --gui an IMGUI button by label, --tile X,Y clicks the rogue-like map's tile
+// path (once it shows, within --frames), --gui an IMGUI button by label (on the next frame that draws it, within --frames),
+// --key presses a key by its KeyCode name (Escape, Return, JoystickButton0...) for a frame or N frames, --axis moves an
+// input axis (a gamepad stick: Horizontal, Vertical) to VALUE and leaves it there, or for N frames; --tile X,Y clicks the rogue-like map's tile
 // with the mouse, --mouse PATH clicks an object (a UI graphic or a scene object's collider) with the mouse, --hover PATH
 // moves the mouse over it and leaves it there, --drag FROM TO drags with the mouse from one UI object to another (a PATH ending in #N is the Nth
 // object of that name among its siblings); then frames run until --until's state is active or --frames pass.
-// --seed N seeds Random (else the clock does, as in Unity), so a run and the maps it generates repeat.
+// --seed N seeds Random (else the clock does, as in Unity), so a run and the maps it generates repeat. Frames run at
+// Application.targetFrameRate when the game sets it (its fps setting), else at 30 a second.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,6 +18,7 @@ using UnityEngine;
 public static class Program
 {
 	private const float FRAME = 1F / 30F;
+	private static int frameRate = -1;
 
 	public static int Main(string[] args)
 	{
@@ -80,8 +84,17 @@ public static class Program
 					Console.WriteLine("[host] drag " + step.Value.Replace("|", " to ") + ": " + Drag(step.Value.Split('|'), ref frame));
 					break;
 				case "--gui":
-					EngineLoop.ClickGUI(step.Value);
-					Console.WriteLine("[host] gui click " + step.Value);
+					bool pressed = false;
+					for (int i = 0; !pressed && i < frames; i++, pressed = EngineLoop.PressedGUI(step.Value))
+					{
+						EngineLoop.ClickGUI(step.Value);
+						RunFrames(1, ref frame);
+					}
+					Console.WriteLine("[host] gui click " + step.Value + ": " + pressed);
+					break;
+				case "--key":
+				case "--axis":
+					Console.WriteLine("[host] " + step.Key.Substring(2) + " " + step.Value + ": " + Press(step.Key == "--key", step.Value, ref frame));
 					break;
 			}
 			RunFrames(10, ref frame);
@@ -118,8 +131,46 @@ public static class Program
 	{
 		for (int i = 0; i < count && !Application.isQuitting; i++, frame++)
 		{
-			EngineLoop.Step(FRAME);
+			if (Application.targetFrameRate != frameRate)
+			{
+				frameRate = Application.targetFrameRate;
+				Console.WriteLine("[host] frames at " + (frameRate > 0 ? frameRate : 1F / FRAME) + " a second");
+			}
+			EngineLoop.Step(frameRate > 0 ? 1F / frameRate : FRAME);
 		}
+	}
+
+	/// <summary>A user's key (KEY[:FRAMES], a KeyCode name) pressed for a frame or held for FRAMES, or a stick's axis (NAME=VALUE[:FRAMES]) moved and left there or held for FRAMES.</summary>
+	private static bool Press(bool key, string value, ref int frame)
+	{
+		string[] parts = value.Split(':');
+		string[] axis = parts[0].Split('=');
+		KeyCode code = KeyCode.None;
+		if (key ? !Enum.TryParse(parts[0], out code) : axis.Length != 2)
+		{
+			return false;
+		}
+		if (key)
+		{
+			Input.SetKey(code, true);
+		}
+		else
+		{
+			Input.SetAxis(axis[0], float.Parse(axis[1], System.Globalization.CultureInfo.InvariantCulture));
+		}
+		if (key || parts.Length > 1)
+		{
+			RunFrames(parts.Length > 1 ? int.Parse(parts[1]) : 1, ref frame);
+			if (key)
+			{
+				Input.SetKey(code, false);
+			}
+			else
+			{
+				Input.SetAxis(axis[0], 0F);
+			}
+		}
+		return true;
 	}
 
 	/// <summary>A user's left click on a map tile (objects "Rooms/Tile_X_Y_TYPE"): the mouse over it, the button pressed for a frame.</summary>

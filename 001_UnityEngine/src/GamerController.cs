@@ -33,6 +33,12 @@ public class GamerController : MonoBehaviour
 		DontDestroyOnLoad(this);
 	}
 
+	// Unity quits without a state change: what the gamer did since the last one is written now.
+	private void OnApplicationQuit()
+	{
+		FlushToFileInternal();
+	}
+
 	private void OnDestroy()
 	{
 		if (instance == this)

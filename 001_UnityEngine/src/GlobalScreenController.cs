@@ -1,6 +1,6 @@
 using UnityEngine;
 
-/// <summary> Applies the screen settings (size, fullscreen) now and whenever they change. </summary>
+/// <summary> Applies the screen settings (size, fullscreen, fps) now and whenever they change. </summary>
 public static class GlobalScreenController
 {
 	private static bool loaded;
@@ -15,6 +15,7 @@ public static class GlobalScreenController
 			loaded = true;
 			settings.ScreenSize.onValueChanged += delegate { Apply(); };
 			settings.ScreenFullscreen.onValueChanged += delegate { Apply(); };
+			settings.Fps.onValueChanged += delegate { Apply(); };
 		}
 	}
 
@@ -26,5 +27,6 @@ public static class GlobalScreenController
 		{
 			Screen.SetResolution(size.width, size.height, settings.ScreenFullscreen.value);
 		}
+		Application.targetFrameRate = settings.Fps.value == EFpsType.FPS_30 ? 30 : settings.Fps.value == EFpsType.FPS_60 ? 60 : -1;
 	}
 }

@@ -129,7 +129,8 @@ public class GlobalSequenceController : UnityEngine.MonoBehaviour
             states.Add(state.id, state);
         }
 
-        gameObject.AddComponent<UnityEngine.EventSystems.EventSystem>();
+        DontDestroyOnLoad(Instantiate(UnityEngine.Resources.Load<UnityEngine.GameObject>("UI/EventSystem")));
+        UniversalInput.onInputChanged += OnInputChanged;
         gameObject.AddComponent<RuntimeController>();
         gameObject.AddComponent<LoadSceneController>();
         gameObject.AddComponent<GlobalTransitionController>();
@@ -146,6 +147,20 @@ public class GlobalSequenceController : UnityEngine.MonoBehaviour
     private void Start()
     {
         ChangeState(EmptyGlobalStateData.PRELOADER);
+    }
+
+    // The gamepad aims and presses with its cursor, the keyboard and the mouse without it.
+    private static void OnInputChanged(EInputType type)
+    {
+        logger.Info("OnInputChanged: " + type);
+        if (type == EInputType.GAMEPAD)
+        {
+            GamepadCursor.Activate();
+        }
+        else
+        {
+            GamepadCursor.Deactivate();
+        }
     }
 
     public static IGlobalState GetState(EGlobalStateType stateType)

@@ -1,4 +1,4 @@
-// Stands in for Unity's engine: Application (folders set by the host or a test), Screen, Resolution and QualitySettings.
+// Stands in for Unity's engine: Application (folders set by the host or a test; Quit sends OnApplicationQuit), Screen, Resolution and QualitySettings.
 using System.IO;
 
 namespace UnityEngine
@@ -22,10 +22,19 @@ namespace UnityEngine
 		public static bool isMobilePlatform { get { return false; } }
 		public static string version { get; set; } = "1.0";
 
+		/// <summary>The frame rate the game asks for (-1: the platform's default); the host runs its frames at it.</summary>
+		public static int targetFrameRate { get; set; } = -1;
+
 		/// <summary>Set by Quit; the host reads it to stop running frames.</summary>
 		public static bool isQuitting { get; internal set; }
 
-		public static void Quit() { isQuitting = true; }
+		/// <summary>Sends OnApplicationQuit to the behaviours, as Unity does before it quits.</summary>
+		public static void Quit()
+		{
+			isQuitting = true;
+			EngineLoop.Broadcast(EngineLoop.Message.OnApplicationQuit);
+		}
+
 		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
 	}
 

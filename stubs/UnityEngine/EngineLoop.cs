@@ -9,7 +9,7 @@ namespace UnityEngine
 {
 	public static partial class EngineLoop
 	{
-		internal enum Message { Awake, OnEnable, Start, Update, LateUpdate, OnGUI, OnDisable, OnDestroy, OnMouseEnter, OnMouseOver, OnMouseExit, OnMouseDown, OnMouseUp, OnMouseUpAsButton }
+		internal enum Message { Awake, OnEnable, Start, Update, LateUpdate, OnGUI, OnDisable, OnDestroy, OnMouseEnter, OnMouseOver, OnMouseExit, OnMouseDown, OnMouseUp, OnMouseUpAsButton, OnApplicationQuit }
 
 		internal static readonly List<GameObject> gameObjects = new List<GameObject>();
 		internal static readonly List<Object> scriptableObjects = new List<Object>();
@@ -29,7 +29,9 @@ namespace UnityEngine
 			Broadcast(Message.Update);
 			Coroutine.Run(false);
 			Broadcast(Message.LateUpdate);
+			pressedGUILabels.Clear();
 			Broadcast(Message.OnGUI);
+			pendingGUILabels.Clear();
 			Coroutine.Run(true);
 			ProcessDestroys();
 		}
@@ -53,6 +55,9 @@ namespace UnityEngine
 			mouseOver = mouseDown = null;
 			PlayerPrefs.Forget();
 			Application.isQuitting = false;
+			Application.targetFrameRate = -1;
+			pendingGUILabels.Clear();
+			pressedGUILabels.Clear();
 		}
 
 		private static void RunStarts()
@@ -80,7 +85,7 @@ namespace UnityEngine
 			started.RemoveAll(c => c.isDestroyed || !c.startPending);
 		}
 
-		private static void Broadcast(Message message)
+		internal static void Broadcast(Message message)
 		{
 			foreach (GameObject go in gameObjects.ToArray())
 			{

@@ -7,7 +7,7 @@ using static TestGame;
 /// <summary> The development builds' cheats, pressed on the cheats panel as a user does. </summary>
 public class CheatsTests
 {
-	/// <summary> Presses the cheat's button on the next frame its panel is drawn and enabled. </summary>
+	/// <summary> Presses the cheat's button, drawn and enabled on the next frame (else the press is dropped). </summary>
 	private static void Cheat(string label, int frames = 5)
 	{
 		EngineLoop.ClickGUI(label);

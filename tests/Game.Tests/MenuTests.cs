@@ -7,7 +7,7 @@ public class MenuTests
 	private const string GAMER1 = "UI/IntroSelectGamerWindow/container/Gamers/Gamer1";
 
 	[Fact]
-	public void EmptySlotCreatesAGamerAndNewGameLeadsToTheIntroCinematic()
+	public void EmptySlotCreatesAGamerAndNewGameLeadsToTheIntroCinematicThatAHeldKeySkips()
 	{
 		TestGame.Reset();
 		TestGame.StartToMenu();
@@ -28,6 +28,8 @@ public class MenuTests
 		Assert.NotEqual(EGlobalStateType.MENU, GlobalSequenceController.GetCurrentState().id);
 		Assert.Equal(1, GamerController.gamer.statsInfo.STATES_ACTIVATED[EGlobalStateType.CINEMATIC].value);
 		Assert.False(MenuWindow.IsInitialized);
+		Input.SetKey(KeyCode.Return, true); // held, it skips the cinematic (7.3 s)
+		Assert.True(TestGame.Until(() => TestGame.IsActive(EGlobalStateType.CHURCH), 150));
 	}
 
 	[Fact]
@@ -62,25 +64,57 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void ItemTooltipShowsTheItemsNameTypeAndAmount()
+	public void TheMouseRestingOnAnInventoryItemShowsItsTooltip()
 	{
 		TestGame.Reset();
 		TestGame.StartToMenu();
-		BaseItemEntity herb = GameDictionaries.GetBaseItemEntityById(4);
-		ItemInfo herbs = new ItemInfo(4, 3);
+		EngineLoop.Click(GAMER1);
+		TestGame.Frames(5);
+		EngineLoop.Click("UI/MenuWindow/container/NewGame");
+		Assert.True(TestGame.Until(() => EngineLoop.Click("UI/ChurchHUDWindow/container/Inventory"), 900));
+		TestGame.Frames(5);
+		RectTransform rect = (RectTransform)EngineLoop.Find("UI/ManagementWindow/container/Inventory/Backpack/ItemTemplate(Clone)#1").transform;
+		BaseItemEntity item = GameDictionaries.GetBaseItemEntityById(rect.GetComponent<InventoryItem>().itemInfo.itemId);
 
-		GlobalTooltipsController.AddExternalPopupTooltip(new PopupTooltipData(new Rect(10, 10, 40, 40), Vector2.zero, new ItemPopupTooltipData(herbs, null)));
+		Input.mousePosition = rect.TransformPoint(rect.rect.center);
 		TestGame.Frames(2);
+		PopupTooltipHeader header = Object.FindObjectOfType<PopupTooltip>().GetComponentInChildren<PopupTooltipHeader>();
+		Assert.Equal(LocaleResources.GetStringByName(item.NameLocaleKey), header.transform.Find("Title").GetComponent<Text>().text);
+		Assert.Equal(Item.ToLocalizedType(item), header.transform.Find("Desc").GetComponent<Text>().text);
 
-		PopupTooltip tooltip = Object.FindObjectOfType<PopupTooltip>();
-		PopupTooltipHeader header = tooltip.GetComponentInChildren<PopupTooltipHeader>();
-		Assert.NotNull(header);
-		Assert.Equal(LocaleResources.GetStringByName(herb.NameLocaleKey), header.transform.Find("Title").GetComponent<Text>().text);
-		Assert.Equal(Item.ToLocalizedType(herb), header.transform.Find("Desc").GetComponent<Text>().text);
-		Assert.NotNull(tooltip.GetComponentInChildren<PopupTooltipKeyValueText>());
-
-		Assert.True(GlobalTooltipsController.RemoveExternalPopupTooltip());
+		Input.mousePosition = Vector3.zero;
 		TestGame.Frames(2);
-		Assert.Null(tooltip.GetComponentInChildren<PopupTooltipHeader>());
+		Assert.Null(Object.FindObjectOfType<PopupTooltip>().GetComponentInChildren<PopupTooltipHeader>());
+	}
+
+	[Fact]
+	public void EscapeInBattleOpensThePauseWindowWhoseSettingsOpenAndEscapeClosesThem()
+	{
+		TestGame.Reset();
+		TestGame.StartToMenu();
+		EngineLoop.Click(GAMER1);
+		TestGame.Frames(5);
+		EngineLoop.ClickGUI("v");
+		TestGame.Frames(5);
+		EngineLoop.ClickGUI("Custom battle");
+		Assert.True(TestGame.Until(() => TestGame.IsActive(EGlobalStateType.BATTLE)));
+		Escape();
+		Assert.True(PauseWindow.IsVisible);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.True(EngineLoop.Click("UI/PauseWindow/container/Settings"));
+		Escape();
+		Assert.False(PauseWindow.IsVisible);
+		Assert.True(SettingsWindow.IsVisible);
+		Escape();
+		Assert.False(SettingsWindow.IsVisible);
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	private static void Escape()
+	{
+		Input.SetKey(KeyCode.Escape, true);
+		TestGame.Frames(1);
+		Input.SetKey(KeyCode.Escape, false);
+		TestGame.Frames(1);
 	}
 }

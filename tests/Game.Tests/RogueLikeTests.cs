@@ -51,7 +51,7 @@ public class RogueLikeTests
 		Assert.True(EngineLoop.Click(EVENT_WINDOW + "Bottom/RogueLikeEventButtonWithText(Clone)"));
 		Assert.True(Until(() => IsActive(EGlobalStateType.BATTLE)));
 		EngineLoop.ClickGUI("v");
-		TestGame.Frames(10);
+		Assert.True(Until(() => BattleController.Control.isGamerControl));
 		EngineLoop.ClickGUI("Kill enemy team");
 		Assert.True(Until(() => EngineLoop.Click("UI/BattleResultWindow/container/Continue"), 3000));
 		Assert.True(Until(() => IsActive(EGlobalStateType.ROGUE_LIKE_LOCATION) && RogueLikeController.isStarted));

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -20,16 +21,16 @@ public class SettingsTests
 		float music = GlobalSettingsController.current.MusicVolume.value;
 		Assert.True(EngineLoop.Click("UI/SettingsWindow/container/Music/Left"));
 		Assert.True(EngineLoop.Click("UI/SettingsWindow/container/Language/Right"));
+		Assert.True(EngineLoop.Click("UI/SettingsWindow/container/Fps/Right"));
 		Assert.True(EngineLoop.Click("UI/SettingsWindow/container/Close"));
 		TestGame.Frames(5);
 		Assert.Equal(ELanguage.en_US, LocaleResources.Language);
 		Assert.Equal("New game", newGame.text);
 		Assert.Equal(music - 0.1f, GlobalSettingsController.current.MusicVolume.value, 3);
+		Assert.Equal(30, Application.targetFrameRate);
 
 		// read back from the saved settings as the next start would
-		string save = Application.persistentDataPath;
-		TestGame.Reset();
-		Application.persistentDataPath = save;
+		TestGame.Reset(Application.persistentDataPath);
 		GlobalSettingsController.current.MusicVolume.value = 1f;
 		GlobalSettingsController.current.Language.value = ELanguage.ru_RU;
 		GlobalSettingsController.Load();
@@ -39,19 +40,34 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void KeyboardConfigAnswersAxesAndKeysByAction()
+	public void AGamepadButtonSwitchesToTheGamepadWhoseStickAimsTheCursorAndWhoseAPressesTheButtonUnderIt()
 	{
 		TestGame.Reset();
 		TestGame.StartToMenu();
-		Assert.Equal(EInputType.KEYBOARD, UniversalInput.type);
-		Input.SetAxis("Horizontal", -0.5f);
-		Input.SetKey(KeyCode.Return, true);
+		var changes = new List<EInputType>();
+		UniversalInput.onInputChanged += changes.Add;
+		Press(KeyCode.JoystickButton4);
+		Assert.True(GamepadCursor.IsActivated);
 
-		Assert.Equal(-0.5f, UniversalInput.GetAxis("Horizontal"));
-		Assert.Equal(0f, UniversalInput.GetAxis("Vertical"));
-		Assert.True(UniversalInput.GetKey("Submit"));
-		Assert.False(UniversalInput.GetKey("Cancel"));
-		Assert.False(UniversalInput.GetKey("NoSuchAction"));
-		Assert.Equal(KeyCode.Escape, UniversalInput.GetKeyCode("Cancel"));
+		Input.SetAxis("Horizontal", 1f);
+		Input.SetAxis("Vertical", 1f);
+		Assert.True(TestGame.Until(() => UniversalInput.mousePosition.y > 540f)); // the stacked slots lie at the centre
+		Input.SetAxis("Vertical", 0f);
+		Assert.True(TestGame.Until(() => UniversalInput.mousePosition.x > 960f));
+		Input.SetAxis("Horizontal", 0f);
+		Press(KeyCode.JoystickButton0);
+		Assert.Equal(2, GamerController.selectedGamerIdx);
+
+		Press(KeyCode.Return);
+		Assert.Equal(new[] { EInputType.GAMEPAD, EInputType.KEYBOARD }, changes);
+		Assert.False(GamepadCursor.IsActivated);
+	}
+
+	private static void Press(KeyCode key)
+	{
+		Input.SetKey(key, true);
+		TestGame.Frames(1);
+		Input.SetKey(key, false);
+		TestGame.Frames(1);
 	}
 }

@@ -9,7 +9,8 @@ using Xunit;
 /// <summary>Does the host's part for a test: a fresh world over the shipped data, a new save folder, frames.</summary>
 public static class TestGame
 {
-	public static void Reset()
+	/// <summary> A fresh world; a start with the same save folder passes it. </summary>
+	public static void Reset(string save = null)
 	{
 		foreach (Type type in typeof(BaseWindow).Assembly.GetTypes())
 		{
@@ -19,7 +20,14 @@ public static class TestGame
 			}
 		}
 		EngineLoop.Reset();
-		// handlers an earlier test's states left on the profile and scene events
+		// UniversalInput's static start made its behaviour once; a reset destroyed it
+		System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(UniversalInput).TypeHandle);
+		if (UnityEngine.Object.FindObjectOfType<UniversalInputBehaviour>() == null)
+		{
+			new GameObject("UniversalInput").AddComponent<UniversalInputBehaviour>();
+		}
+		// handlers an earlier test's states left on the profile, scene and input events
+		UniversalInput.onInputChanged = null;
 		GamerController.onSelected = null;
 		GamerController.onDeselected = null;
 		LoadSceneController.onSceneLoaded = null;
@@ -29,7 +37,7 @@ public static class TestGame
 			dir = Path.GetDirectoryName(dir);
 		}
 		Application.dataPath = Path.Combine(dir, "001_UnityEngine");
-		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+		Application.persistentDataPath = save ?? Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(Application.persistentDataPath);
 		// Gamer keeps the save folder it saw first, as a player's run does; each test gets its own.
 		typeof(Gamer).GetField("mtApplicationPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Utils.GetApplicationPath());
