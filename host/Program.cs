@@ -2,14 +2,15 @@
 // would, runs frames and clicks as a user would. Usage:
 //   dotnet run --project host -- [--save DIR] [--pref KEY=INT]... [--until STATE] [--frames N] [--seed N] [--click PATH | --gui LABEL | --tile X,Y | --mouse PATH | --hover PATH | --drag PATH PATH | --key KEY[:N] | --axis NAME=VALUE[:N] | --wait STATE]...
 // Steps run in order: --wait STATE runs frames until that state is active, --click presses a UI button by object
-// path (once it shows, within --frames), --gui an IMGUI button by label (on the next frame that draws it, within --frames),
+// path (once it shows, within --frames), --gui an IMGUI button by label (on a frame that draws it, within --frames),
 // --key presses a key by its KeyCode name (Escape, Return, JoystickButton0...) for a frame or N frames, --axis moves an
 // input axis (a gamepad stick: Horizontal, Vertical) to VALUE and leaves it there, or for N frames; --tile X,Y clicks the rogue-like map's tile
 // with the mouse, --mouse PATH clicks an object (a UI graphic or a scene object's collider) with the mouse, --hover PATH
-// moves the mouse over it and leaves it there, --drag FROM TO drags with the mouse from one UI object to another (a PATH ending in #N is the Nth
+// moves the mouse over it and leaves it there, --drag FROM TO drags with the mouse from one UI object to another (Name#N in a PATH is the Nth
 // object of that name among its siblings); then frames run until --until's state is active or --frames pass.
 // --seed N seeds Random (else the clock does, as in Unity), so a run and the maps it generates repeat. Frames run at
-// Application.targetFrameRate when the game sets it (its fps setting), else at 30 a second.
+// Application.targetFrameRate when the game sets it (its fps setting), else at 30 a second; a third of a second passes
+// before and after each step.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,6 +20,9 @@ public static class Program
 {
 	private const float FRAME = 1F / 30F;
 	private static int frameRate = -1;
+
+	/// <summary>A user's pause before and after a step: a third of a second.</summary>
+	private static int Pause { get { return frameRate > 0 ? frameRate / 3 : 10; } }
 
 	public static int Main(string[] args)
 	{
@@ -62,7 +66,7 @@ public static class Program
 					if (!RunUntil(step.Value, ref frame, frames)) { return Fail("state " + step.Value + " not reached"); }
 					break;
 				case "--click":
-					RunFrames(10, ref frame);
+					RunFrames(Pause, ref frame);
 					bool clicked = EngineLoop.Click(step.Value);
 					for (int i = 0; !clicked && i < frames; i++, clicked = EngineLoop.Click(step.Value))
 					{
@@ -71,16 +75,16 @@ public static class Program
 					Console.WriteLine("[host] click " + step.Value + ": " + clicked);
 					break;
 				case "--tile":
-					RunFrames(10, ref frame);
+					RunFrames(Pause, ref frame);
 					Console.WriteLine("[host] tile click " + step.Value + ": " + ClickTile(step.Value, ref frame));
 					break;
 				case "--mouse":
 				case "--hover":
-					RunFrames(10, ref frame);
+					RunFrames(Pause, ref frame);
 					Console.WriteLine("[host] " + step.Key.Substring(2) + " " + step.Value + ": " + MouseOn(step.Value, step.Key == "--mouse", ref frame));
 					break;
 				case "--drag":
-					RunFrames(10, ref frame);
+					RunFrames(Pause, ref frame);
 					Console.WriteLine("[host] drag " + step.Value.Replace("|", " to ") + ": " + Drag(step.Value.Split('|'), ref frame));
 					break;
 				case "--gui":
@@ -97,7 +101,7 @@ public static class Program
 					Console.WriteLine("[host] " + step.Key.Substring(2) + " " + step.Value + ": " + Press(step.Key == "--key", step.Value, ref frame));
 					break;
 			}
-			RunFrames(10, ref frame);
+			RunFrames(Pause, ref frame);
 		}
 
 		if (until != null)
@@ -192,7 +196,7 @@ public static class Program
 		return "none";
 	}
 
-	/// <summary>A user's drag with the left button: the mouse over FROM's object, pressed, held for a few frames, moved over TO's, released.</summary>
+	/// <summary>A user's drag with the left button: the mouse over FROM's object, pressed, held for a few frames (past 0.1 s), moved over TO's, released.</summary>
 	private static bool Drag(string[] paths, ref int frame)
 	{
 		GameObject from = EngineLoop.Find(paths[0]), to = EngineLoop.Find(paths[1]);
@@ -202,7 +206,7 @@ public static class Program
 		}
 		Input.mousePosition = Center(from);
 		Input.SetKey(KeyCode.Mouse0, true);
-		RunFrames(6, ref frame);
+		RunFrames(12, ref frame);
 		Input.mousePosition = Center(to);
 		RunFrames(1, ref frame);
 		Input.SetKey(KeyCode.Mouse0, false);
