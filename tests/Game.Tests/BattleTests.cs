@@ -153,12 +153,12 @@ public class BattleTests
 		const string HUD = "UI/BattleHUDWindow/container/Bottom/";
 
 		Assert.True(EngineLoop.Click(HUD + "Buttons/ActiveAbility(Clone)#1")); // aimed at an ally: refused
-		MouseClick("Ranger");
+		Mouse("Ranger");
 		Frames(30);
 		Assert.Equal(ranger.maxHealth, ranger.curHealth);
 		Assert.True(EngineLoop.Click(HUD + "SwitchItems"));
 		Assert.True(EngineLoop.Click(HUD + "Buttons/InventoryItem(Clone)#2"));
-		MouseClick("Knight");
+		Mouse("Knight");
 		Assert.True(Until(() => BattleController.Team.current.selected != knight));
 		Assert.Equal(40, knight.curHealth);
 		Assert.Equal(2u, potion.amount);

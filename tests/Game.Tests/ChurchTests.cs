@@ -20,10 +20,6 @@ public class ChurchTests
 		Assert.True(Until(() => GameObject.Find("UI/CinematicWindow/container/Cinematic/Intro(Clone)/Subtitles")?.GetComponent<UnityEngine.UI.Text>().text.Length > 0));
 		Assert.True(Until(() => IsActive(EGlobalStateType.CHURCH)));
 		TestGame.Frames(10);
-		if (UnityEngine.Object.FindObjectOfType<UniversalInputBehaviour>() == null)
-		{
-			new GameObject("UniversalInput").AddComponent<UniversalInputBehaviour>(); // UniversalInput's static start made it once, before an earlier test's reset
-		}
 	}
 
 	private static bool Until(Func<bool> done)
@@ -54,19 +50,19 @@ public class ChurchTests
 		Assert.True(ChurchHUDWindow.IsVisible);
 		AbstractObjectIn hovered = null;
 		ChurchController.Cursor.onHoverEnter += x => hovered = x;
-		Mouse("Knight(Clone)"); // a hero says his banter
+		TestGame.Mouse("Knight(Clone)"); // a hero says his banter
 		Assert.IsType<CharacterInChurch>(hovered);
 		Assert.NotNull(EngineLoop.Find(HUD + "Banters/BanterItem(Clone)"));
 		Assert.True(EngineLoop.Click(HUD + "StateButtons/Right"));
 		TestGame.Frames(30);
 		Assert.True(EngineLoop.Click(HUD + "Inventory"));
 		hovered = null;
-		Mouse("Abbot(Clone)"); // the window covers him
+		TestGame.Mouse("Abbot(Clone)"); // the window covers him
 		Assert.Null(hovered);
 		Assert.True(EngineLoop.Click("UI/ManagementWindow/container/Close"));
 		Assert.False(DialogueWindow.IsVisible);
 
-		Mouse("Abbot(Clone)");
+		TestGame.Mouse("Abbot(Clone)");
 		Assert.IsType<NPCInChurch>(hovered);
 		Answer(2); // the quest, the briefing
 		Assert.True(Until(() => EngineLoop.Click(ANSWER + "#2"))); // No
@@ -75,19 +71,19 @@ public class ChurchTests
 		Assert.True(TutorialWindow.IsVisible); // its trigger: the first dialogue closed
 		Assert.True(EngineLoop.Click("UI/TutorialWindow/container/Close"));
 		TestGame.Frames(2);
-		Mouse("Abbot(Clone)");
+		TestGame.Mouse("Abbot(Clone)");
 		Answer(3); // Yes
 		Assert.Equal(EQuestInfoStatus.IN_PROGRESS, quest.status);
 		Assert.Equal(new[] { 3 }, GamerController.gamer.tutorialInfo.completedIds);
 		quest.states[0].IncrementKillsByMonsterId(101);
 		quest.states[0].IncrementKillsByMonsterId(101);
 		uint gold = Amount(1);
-		Mouse("Abbot(Clone)");
+		TestGame.Mouse("Abbot(Clone)");
 		Answer(2); // the completion phrase
 		Assert.Equal(gold + 50, Amount(1));
 		Assert.True(GamerController.gamer.questsInfo.IsQuestCompleted(EQuestType.NPC, 1));
 
-		Mouse("Blacksmith(Clone)");
+		TestGame.Mouse("Blacksmith(Clone)");
 		Answer(1);
 		uint herbs = Amount(4);
 		Assert.True(EngineLoop.Click(CRAFT + "List/Scroll/Next")); // the rage tonic
@@ -118,32 +114,13 @@ public class ChurchTests
 	/// <summary> A user's drag with the mouse from one UI object to another, held past the window's 0.1 s. </summary>
 	private static void Drag(string from, string to)
 	{
-		Input.mousePosition = Center(from);
+		Input.mousePosition = TestGame.Center(from);
 		Input.SetKey(KeyCode.Mouse0, true);
 		TestGame.Frames(6);
-		Input.mousePosition = Center(to);
+		Input.mousePosition = TestGame.Center(to);
 		TestGame.Frames(1);
 		Input.SetKey(KeyCode.Mouse0, false);
 		TestGame.Frames(2);
-	}
-
-	/// <summary> The mouse over an object, then, for a click, the left button pressed for a frame. </summary>
-	private static void Mouse(string path, bool click = true)
-	{
-		Input.mousePosition = Center(path);
-		TestGame.Frames(1);
-		Input.SetKey(KeyCode.Mouse0, click);
-		TestGame.Frames(1);
-		Input.SetKey(KeyCode.Mouse0, false);
-		TestGame.Frames(2);
-	}
-
-	/// <summary> Over a UI object's rect, or a scene object's collider as the camera sees it. </summary>
-	private static Vector3 Center(string path)
-	{
-		Transform t = EngineLoop.Find(path).transform;
-		RectTransform rect = t as RectTransform;
-		return rect != null ? rect.TransformPoint(rect.rect.center) : Camera.main.WorldToScreenPoint(t.position + (Vector3)t.GetComponent<Collider2D>().offset);
 	}
 
 	[Fact]
@@ -207,9 +184,9 @@ public class ChurchTests
 		Assert.True(EngineLoop.Click(HUD + "FuncButtons/ExitToWorldMap"));
 		Assert.True(Until(() => IsActive(EGlobalStateType.WORLD_MAP)));
 		TestGame.Frames(10);
-		Mouse(LOCATION, false);
+		TestGame.Mouse(LOCATION, false);
 		Assert.NotNull(EngineLoop.Find("UI/WorldMapHUDWindow/LocationItem(Clone)/container")); // its name shows
-		Mouse(LOCATION);
+		TestGame.Mouse(LOCATION);
 		Assert.True(Until(() => EngineLoop.Click("UI/WorldMapLocationWindow/container/Difficulties/Boss")));
 		Assert.True(Until(() => IsActive(EGlobalStateType.ROGUE_LIKE_LOCATION)));
 		Assert.Equal(2, GamerController.gamer.actsInfo.currentLocationId);

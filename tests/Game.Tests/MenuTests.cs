@@ -73,11 +73,10 @@ public class MenuTests
 		EngineLoop.Click("UI/MenuWindow/container/NewGame");
 		Assert.True(TestGame.Until(() => EngineLoop.Click("UI/ChurchHUDWindow/container/Inventory"), 900));
 		TestGame.Frames(5);
-		RectTransform rect = (RectTransform)EngineLoop.Find("UI/ManagementWindow/container/Inventory/Backpack/ItemTemplate(Clone)#1").transform;
-		BaseItemEntity item = GameDictionaries.GetBaseItemEntityById(rect.GetComponent<InventoryItem>().itemInfo.itemId);
+		const string ITEM = "UI/ManagementWindow/container/Inventory/Backpack/ItemTemplate(Clone)#1";
+		BaseItemEntity item = GameDictionaries.GetBaseItemEntityById(EngineLoop.Find(ITEM).GetComponent<InventoryItem>().itemInfo.itemId);
 
-		Input.mousePosition = rect.TransformPoint(rect.rect.center);
-		TestGame.Frames(2);
+		TestGame.Mouse(ITEM, false);
 		PopupTooltipHeader header = Object.FindObjectOfType<PopupTooltip>().GetComponentInChildren<PopupTooltipHeader>();
 		Assert.Equal(LocaleResources.GetStringByName(item.NameLocaleKey), header.transform.Find("Title").GetComponent<Text>().text);
 		Assert.Equal(Item.ToLocalizedType(item), header.transform.Find("Desc").GetComponent<Text>().text);

@@ -71,15 +71,23 @@ public static class TestGame
 		return current != null && current.id == state && current.activeType == EGlobalStateActivateType.ACTIVE;
 	}
 
-	/// <summary> A user's left click on a scene object: the mouse over its collider as the main camera sees it, the button pressed for a frame. </summary>
-	public static void MouseClick(string path)
+	/// <summary> The mouse over an object, then, for a click, the left button pressed for a frame. </summary>
+	public static void Mouse(string path, bool click = true)
 	{
-		GameObject go = EngineLoop.Find(path);
-		Input.mousePosition = Camera.main.WorldToScreenPoint(go.transform.position + (Vector3)go.GetComponent<Collider2D>().offset);
+		Input.mousePosition = Center(path);
 		Frames(1);
-		Input.SetKey(KeyCode.Mouse0, true);
+		Input.SetKey(KeyCode.Mouse0, click);
 		Frames(1);
 		Input.SetKey(KeyCode.Mouse0, false);
+		Frames(2);
+	}
+
+	/// <summary> Over a UI object's rect, or a scene object's collider as the camera sees it. </summary>
+	public static Vector3 Center(string path)
+	{
+		Transform t = EngineLoop.Find(path).transform;
+		RectTransform rect = t as RectTransform;
+		return rect != null ? rect.TransformPoint(rect.rect.center) : Camera.main.WorldToScreenPoint(t.position + (Vector3)t.GetComponent<Collider2D>().offset);
 	}
 
 	/// <summary> Creates the start object as the first scene would and runs until the menu is active. </summary>
