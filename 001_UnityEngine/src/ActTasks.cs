@@ -48,6 +48,18 @@ public class ActTasks : IActTask
 				return new RandomActionActTask(owner, element);
 			case EActionSchemeType.RANDOM_CHANCE:
 				return new RandomChanceActTask(owner, element);
+			case EActionSchemeType.BUFF:
+				return new BuffActTask(owner, element);
+			case EActionSchemeType.SERIES_ACTION:
+				return Create(owner, element.seriesAction_actions);
+			case EActionSchemeType.PARALLEL:
+				return Create(owner, element.body_actions);
+			case EActionSchemeType.CONDITION:
+				return new ConditionActTask(owner, element);
+			case EActionSchemeType.REMOVE_POISON:
+				return new RemovePassiveEffectsActTask(owner, element, RemovePoisonActionTask.TARGET_PASSIVE_EFFECTS);
+			case EActionSchemeType.DISPELL:
+				return new RemovePassiveEffectsActTask(owner, element, DispellActionTask.TARGET_PASSIVE_EFFECTS);
 		}
 		return new ActTasks();
 	}

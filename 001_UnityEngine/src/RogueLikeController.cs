@@ -758,6 +758,7 @@ public class RogueLikeController : AbstractStateController
       this.globalBuffs.AddGlobalBuffs(globalBuff1);
       GlobalBuff globalBuff2 = GlobalBuff.Create((object) this, false, (Sprite) null, this.locationInfo.customGlobalBuffsId);
       this.globalBuffs.AddGlobalBuffs(globalBuff2);
+      this.globalBuffs.WatchSinmeter(this.locationInfo);
       this.CreateTiles(ref this.tiles, ref this.tilesHeight, this.locationInfo);
       this.FindBestCampTileInternal();
       this.CreateParty(this.locationInfo.GetPosition(ERogueLikePositionType.LAST_POSITION), GamerController.gamer.partyInfo.party);
@@ -1659,9 +1660,11 @@ public class RogueLikeController : AbstractStateController
   private IEnumerator UseAbilityCoroutine(AbstractRogueLikeAbility ability, RogueLikeTile tile, Action callback)
   {
     RogueLikeAbilityResult abilityResult = new RogueLikeAbilityResult();
+    yield return (object) null;
     yield return (object) ability.Use(tile, abilityResult);
     if (abilityResult.result)
     {
+      RogueLikeController.logger.Debug((object) ("UseAbility: " + ability.entity.GameDesignName + " of " + ability.characterInfo.debugName + " used on " + tile.name));
       ELoadInfoMask saveMask = abilityResult.saveMask;
       saveMask |= ELoadInfoMask.LOCATION;
       GamerController.gamer.statsInfo.ROGUE_LIKE_ABILITIES_USED.Increment();
@@ -1701,6 +1704,7 @@ public class RogueLikeController : AbstractStateController
   {
     if (target.status == ERogueLikeTileStatus.RESTRICTED || target.mark.Has(ERogueLikeTileMark.LOCKED))
     {
+      RogueLikeController.logger.Debug((object) ("UseTile: " + target.name + " is " + (object) target.status + ", denied"));
       target.TaskDenied(ref this.tileCoroutine, (Action<RogueLikeTile>) (x => this.tileCoroutine = (Coroutine) null));
       return true;
     }

@@ -5,6 +5,8 @@ using UnityEngine;
 /// <summary> The global buffs active on the location (from the location itself and the run) and their effect on the sinmeter. </summary>
 public class RogueLikeGlobalBuffsController : MonoBehaviour
 {
+	private static readonly Log4Unity logger = Log4Unity.GetLogger<RogueLikeGlobalBuffsController>();
+
 	public Action<GlobalBuff> onGlobalBuffAdded;
 	public Action<GlobalBuff> onGlobalBuffRemoved;
 
@@ -17,11 +19,68 @@ public class RogueLikeGlobalBuffsController : MonoBehaviour
 			return;
 		}
 		Buffs.Add(buff);
+		logger.Debug("AddGlobalBuffs: " + GlobalBuff.ToLocalizedDescription(buff).Replace(System.Environment.NewLine, "; "));
 		if (onGlobalBuffAdded != null)
 		{
 			onGlobalBuffAdded(buff);
 		}
 	}
+
+	public void RemoveGlobalBuff(GlobalBuff buff)
+	{
+		if (buff == null || !Buffs.Remove(buff))
+		{
+			return;
+		}
+		logger.Debug("RemoveGlobalBuff: " + GlobalBuff.ToLocalizedDescription(buff).Replace(System.Environment.NewLine, "; "));
+		if (onGlobalBuffRemoved != null)
+		{
+			onGlobalBuffRemoved(buff);
+		}
+	}
+
+	#region Sinmeter rate
+
+	private RogueLikeLocationInfo location;
+	private GlobalBuff sinmeterRateBuff;
+
+	public SinmeterRateEntity SinmeterRate { get; private set; }
+
+	/// <summary> Keeps the buffs of the rate the location's sinmeter stands in among the global buffs, from now on. </summary>
+	public void WatchSinmeter(RogueLikeLocationInfo location)
+	{
+		this.location = location;
+		OnSinmeterChanged(location.sinmeter);
+		location.onSinmeterChanged += OnSinmeterChanged;
+	}
+
+	private void OnSinmeterChanged(int sinmeter)
+	{
+		SinmeterRateEntity rate = GameDictionaries.GetSinmeterRateByValue(sinmeter);
+		if (rate == SinmeterRate)
+		{
+			return;
+		}
+		SinmeterRate = rate;
+		logger.Debug("OnSinmeterChanged: sinmeter=" + sinmeter + ", rate " + (rate != null ? rate.GameDesignName : "none"));
+		RemoveGlobalBuff(sinmeterRateBuff);
+		sinmeterRateBuff = null;
+		if (rate != null && rate.Buffs != null && rate.Buffs.Length > 0)
+		{
+			sinmeterRateBuff = GlobalBuff.Create(rate, true, Resources.Load<Sprite>(rate.IconName), string.Empty, rate.GameDesignName, rate.Buffs);
+			AddGlobalBuffs(sinmeterRateBuff);
+		}
+	}
+
+	private void OnDestroy()
+	{
+		if (location != null)
+		{
+			location.onSinmeterChanged -= OnSinmeterChanged;
+		}
+	}
+
+	#endregion
 
 	public void GetModifiers(List<IGlobalBuffModifier> result)
 	{

@@ -106,9 +106,39 @@ public class RogueLikeLocationInfo : LocationInfo
 		return Contains(x, y) ? tiles[x, y] : null;
 	}
 
+	/// <summary> NORMAL for a walkable tile; a wall is an EDGE beside walkable tiles, an OUTER_CORNER or INNER_CORNER where they
+	/// touch it only at a corner or from two sides, a BLOCKER among walls; NONE where no tile is. </summary>
 	public ERogueLikeTilePosition GetTilePosition(int x, int y)
 	{
-		return Get(x, y) != null ? ERogueLikeTilePosition.NORMAL : ERogueLikeTilePosition.NONE;
+		RogueLikeTileInfo tile = Get(x, y);
+		if (tile == null)
+		{
+			return ERogueLikeTilePosition.NONE;
+		}
+		if (tile.status != ERogueLikeTileStatus.RESTRICTED)
+		{
+			return ERogueLikeTilePosition.NORMAL;
+		}
+		bool h = IsWalkable(x - 1, y) || IsWalkable(x + 1, y);
+		bool v = IsWalkable(x, y - 1) || IsWalkable(x, y + 1);
+		if (h && v)
+		{
+			return ERogueLikeTilePosition.INNER_CORNER;
+		}
+		if (h || v)
+		{
+			return ERogueLikeTilePosition.EDGE;
+		}
+		if (IsWalkable(x - 1, y - 1) || IsWalkable(x + 1, y - 1) || IsWalkable(x - 1, y + 1) || IsWalkable(x + 1, y + 1))
+		{
+			return ERogueLikeTilePosition.OUTER_CORNER;
+		}
+		return ERogueLikeTilePosition.BLOCKER;
+	}
+
+	private bool IsWalkable(int x, int y)
+	{
+		return Get(x, y) != null && Get(x, y).status != ERogueLikeTileStatus.RESTRICTED;
 	}
 
 	public List<RogueLikeTileInfo> GetNeighbours(Vector2i pos, int radius)

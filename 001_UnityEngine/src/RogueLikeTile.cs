@@ -608,7 +608,7 @@ public class RogueLikeTile : AbstractRogueLikeTile
 		for (int i = 0; i < ns.Count; i++)
 		{
 			RogueLikeTile rogueLikeTile = ns[i];
-			if (rogueLikeTile.status == ERogueLikeTileStatus.RESTRICTED && !neighbours.Contains(rogueLikeTile))
+			if (rogueLikeTile.status == ERogueLikeTileStatus.UNAVAILABLE && !neighbours.Contains(rogueLikeTile))
 			{
 				neighbours.Add(rogueLikeTile);
 			}
@@ -617,7 +617,7 @@ public class RogueLikeTile : AbstractRogueLikeTile
 		for (int j = 0; j < neighbours.Count; j++)
 		{
 			RogueLikeTile tile = neighbours[j];
-			ERogueLikeTileStatus status = tile.CheckStatus(ERogueLikeTileStatus.RESTRICTED) ? ERogueLikeTileStatus.AVAILABLE : tile.status;
+			ERogueLikeTileStatus status = tile.CheckStatus(ERogueLikeTileStatus.UNAVAILABLE) ? ERogueLikeTileStatus.AVAILABLE : tile.status;
 			ERogueLikeTileMark mark = tile.mark | ERogueLikeTileMark.NEIGHBOUR;
 			wrappers.Add(tile.Blend(tile.status, tile.mark, status, mark, duration * 0.5f));
 		}
@@ -631,7 +631,7 @@ public class RogueLikeTile : AbstractRogueLikeTile
 			for (int k = 0; k < neighbours.Count; k++)
 			{
 				RogueLikeTile rogueLikeTile2 = neighbours[k];
-				if (rogueLikeTile2.CheckStatus(ERogueLikeTileStatus.RESTRICTED))
+				if (rogueLikeTile2.CheckStatus(ERogueLikeTileStatus.UNAVAILABLE))
 				{
 					rogueLikeTile2.ChangeStatus(ERogueLikeTileStatus.AVAILABLE);
 				}

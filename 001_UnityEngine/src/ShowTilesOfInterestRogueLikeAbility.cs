@@ -2,14 +2,14 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary> Reveals the event tiles around the party within the effect's radius. </summary>
-public class ShowTilesOfInterestRogueLikeAbility : AbstractRogueLikeAbility
+/// <summary> Reveals the event tiles around the chosen tile within the effect's radius. </summary>
+public class ShowTilesOfInterestRogueLikeAbility : AbstractSelectRogueLikeAbility
 {
 	public ShowTilesOfInterestRogueLikeAbility(CharacterInfo characterInfo, RogueLikeAbilityEntity entity) : base(characterInfo, entity)
 	{
 	}
 
-	public override ERogueLikeAbilityUseType abilityUseType => ERogueLikeAbilityUseType.INSTANT;
+	public override ERogueLikeAbilityUseType abilityUseType => ERogueLikeAbilityUseType.SELECT_TILE;
 
 	protected override IEnumerator OnUse(RogueLikeTile tile, RogueLikeAbilityResult result)
 	{

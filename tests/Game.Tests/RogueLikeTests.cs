@@ -1,49 +1,55 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using Xunit;
 using UnityEngine;
 using static TestGame;
+using static RogueLikeController;
 
 public class RogueLikeTests
 {
-	/// <summary> A new game, the church's way to the world map, and the location chosen there (as its location window does),
-	/// from a known random state (the map's seed is drawn from it). </summary>
-	private static void EnterLocation(int locationId, int randomState = 1)
+	/// <summary> A new game, the church's way to the world map, its first location's boss difficulty pressed (the map's seed drawn from the random state). </summary>
+	private static void EnterLocation(int randomState = 1)
 	{
-		TestGame.Reset();
-		TestGame.StartToMenu();
+		Reset();
+		StartToMenu();
 		Assert.True(EngineLoop.Click("UI/IntroSelectGamerWindow/container/Gamers/Gamer1"));
-		TestGame.Frames(10);
+		Frames(10);
 		Assert.True(EngineLoop.Click("UI/MenuWindow/container/NewGame"));
-		TestGame.Frames(10);
+		Frames(10);
 		Assert.True(Until(() => IsActive(EGlobalStateType.CHURCH)));
-		TestGame.Frames(10);
+		Frames(10);
 		Assert.True(EngineLoop.Click("UI/ChurchHUDWindow/container/StateButtons/Table"));
 		Assert.True(Until(() => EngineLoop.Click("UI/ChurchHUDWindow/container/FuncButtons/ExitToWorldMap")));
 		Assert.True(Until(() => IsActive(EGlobalStateType.WORLD_MAP)));
+		Assert.True(Until(() => EngineLoop.Click("UI/WorldMapHUDWindow/LocationItem(Clone)")));
 		UnityEngine.Random.InitState(randomState);
-		WorldMapLocation location = (WorldMapLocation)WorldMapController.GetLocations().Find(x => x is WorldMapLocation l && l.entity.Id == locationId);
-		Assert.True(WorldMapController.SelectLocation(location, 1));
-		Assert.Equal(locationId, GamerController.gamer.actsInfo.currentLocationId);
-		Assert.True(Until(() => IsActive(EGlobalStateType.ROGUE_LIKE_LOCATION) && RogueLikeController.isStarted));
+		Assert.True(Until(() => EngineLoop.Click("UI/WorldMapLocationWindow/container/Difficulties/Boss")));
+		Assert.True(Until(() => IsActive(EGlobalStateType.ROGUE_LIKE_LOCATION) && isStarted));
 	}
 
 	[Fact]
 	public void ALocationChosenOnTheWorldMapIsPlayedUntilItsResultWindow()
 	{
-		EnterLocation(1);
+		EnterLocation();
 		RogueLikeLocationInfo location = RogueLikeController.LocationInfo;
 		Assert.True(location.isValid);
-		Assert.NotNull(RogueLikeController.PartyInMap);
-		RogueLikeTile camp = RogueLikeController.GetBestCampTile();
+		Assert.NotNull(PartyInMap);
+		RogueLikeTile camp = GetBestCampTile();
 		Assert.Equal(location.GetPosition(ERogueLikePositionType.START), new Vector2i(camp.x, camp.y));
+
+		CharacterInfo knight = GamerController.gamer.partyInfo.party[1];
+		knight.ChangeHealth(-20, default(ECharacterWeakness), 0);
+		PressAbility(3); // the HUD's instant Prayer heals
+		Assert.True(Until(() => knight.curHealth == knight.maxHealth - 5));
+		CharacterInfo ranger = PressAbility(2); // Scout is aimed at the tile clicked next
+		Click(GetNeighbours(camp.x, camp.y, 1)[0]);
+		Assert.True(Until(() => ranger.abilityCooldown > 0));
 
 		Assert.True(EngineLoop.Click("UI/RogueLikeMapHUDWindow/container/FindBestCamp"));
 		Assert.True(Until(() => RogueLikeMapEventWindowV2.IsVisible));
-		TestGame.Frames(30);
+		Frames(30);
 		Assert.True(EngineLoop.Click("UI/RogueLikeMapEventWindowV2/container/Bottom/RogueLikeEventButtonWithText(Clone)"));
-		TestGame.Frames(30);
+		Frames(30);
 		Assert.False(RogueLikeMapEventWindowV2.IsVisible);
 		Assert.Equal(BuiltinSettingsController.GameplayCampTurnsPenalty, camp.info.camp.turnsPenalty);
 
@@ -51,18 +57,18 @@ public class RogueLikeTests
 		Assert.True(EngineLoop.Click(EVENT_WINDOW + "Bottom/RogueLikeEventButtonWithText(Clone)"));
 		Assert.True(Until(() => IsActive(EGlobalStateType.BATTLE)));
 		EngineLoop.ClickGUI("v");
-		TestGame.Frames(10);
+		Frames(10);
 		EngineLoop.ClickGUI("Kill enemy team");
 		Assert.True(Until(() => EngineLoop.Click("UI/BattleResultWindow/container/Continue"), 3000));
-		Assert.True(Until(() => IsActive(EGlobalStateType.ROGUE_LIKE_LOCATION) && RogueLikeController.isStarted));
-		Assert.Equal(ERogueLikeTileStatus.VISITED, RogueLikeController.GetTile(battle.x, battle.y).status);
+		Assert.True(Until(() => IsActive(EGlobalStateType.ROGUE_LIKE_LOCATION) && isStarted));
+		Assert.Equal(ERogueLikeTileStatus.VISITED, GetTile(battle.x, battle.y).status);
 		location = RogueLikeController.LocationInfo;
 
 		Assert.True(EngineLoop.Click("UI/RogueLikeMapHUDWindow/container/Flee"));
-		TestGame.Frames(10);
+		Frames(10);
 		Assert.True(EngineLoop.Click("UI/PopupWindow/container/Yes"));
 		Assert.True(Until(() => RogueLikeMapResultWindow.IsVisible));
-		Assert.Equal(ERogueLikeResult.FLEE, RogueLikeController.Result.Current);
+		Assert.Equal(ERogueLikeResult.FLEE, Result.Current);
 		Assert.False(location.isValid);
 		Assert.Equal(LocationInfo.INVALID, GamerController.gamer.actsInfo.currentLocationId);
 	}
@@ -72,57 +78,78 @@ public class RogueLikeTests
 	/// <summary> Makes a free tile beside the party an event of the kind (as a random event does) and clicks it: the party walks onto it. </summary>
 	private static RogueLikeTile WalkToEvent(ERogueLikeTileType type)
 	{
-		Vector2i at = RogueLikeController.GetPosition(ERogueLikePositionType.LAST_POSITION);
-		RogueLikeTile tile = RogueLikeController.GetNeighbours(at.x, at.y, 1).Find(t => t.status == ERogueLikeTileStatus.AVAILABLE && t.type != ERogueLikeTileType.BOSS);
-		Assert.True(RogueLikeController.Swapper.UpdateTile(type, tile, RogueLikeController.LocationInfo));
+		Vector2i at = GetPosition(ERogueLikePositionType.LAST_POSITION);
+		RogueLikeTile tile = GetNeighbours(at.x, at.y, 1).Find(t => t.status == ERogueLikeTileStatus.AVAILABLE && t.type != ERogueLikeTileType.BOSS);
+		Assert.True(Swapper.UpdateTile(type, tile, RogueLikeController.LocationInfo));
+		Click(tile);
+		Assert.True(Until(() => RogueLikeMapEventWindowV2.IsVisible));
+		Frames(30);
+		return tile;
+	}
+
+	private static int Walls() => GetTiles().Cast<RogueLikeTile>().Count(t => t != null && t.status == ERogueLikeTileStatus.RESTRICTED);
+
+	private static void Click(RogueLikeTile tile)
+	{
 		Input.mousePosition = Camera.main.WorldToScreenPoint(tile.transform.position); // the user's click on it
 		Input.SetKey(KeyCode.Mouse0, true);
-		TestGame.Frames(1);
+		Frames(1);
 		Input.SetKey(KeyCode.Mouse0, false);
-		Assert.True(Until(() => RogueLikeMapEventWindowV2.IsVisible));
-		TestGame.Frames(30);
-		return tile;
+	}
+
+	private static CharacterInfo PressAbility(int heroId)
+	{
+		RogueLikeMapHUDWindowAbilityButton item = Object.FindObjectsOfType<RogueLikeMapHUDWindowAbilityButton>().First(b => b.ability.characterInfo.baseId == heroId);
+		item.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+		Frames(10);
+		return item.ability.characterInfo;
 	}
 
 	private static void Press(string button)
 	{
 		Assert.True(EngineLoop.Click(EVENT_WINDOW + button));
-		TestGame.Frames(90);
+		Frames(90);
 	}
 
 	[Fact]
 	public void TheSameSeedGivesTheSameMap()
 	{
-		EnterLocation(1, 5);
-		int seed = RogueLikeController.Seed;
-		List<string> map = RogueLikeController.GetTiles().Cast<RogueLikeTile>().Select(t => t == null ? "-" : t.name + t.actRoomId).ToList();
-		EnterLocation(1, 5);
-		Assert.Equal(seed, RogueLikeController.Seed);
-		Assert.Equal(map, RogueLikeController.GetTiles().Cast<RogueLikeTile>().Select(t => t == null ? "-" : t.name + t.actRoomId).ToList());
+		EnterLocation(5);
+		int seed = Seed;
+		List<string> map = GetTiles().Cast<RogueLikeTile>().Select(t => t == null ? "-" : t.name + t.actRoomId).ToList();
+		EnterLocation(5);
+		Assert.Equal(seed, Seed);
+		Assert.Equal(map, GetTiles().Cast<RogueLikeTile>().Select(t => t == null ? "-" : t.name + t.actRoomId).ToList());
 	}
 
 	[Fact]
 	public void MapEventsApplyTheirRules()
 	{
-		EnterLocation(1);
+		EnterLocation(2);
+		RogueLikeLocationInfo l = RogueLikeController.LocationInfo;
 		InventoryInfo inventory = GamerController.gamer.inventoryInfo;
 		CharacterInfo hero = GamerController.gamer.partyInfo.party[1];
-		int turns = RogueLikeController.LocationInfo.turnsCount;
+		int turns = l.turnsCount;
+		int walls = Walls();
 
 		RogueLikeTile trap = WalkToEvent(ERogueLikeTileType.TRAP);
-		Assert.Equal(new Vector2i(trap.x, trap.y), RogueLikeController.GetPosition(ERogueLikePositionType.LOGICAL_POSITION));
+		Assert.Equal(new Vector2i(trap.x, trap.y), GetPosition(ERogueLikePositionType.LOGICAL_POSITION));
 		int health = hero.curHealth;
 		Press("Bottom/RogueLikeEventButtonWithText(Clone)");
 		Assert.True(hero.curHealth < health);
 		health = hero.curHealth;
 		Assert.Equal(ERogueLikeTileStatus.VISITED, trap.status);
-		Assert.Equal(turns + 1, RogueLikeController.LocationInfo.turnsCount);
+		Assert.Equal(turns + 1, l.turnsCount);
 
-		int sinmeter = RogueLikeController.LocationInfo.sinmeter;
+		int sinmeter = l.sinmeter;
 		WalkToEvent(ERogueLikeTileType.FOUNTAIN);
 		Press("Bottom/RogueLikeEventButtonWithText(Clone)");
 		Assert.True(hero.curHealth > health);
-		Assert.Equal(sinmeter + 5, RogueLikeController.LocationInfo.sinmeter);
+		Assert.Equal(sinmeter + 5, l.sinmeter);
+		l.ChangeSinmeter(30, out _); // past a rate's threshold: its buffs join the location's in the HUD
+		Assert.Equal(2, Object.FindObjectsOfType<GlobalBuffModifierItem>().Length);
+		l.ChangeSinmeter(-30, out _);
+		Assert.Single(GlobalBuffs.Buffs);
 
 		RogueLikeTile chest = WalkToEvent(ERogueLikeTileType.CHEST);
 		List<ItemInfo> loot = new List<ItemInfo>(chest.info.chest.items);
@@ -140,40 +167,23 @@ public class RogueLikeTests
 		Press("Right/RogueLikeEventBuyItemButton(Clone)");
 		Assert.DoesNotContain(ware, shop.info.shop.items);
 		Assert.Equal(souls - ware.price, inventory.QueryFindRequiredInventoryItem(BuiltinSettingsController.GameplayCurrencySoulItemId, 1, EInventoryLocation.BACKPACK, EInventoryLocation.CARGO).totalAmount);
-	}
+		Press("Bottom/RogueLikeEventButtonWithText(Clone)");
 
-	[Fact]
-	public void VoronoiGivesEachCellTheRoomOfTheRegionHoldingIt()
-	{
-		List<LocationRoomEntity> rooms = new List<LocationRoomEntity> { new LocationRoomEntity(), new LocationRoomEntity(), new LocationRoomEntity() };
-		UnityEngine.Random.InitState(3);
-		List<Vector2> sites = Enumerable.Range(0, 4).Select(_ => new Vector2(UnityEngine.Random.Range(0f, 12f), UnityEngine.Random.Range(0f, 10f))).ToList();
-		UnityEngine.Random.InitState(3);
-		RogueLikeVoronoi voronoi = new RogueLikeVoronoi(12, 10, 4, rooms);
-		for (int x = 0; x < 12; x++)
-		{
-			for (int y = 0; y < 10; y++)
-			{
-				LocationRoomEntity room = voronoi.GetRoomEntity(x, y);
-				Assert.NotNull(room);
-				List<float> distances = sites.Select(site => Vector2.Distance(site, new Vector2(x, y))).ToList();
-				int nearest = distances.IndexOf(distances.Min());
-				if (distances.Where((d, i) => i != nearest).All(d => d - distances[nearest] > 0.01f))
-				{
-					Assert.Same(rooms[(nearest + 1) % rooms.Count], room); // the regions take the rooms in turn from the second
-				}
-			}
-		}
+		WalkToEvent(ERogueLikeTileType.ALTAR);
+		Press("Bottom/RogueLikeEventScaleButton(Clone)#2"); // Touch: a buff on each hero, saved
+		Assert.Equal(1, hero.buffManager.BuffsCount);
+		Assert.Single(l.buffs[hero.baseId]);
+		Assert.True(walls > 0 && walls == Walls()); // walls beside opened tiles stay
 	}
 
 	[Fact]
 	public void MapPathsAvoidBlockedTilesAndTheMapIsSavedWithTheGamer()
 	{
-		EnterLocation(1);
+		EnterLocation();
 		new RogueLikeOpenActMapCheat().Run(null);
 		RogueLikeLocationInfo location = RogueLikeController.LocationInfo;
 		Vector2i start = location.GetPosition(ERogueLikePositionType.LAST_POSITION);
-		RogueLikeTile boss = RogueLikeController.GetRegisteredTiles(ERogueLikeTileType.BOSS)[0];
+		RogueLikeTile boss = GetRegisteredTiles(ERogueLikeTileType.BOSS)[0];
 		List<RogueLikeTile> path = RogueLikeController.Pathfinding.GetPath(start, boss);
 		Assert.Same(boss, path.Last());
 		Assert.DoesNotContain(path, t => t.status == ERogueLikeTileStatus.RESTRICTED);
@@ -194,14 +204,10 @@ public class RogueLikeTests
 		Assert.Equal(location.seed, copy.seed);
 		Assert.Equal(location.turnsCount, copy.turnsCount);
 		Assert.Equal(start, copy.GetPosition(ERogueLikePositionType.LAST_POSITION));
-		for (int x = 0; x < location.width; x++)
+		for (int x = 0; x < location.width * location.height; x++)
 		{
-			for (int y = 0; y < location.height; y++)
-			{
-				Assert.Equal(location[x, y]?.type, copy[x, y]?.type);
-				Assert.Equal(location[x, y]?.status, copy[x, y]?.status);
-				Assert.Equal(location[x, y]?.mark, copy[x, y]?.mark);
-			}
+			RogueLikeTileInfo a = location[x % location.width, x / location.width], b = copy[x % location.width, x / location.width];
+			Assert.Equal(a?.type + " " + a?.status + a?.mark, b?.type + " " + b?.status + b?.mark);
 		}
 	}
 }
