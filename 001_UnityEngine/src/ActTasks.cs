@@ -50,6 +50,8 @@ public class ActTasks : IActTask
 				return new RandomChanceActTask(owner, element);
 			case EActionSchemeType.BUFF:
 				return new BuffActTask(owner, element);
+			case EActionSchemeType.RAGE:
+				return new RageActTask(owner, element);
 			case EActionSchemeType.SERIES_ACTION:
 				return Create(owner, element.seriesAction_actions);
 			case EActionSchemeType.PARALLEL:

@@ -433,7 +433,7 @@ public class BattleTeamController : MonoBehaviour
         {
             Character member = this.teamLeft.members[index];
             if (member != null)
-                list.Add(new CharacterInfo(member.baseId, member.level, member.curHealth));
+                list.Add(new CharacterInfo(member.baseId, member.level, member.curHealth, member.curRage));
         }
         List<ItemInfo> list1 = new List<ItemInfo>();
         for (int index = 0; index < this.teamLeft.items.Count; ++index)

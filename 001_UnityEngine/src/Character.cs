@@ -189,7 +189,7 @@ public class Character : MonoBehaviour, ICharacter, IDamager, IChangesInfoTarget
 			parameters[param] = value;
 		}
 		curHealth = Mathf.Clamp(characterInfo.curHealth, 0, Mathf.Max(maxHealth, characterInfo.maxHealth)); // fitting items raise the maximum below
-		curRage = 0;
+		curRage = Mathf.Clamp(characterInfo.curRage, 0, Mathf.Max(maxRage, characterInfo.maxRage));
 
 		for (int i = 0; characterEntity.ActionSchemeIds != null && i < characterEntity.ActionSchemeIds.Length; i++)
 		{

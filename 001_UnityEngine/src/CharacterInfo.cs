@@ -9,12 +9,13 @@ public class CharacterInfo : AbstractLoadInfo, ICharacter
 	private static readonly Log4Unity logger = Log4Unity.GetLogger<CharacterInfo>();
 
 	[IgnoreDataMember]
-	public override int actualVersion { get { return 1; } }
+	public override int actualVersion { get { return 2; } }
 
 	#region Saved
 	public int baseId { get; private set; }
 	public int level { get; private set; }
 	public int curHealth { get; private set; }
+	public int curRage { get; private set; }
 	public int abilityCooldown { get; private set; }
 	public Dictionary<EFittingItemSlot, ItemInfo> fitting { get; private set; }
 
@@ -40,11 +41,12 @@ public class CharacterInfo : AbstractLoadInfo, ICharacter
 		fitting = new Dictionary<EFittingItemSlot, ItemInfo>();
 	}
 
-	public CharacterInfo(int baseId, int level, int curHealth) : this()
+	public CharacterInfo(int baseId, int level, int curHealth, int curRage = 0) : this()
 	{
 		this.baseId = baseId;
 		this.level = level;
 		this.curHealth = curHealth;
+		this.curRage = curRage;
 		Init();
 	}
 
@@ -74,7 +76,8 @@ public class CharacterInfo : AbstractLoadInfo, ICharacter
 	public bool isAlive { get { return curHealth > 0; } }
 	public bool isDead { get { return !isAlive; } }
 	public bool isFullHealth { get { return curHealth >= maxHealth; } }
-	public bool isFullRage { get { return true; } }
+	public int maxRage { get { return entity != null ? GetParam(ECharacterParam.RAGE).intValue : curRage; } }
+	public bool isFullRage { get { return curRage >= maxRage; } }
 
 	public override string ToString()
 	{
@@ -88,6 +91,7 @@ public class CharacterInfo : AbstractLoadInfo, ICharacter
 		baseId = reader.ReadInt32();
 		level = reader.ReadInt32();
 		curHealth = reader.ReadInt32();
+		curRage = version >= 2 ? reader.ReadInt32() : 0;
 		abilityCooldown = reader.ReadInt32();
 
 		fitting.Clear();
@@ -122,6 +126,7 @@ public class CharacterInfo : AbstractLoadInfo, ICharacter
 		writer.Write(baseId);
 		writer.Write(level);
 		writer.Write(curHealth);
+		writer.Write(curRage);
 		writer.Write(abilityCooldown);
 
 		writer.Write(fitting.Count);
@@ -196,7 +201,7 @@ public class CharacterInfo : AbstractLoadInfo, ICharacter
 	}
 	#endregion
 
-	#region Health
+	#region Health and rage
 	public void SetHealth(int value)
 	{
 		ChangeHealth(value - curHealth, default(ECharacterWeakness), 0);
@@ -216,6 +221,11 @@ public class CharacterInfo : AbstractLoadInfo, ICharacter
 		{
 			buffManager.OnCharacterDead();
 		}
+	}
+
+	public void SetRage(int value)
+	{
+		curRage = Math.Max(0, Math.Min(maxRage, value));
 	}
 
 	public void OnDamageFactor(EDamageFactor damageFactor)

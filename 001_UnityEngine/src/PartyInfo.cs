@@ -297,7 +297,7 @@ public class PartyInfo : AbstractLoadInfo
 		return true;
 	}
 
-	/// <summary> Takes the health of the party members a battle gives back. </summary>
+	/// <summary> Takes the health and rage of the party members a battle gives back. </summary>
 	public void Apply(List<CharacterInfo> characterInfos)
 	{
 		for (int i = 0; characterInfos != null && i < characterInfos.Count; i++)
@@ -307,6 +307,7 @@ public class PartyInfo : AbstractLoadInfo
 			if (member != null)
 			{
 				member.SetHealth(result.curHealth);
+				member.SetRage(result.curRage);
 			}
 		}
 	}

@@ -128,27 +128,32 @@ public class ChurchTests
 	{
 		ToChurch();
 		const string WINDOW = "UI/ManagementWindow/container/", INV = WINDOW + "Inventory/", GROUP = WINDOW + "Abilities/Panel/Items/GroupItem(Clone)#2";
-		const string WEAPON = INV + "Characters/CharacterItem(Clone)/Fitting/Weapon", RESEARCH = WINDOW + "Abilities/Panel/GroupInfo/Research";
+		const string CARGO = INV + "Cargo/ItemTemplate(Clone)", HERO = INV + "Characters/CharacterItem(Clone)", WEAPON = HERO + "/Fitting/Weapon", RESEARCH = WINDOW + "Abilities/Panel/GroupInfo/Research";
 		CharacterInfo hero = GamerController.gamer.partyInfo.party[0];
-		Assert.True(GamerController.gamer.inventoryInfo.AddItem(new ItemInfo(21, 1), EInventoryLocation.CARGO));
-		Assert.True(EngineLoop.Click("UI/ChurchHUDWindow/container/Inventory"));
+		foreach (int id in new[] { 21, 12 })
+		{
+			Assert.True(GamerController.gamer.inventoryInfo.AddItem(new ItemInfo(id, 1), EInventoryLocation.CARGO));
+		}
+		Assert.True(EngineLoop.Click(HUD + "Inventory"));
 		Assert.True(EngineLoop.Click(WINDOW + "Tabs/Abilities/Folded"));
 		Assert.True(EngineLoop.Click(GROUP));
 		Assert.False(EngineLoop.Click(RESEARCH)); // its 20 gold are in the backpack
 
 		Assert.True(EngineLoop.Click(WINDOW + "Tabs/Inventory/Folded"));
 		TestGame.Frames(2);
-		Drag(INV + "Cargo/ItemTemplate(Clone)", INV + "Characters/CharacterItem(Clone)/Fitting/Armor"); // not its slot
+		Drag(CARGO, HERO + "/Fitting/Armor"); // not its slot
 		Assert.Null(hero.fitting[EFittingItemSlot.ARMOR]);
-		Drag(INV + "Cargo/ItemTemplate(Clone)", WEAPON);
+		Drag(CARGO, WEAPON);
 		Assert.Equal(21, hero.fitting[EFittingItemSlot.WEAPON].itemId);
-		Drag(WEAPON, INV + "Cargo/ItemTemplate(Clone)#4");
+		Drag(WEAPON, CARGO + "#4");
 		Assert.Null(hero.fitting[EFittingItemSlot.WEAPON]);
 		Assert.Equal(1u, Amount(21));
-		Drag(INV + "Backpack/ItemTemplate(Clone)", INV + "Cargo/ItemTemplate(Clone)#5"); // the gold
+		Drag(CARGO + "#2", HERO);
+		Assert.Equal(2, hero.curRage);
+		Drag(INV + "Backpack/ItemTemplate(Clone)", CARGO + "#5"); // the gold
 		Assert.True(EngineLoop.Click(INV + "CargoScroll/Next"));
 		TestGame.Frames(1);
-		Assert.Equal(25, EngineLoop.Find(INV + "Cargo/ItemTemplate(Clone)").GetComponent<ManagementWindowInventoryItem>().slotId);
+		Assert.Equal(25, EngineLoop.Find(CARGO).GetComponent<ManagementWindowInventoryItem>().slotId);
 
 		Assert.True(EngineLoop.Click(WINDOW + "Tabs/Abilities/Folded"));
 		Assert.True(EngineLoop.Click(GROUP));
