@@ -97,23 +97,15 @@ public class MenuTests
 		TestGame.Frames(5);
 		EngineLoop.ClickGUI("Custom battle");
 		Assert.True(TestGame.Until(() => TestGame.IsActive(EGlobalStateType.BATTLE)));
-		Escape();
+		TestGame.Press(KeyCode.Escape);
 		Assert.True(PauseWindow.IsVisible);
 		Assert.Equal(0f, Time.timeScale);
 		Assert.True(EngineLoop.Click("UI/PauseWindow/container/Settings"));
-		Escape();
+		TestGame.Press(KeyCode.Escape);
 		Assert.False(PauseWindow.IsVisible);
 		Assert.True(SettingsWindow.IsVisible);
-		Escape();
+		TestGame.Press(KeyCode.Escape);
 		Assert.False(SettingsWindow.IsVisible);
 		Assert.Equal(1f, Time.timeScale);
-	}
-
-	private static void Escape()
-	{
-		Input.SetKey(KeyCode.Escape, true);
-		TestGame.Frames(1);
-		Input.SetKey(KeyCode.Escape, false);
-		TestGame.Frames(1);
 	}
 }

@@ -46,7 +46,7 @@ public class SettingsTests
 		TestGame.StartToMenu();
 		var changes = new List<EInputType>();
 		UniversalInput.onInputChanged += changes.Add;
-		Press(KeyCode.JoystickButton4);
+		TestGame.Press(KeyCode.JoystickButton4);
 		Assert.True(GamepadCursor.IsActivated);
 
 		Input.SetAxis("Horizontal", 1f);
@@ -55,19 +55,11 @@ public class SettingsTests
 		Input.SetAxis("Vertical", 0f);
 		Assert.True(TestGame.Until(() => UniversalInput.mousePosition.x > 960f));
 		Input.SetAxis("Horizontal", 0f);
-		Press(KeyCode.JoystickButton0);
+		TestGame.Press(KeyCode.JoystickButton0);
 		Assert.Equal(2, GamerController.selectedGamerIdx);
 
-		Press(KeyCode.Return);
+		TestGame.Press(KeyCode.Return);
 		Assert.Equal(new[] { EInputType.GAMEPAD, EInputType.KEYBOARD }, changes);
 		Assert.False(GamepadCursor.IsActivated);
-	}
-
-	private static void Press(KeyCode key)
-	{
-		Input.SetKey(key, true);
-		TestGame.Frames(1);
-		Input.SetKey(key, false);
-		TestGame.Frames(1);
 	}
 }

@@ -71,6 +71,15 @@ public static class TestGame
 		return current != null && current.id == state && current.activeType == EGlobalStateActivateType.ACTIVE;
 	}
 
+	/// <summary> A user's key pressed for a frame. </summary>
+	public static void Press(KeyCode key)
+	{
+		Input.SetKey(key, true);
+		Frames(1);
+		Input.SetKey(key, false);
+		Frames(1);
+	}
+
 	/// <summary> The mouse over an object, then, for a click, the left button pressed for a frame. </summary>
 	public static void Mouse(string path, bool click = true)
 	{
