@@ -138,7 +138,8 @@ public class RogueLikeLocationInfo : LocationInfo
 
 	private bool IsWalkable(int x, int y)
 	{
-		return Get(x, y) != null && Get(x, y).status != ERogueLikeTileStatus.RESTRICTED;
+		RogueLikeTileInfo tile = Get(x, y);
+		return tile != null && tile.status != ERogueLikeTileStatus.RESTRICTED;
 	}
 
 	public List<RogueLikeTileInfo> GetNeighbours(Vector2i pos, int radius)
