@@ -42,6 +42,7 @@ public abstract class AbstractCursorController< T > : MonoBehaviour where T : Co
 			if ( newCurrHovered != null )
 			{
 				currHovered = newCurrHovered;
+				break;
 			}
 		}
 
