@@ -85,6 +85,13 @@ public abstract class AbstractRelatedParamActionTask : AbstractActionTask
 
         for (var i = 0; i < relatedParams.Length; i++)
         {
+            if (i > 0)
+            {
+                sb.Append(' ');
+                sb.Append('+');
+                sb.Append(' ');
+            }
+
             sb.Append(relatedParams[i].MultiplierValue * 100);
             sb.Append('%');
             sb.Append(' ');
