@@ -19,6 +19,7 @@ public abstract class AbstractSelectRogueLikeAbility : AbstractRogueLikeAbility
 	{
 		base.OnDispose();
 		OnRogueLikeCursorHover(null);
+		RogueLikeController.onRogueLikeCursorHover -= OnRogueLikeCursorHover;
 	}
 
 	private void OnRogueLikeCursorHover(RogueLikeTile tile)
