@@ -98,7 +98,7 @@ public class ActionScheme {
 			if (actionSchemeTask != null) {
 				result.Add(actionSchemeTask);
 			} else {
-				logger.Error("owner=" + character.debugName + " actionSchemeTask is null for id=" + elements[i].type);
+				logger.Error("owner=" + character.debugName + " actionSchemeTask is null for id=" + (elements[i] != null ? elements[i].type.ToString() : "null"));
 			}
 		}			
 		return result;
