@@ -583,6 +583,11 @@ public class BattleController : AbstractStateController
 		int enemyCount = Randomx.Range(1, 4);
 		for (int spawnIndex = 0; spawnIndex < enemyCount; spawnIndex++)
 		{
+			if (possibleEnemyIds.Count == 0)
+			{
+				break;
+			}
+
 			int randomIndex;
 			CharacterId id = possibleEnemyIds.Random<CharacterId>(out randomIndex);
 			if (id.baseId <= 0)
