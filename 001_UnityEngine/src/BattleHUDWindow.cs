@@ -198,6 +198,8 @@ public class BattleHUDWindow : BaseWindow
         GlobalBanterController.onBanterRemoved -= OnBanterRemoved;
 
         UIUtils.Clear(characterHealthBarItems);
+        UIUtils.Clear(leftCharactersItems);
+        UIUtils.Clear(rightCharactersItems);
         UIUtils.Clear(characterTopIconItems);
         UIUtils.Clear(characterAbilityItems);
         UIUtils.Clear(characterInventoryItems);
