@@ -10,7 +10,6 @@ public class CameraMoveToMouse : MonoBehaviour {
 	Vector3 lastValue = Vector3.zero;
 
 	void Update() {
-		lastValue = this.value;
 		Vector2 mousePos = UniversalInput.mousePosition;
 		float x = Mathf.Clamp01(mousePos.x / Screen.width) - 0.5f;
 		float y = Mathf.Clamp01(mousePos.y / Screen.height) - 0.5f;
@@ -18,6 +17,7 @@ public class CameraMoveToMouse : MonoBehaviour {
 	}
 
 	public Vector3 CalculatePosition(float deltaTime) {
-		return Vector3.Lerp(lastValue, stopCalculate ? Vector3.zero : value, deltaTime * shiftSpeed);
+		lastValue = Vector3.Lerp(lastValue, stopCalculate ? Vector3.zero : value, deltaTime * shiftSpeed);
+		return lastValue;
 	}
 }
