@@ -463,7 +463,7 @@ public class Character : MonoBehaviour, ICharacter, IDamager, IChangesInfoTarget
 
 	private void OnParamDeltaChanged(ECharacterParam param, float delta)
 	{
-		if (param == ECharacterParam.HP && curHealth > maxHealth)
+		if (param == ECharacterParam.HP && delta < 0f && curHealth > maxHealth)
 		{
 			SetHealth(maxHealth);
 		}
