@@ -72,6 +72,7 @@ public class ChurchController : AbstractStateController
 	private void OnDestroy()
 	{
 		instance = null;
+		isInitialized = false;
 
 		cursor.onHoverEnter -= OnCursorHoverEnter;
 		cursor.onHoverExit -= OnCursorHoverExit;
