@@ -104,7 +104,7 @@ public class CinematicWindow : BaseWindow
         currentSkipTime = 0f;
         currentDelayTime = 0f;
 
-        CinematicEntity cinematicEntity = GameDictionaries.GetEntityById<int, CinematicEntity>(1);
+        CinematicEntity cinematicEntity = GameDictionaries.GetEntityById<int, CinematicEntity>(cinematicId);
         if (cinematicEntity == null)
         {
             HideNow();
