@@ -38,7 +38,7 @@ public class EmptyActTask : AbstractActTask
         ELoadInfoMask mask = 0;
         for (int i = 0; i < tasks.Count; ++i)
         {
-            tasks[i].Run(targets);
+            mask |= tasks[i].Run(targets);
         }
         return mask;
     }
