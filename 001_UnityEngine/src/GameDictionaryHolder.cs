@@ -62,7 +62,7 @@ public class GameDictionaryHolder<TID, TENTITY> : IDictionaryHolder where TENTIT
         {
             var entity = Activator.CreateInstance<TENTITY>();
             entity.Load(reader);
-            LoadEntity(entity, _dictionary, true);
+            LoadEntity(entity, _dictionary, generateLevelBased);
         }
     }
 
