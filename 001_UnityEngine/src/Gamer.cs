@@ -283,7 +283,7 @@ public class Gamer
     {
         this.delayedSaveMask |= mask;
 
-        if (specialLocationId != -1 && !delayedSaveLocationIds.Contains(specialLocationId))
+        if ((specialLocationId != -1 || mask.Has(ELoadInfoMask.LOCATION)) && !delayedSaveLocationIds.Contains(specialLocationId))
         {
             this.delayedSaveLocationIds.Add(specialLocationId);
         }
@@ -366,7 +366,7 @@ public class Gamer
 
         if (this.delayedSaveMask.Has(ELoadInfoMask.LOCATION))
         {
-            if (this.delayedSaveLocationIds.Count > 0)
+            if (this.delayedSaveLocationIds.Count > 0 && !this.delayedSaveLocationIds.Contains(-1))
             {
                 for (int i = 0; i < this.delayedSaveLocationIds.Count; i++)
                 {
@@ -405,7 +405,7 @@ public class Gamer
         if (this.delayedSaveMask.Has(ELoadInfoMask.LOCATION))
         {
             logger.Debug("FlushToFile: special locations=" +
-                ((this.delayedSaveLocationIds.Count == 0) ?
+                (this.delayedSaveLocationIds.Contains(-1) ?
                     "ALL" :
                     ArrayUtils.ToString<int>(this.delayedSaveLocationIds)));
         }
@@ -666,7 +666,7 @@ public class Gamer
         }
 
         IItemInfos<ItemInfo> itemInfos = inventoryInfo.GetArrayByLocation(destLocation);
-        if (destSlotId > itemInfos.Count)
+        if (destSlotId >= itemInfos.Count)
         {
             if (itemInfos.CanExpand)
             {
