@@ -236,7 +236,7 @@ public class InventoryInfo : AbstractLoadInfo
         var destItem = destInfos[destSlotId];
 
         //если идет попытка переместить атак в ровно такой же стак, то перемещаем атом к атом
-        if (srcItem != null && destItem != null && srcItem.itemId == destItem.itemId && GameDictionaries.isStackableItem(srcItem.itemId))
+        if (srcItem != null && destItem != null && srcItem != destItem && srcItem.itemId == destItem.itemId && GameDictionaries.isStackableItem(srcItem.itemId))
         {
             destInfos[destSlotId].amount += srcItem.amount;
             srcInfos[srcSlotId] = null;
