@@ -51,10 +51,12 @@ public class ArrayItemInfos : IItemInfos<ItemInfo> {
     }
 
     public bool Move(int index, IItemInfos<ItemInfo> dest) {
-        if (index > -1 && index < this.array.Length && this.array[index] != null && dest.IsFull) {
+        if (index > -1 && index < this.array.Length && this.array[index] != null && !dest.IsFull) {
             var itemInfo = this.array[index];
+            if (!dest.Add(itemInfo)) {
+                return false;
+            }
             this.array[index] = null;
-            dest.Add(itemInfo);
             return true;
         }
 
@@ -118,10 +120,12 @@ public class ListItemInfos : IItemInfos<ItemInfo> {
     }
 
     public bool Move(int index, IItemInfos<ItemInfo> dest) {
-        if (index > -1 && index < this.list.Count && this.list[index] != null && dest.IsFull) {
+        if (index > -1 && index < this.list.Count && this.list[index] != null && !dest.IsFull) {
             var itemInfo = this.list[index];
+            if (!dest.Add(itemInfo)) {
+                return false;
+            }
             this.list[index] = null;
-            dest.Add(itemInfo);
             return true;
         }
 
