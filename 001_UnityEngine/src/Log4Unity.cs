@@ -72,7 +72,10 @@ public class Log4Unity
             isConfigured = LogManager.GetRepository().Configured;
             var msg = "Configure: "+(isConfigured ? "YES" : "NO") + " in folder " + GlobalContext.Properties["Log4UnityRootPath"];
             UnityEngine.Debug.Log(msg);
-            self.Debug(msg);
+            if (isConfigured)
+            {
+                self.Debug(msg);
+            }
         }
     }
 
