@@ -166,7 +166,28 @@ namespace Pathfinding
         }
         public PathNode Pop()
         {
-            return InnerList[firstIndex++];
+            PathNode result = InnerList[firstIndex];
+            int lastIndex = InnerList.Count - 1;
+            InnerList[firstIndex] = InnerList[lastIndex];
+            InnerList.RemoveAt(lastIndex);
+            int parentIndex = firstIndex;
+            while (true)
+            {
+                int childIndex = firstIndex + (parentIndex - firstIndex) * 2 + 1;
+                if (childIndex >= InnerList.Count) break;
+                if (childIndex + 1 < InnerList.Count && InnerList[childIndex + 1].F < InnerList[childIndex].F)
+                    childIndex++;
+                if (InnerList[childIndex].F < InnerList[parentIndex].F)
+                {
+                    PathNode temp = InnerList[childIndex];
+                    InnerList[childIndex] = InnerList[parentIndex];
+                    InnerList[parentIndex] = temp;
+                    parentIndex = childIndex;
+                }
+                else break;
+            }
+            InnerList.Insert(firstIndex++, result);
+            return result;
         }
         public void Clear()
         {
