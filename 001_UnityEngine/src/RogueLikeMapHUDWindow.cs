@@ -164,6 +164,7 @@ public class RogueLikeMapHUDWindow : BaseWindow {
 
 		UIUtils.Clear(markersList);
 		UIUtils.Clear(banterItemList);
+		UIUtils.Clear(globalBuffItems);
 		
 	}
 
