@@ -220,7 +220,7 @@ public class RogueLikeMapHUDWindowCharacterItem : AbstractUIItem, IChangesInfoTa
             {
                 abilityButton.SetupAbility(ability);
             }
-            else
+            else if (info == null)
             {
                 abilityButton.SetupAbility(null);
             }
