@@ -48,6 +48,7 @@ public class RogueLikeQuestController : MonoBehaviour
     {
         RogueLikeController.onRogueLikeMapTurnDone -= OnTurnDone;
         RogueLikeLocationInfo locationInfo = GamerController.gamer.GetLocationById(RogueLikeController.LocationId);
+        locationInfo.onQuestTaken -= OnQuestTaken;
         for (int i = 0; i < locationInfo.quests.Count; i++)
         {
             RogueLikeQuestInfo questInfo = locationInfo.quests[i];
