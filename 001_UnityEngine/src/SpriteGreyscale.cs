@@ -6,6 +6,8 @@ public class SpriteGreyscale : MonoBehaviour
 {
 	private const string AMOUNT_PROPERTY = "_GreyscaleAmount";
 
+	private Material instanceMaterial;
+
 	[Range(0f, 1f)]
 	[SerializeField] private float greyscaleAmount;
 
@@ -24,9 +26,22 @@ public class SpriteGreyscale : MonoBehaviour
 		Apply();
 	}
 
+	private void OnDestroy()
+	{
+		if (instanceMaterial != null)
+		{
+			Destroy(instanceMaterial);
+		}
+	}
+
 	private void Apply()
 	{
 		Graphic graphic = GetComponent<Graphic>();
+		if (graphic != null && instanceMaterial == null && graphic.material != null)
+		{
+			instanceMaterial = new Material(graphic.material);
+			graphic.material = instanceMaterial;
+		}
 		Material material = graphic != null ? graphic.material : null;
 		if (material != null)
 		{
