@@ -256,7 +256,9 @@ public static class UniversalInput
         }
         else
         {
-            SetMousePosition(transform.position);
+            var camera = canvas != null && canvas.worldCamera != null ? canvas.worldCamera : Camera.main;
+            Vector2 position = camera != null ? (Vector2)camera.WorldToScreenPoint(transform.position) : (Vector2)transform.position;
+            SetMousePosition(position + offset);
         }
     }
 
