@@ -122,7 +122,7 @@ public class Vector3Curve
         {
             t = Mathf.Clamp01(t);
 
-            Single step = 1F / count;
+            Single step = 1F / (count - 1);
             Int32 indexA = Mathf.Clamp(Mathf.FloorToInt(t / step), 0, count - 1);
             Int32 indexB = Mathf.Clamp(indexA + 1, 0, count - 1);
 
