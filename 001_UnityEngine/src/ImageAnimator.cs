@@ -58,7 +58,7 @@ public class ImageAnimator : MonoBehaviour
 
 	private void Update()
 	{
-		if (current == null || current.frames.Length == 0)
+		if (current == null || (current.frames.Length == 0 && current.loop))
 		{
 			return;
 		}
@@ -82,7 +82,7 @@ public class ImageAnimator : MonoBehaviour
 
 	private void ShowFrame(int frame)
 	{
-		if (image != null && current != null && frame < current.frames.Length)
+		if (image != null && current != null && frame >= 0 && frame < current.frames.Length)
 		{
 			image.sprite = current.frames[frame];
 		}

@@ -180,7 +180,7 @@ public class WorldMapLocationWindow : BaseWindow
 
 			var animResult = button.TryRunIconAnimation(callback);
 
-			if (animResult == EWorldMapLocationDifficultyButtonAnimationResult.SUCCESS)
+			if (animResult == EWorldMapLocationDifficultyButtonAnimationResult.NOT_AVAILABLE)
 			{
 				callback();
 			}
