@@ -174,6 +174,12 @@ public class RogueLikeTests
 		Assert.Equal(1, hero.buffManager.BuffsCount);
 		Assert.Single(l.buffs[hero.baseId]);
 		Assert.True(walls > 0 && walls == Walls()); // walls beside opened tiles stay
+
+		for (int seed = 0; seed < 10; seed++) // a battle of one kind stops at its amount limit (the Mimic's is 1)
+		{
+			UnityEngine.Random.InitState(seed);
+			Assert.Single(BattleController.CreateEnemies(new List<CharacterId> { new CharacterId(104, 1) }).ids);
+		}
 	}
 
 	[Fact]
@@ -194,6 +200,7 @@ public class RogueLikeTests
 		Assert.Same(boss, detour.Last());
 		Assert.DoesNotContain(blocked, detour);
 		Assert.Empty(RogueLikeController.Pathfinding.GetPath(start, blocked));
+		Assert.Equal(4, new Pathfinding.AStar(4, 4).Search(new Vector2i(1, 0), new Vector2i(0, 3), (node, from, to) => node.X != 0 || node.Y != 2).Count); // the shortest way round a wall
 
 		Assert.True(location.turnsCount > 0);
 		GamerController.gamer.Save(ELoadInfoMask.LOCATION, location.id);
