@@ -87,7 +87,7 @@ public class RogueLikeController : AbstractStateController
   {
     get
     {
-      if ((UnityEngine.Object) RogueLikeController.instance != (UnityEngine.Object) null)
+      if (RogueLikeController.instance != null)
         return RogueLikeController.instance.tilesDeniedColor;
       return Color.red;
     }
@@ -97,7 +97,7 @@ public class RogueLikeController : AbstractStateController
   {
     get
     {
-      if ((UnityEngine.Object) RogueLikeController.instance != (UnityEngine.Object) null)
+      if (RogueLikeController.instance != null)
         return RogueLikeController.instance.swapper;
       return (RogueLikeSwapperController) null;
     }
@@ -107,7 +107,7 @@ public class RogueLikeController : AbstractStateController
   {
     get
     {
-      if ((UnityEngine.Object) RogueLikeController.instance != (UnityEngine.Object) null)
+      if (RogueLikeController.instance != null)
         return RogueLikeController.instance.quests;
       return (RogueLikeQuestController) null;
     }
@@ -117,7 +117,7 @@ public class RogueLikeController : AbstractStateController
   {
     get
     {
-      if ((UnityEngine.Object) RogueLikeController.instance != (UnityEngine.Object) null)
+      if (RogueLikeController.instance != null)
         return RogueLikeController.instance.globalBuffs;
       return (RogueLikeGlobalBuffsController) null;
     }
@@ -127,7 +127,7 @@ public class RogueLikeController : AbstractStateController
   {
     get
     {
-      if ((UnityEngine.Object) RogueLikeController.instance != (UnityEngine.Object) null)
+      if (RogueLikeController.instance != null)
         return RogueLikeController.instance.pool;
       return (RogueLikePoolController) null;
     }
@@ -137,7 +137,7 @@ public class RogueLikeController : AbstractStateController
   {
     get
     {
-      if ((UnityEngine.Object) RogueLikeController.instance != (UnityEngine.Object) null)
+      if (RogueLikeController.instance != null)
         return RogueLikeController.instance.vfx;
       return (RogueLikeVFXController) null;
     }
@@ -147,7 +147,7 @@ public class RogueLikeController : AbstractStateController
   {
     get
     {
-      if ((UnityEngine.Object) RogueLikeController.instance != (UnityEngine.Object) null)
+      if (RogueLikeController.instance != null)
         return RogueLikeController.instance.targeting;
       return (RogueLikeTargetingController) null;
     }
@@ -157,7 +157,7 @@ public class RogueLikeController : AbstractStateController
   {
     get
     {
-      if ((UnityEngine.Object) RogueLikeController.instance != (UnityEngine.Object) null)
+      if (RogueLikeController.instance != null)
         return RogueLikeController.instance.pathfinding;
       return (RogueLikePathfindingController) null;
     }
@@ -167,7 +167,7 @@ public class RogueLikeController : AbstractStateController
   {
     get
     {
-      if ((UnityEngine.Object) RogueLikeController.instance != (UnityEngine.Object) null)
+      if (RogueLikeController.instance != null)
         return RogueLikeController.instance.delayedTask;
       return (RogueLikeDelayedTaskController) null;
     }
@@ -177,7 +177,7 @@ public class RogueLikeController : AbstractStateController
   {
     get
     {
-      if ((UnityEngine.Object) RogueLikeController.instance != (UnityEngine.Object) null)
+      if (RogueLikeController.instance != null)
         return RogueLikeController.instance.result;
       return (RogueLikeResultController) null;
     }
@@ -187,7 +187,7 @@ public class RogueLikeController : AbstractStateController
   {
     get
     {
-      if ((UnityEngine.Object) RogueLikeController.instance != (UnityEngine.Object) null)
+      if (RogueLikeController.instance != null)
         return RogueLikeController.instance.preloader;
       return (RogueLikePreloaderController) null;
     }
@@ -197,7 +197,7 @@ public class RogueLikeController : AbstractStateController
   {
     get
     {
-      if ((UnityEngine.Object) RogueLikeController.instance != (UnityEngine.Object) null)
+      if (RogueLikeController.instance != null)
         return RogueLikeController.instance.banter;
       return (RogueLikeBanterController) null;
     }
@@ -213,7 +213,7 @@ public class RogueLikeController : AbstractStateController
   {
     get
     {
-      if ((UnityEngine.Object) RogueLikeController.instance != (UnityEngine.Object) null)
+      if (RogueLikeController.instance != null)
         return RogueLikeController.instance.partyInMap;
       return (CharacterInMap) null;
     }
@@ -221,7 +221,7 @@ public class RogueLikeController : AbstractStateController
 
   public static RogueLikeTile[,] GetTiles()
   {
-    if ((UnityEngine.Object) RogueLikeController.instance != (UnityEngine.Object) null)
+    if (RogueLikeController.instance != null)
       return RogueLikeController.instance.tiles;
     return (RogueLikeTile[,]) null;
   }
@@ -238,7 +238,7 @@ public class RogueLikeController : AbstractStateController
   {
     get
     {
-      if ((UnityEngine.Object) RogueLikeController.instance != (UnityEngine.Object) null)
+      if (RogueLikeController.instance != null)
         return RogueLikeController.instance.width;
       return 0;
     }
@@ -256,7 +256,7 @@ public class RogueLikeController : AbstractStateController
   {
     get
     {
-      if ((UnityEngine.Object) RogueLikeController.instance != (UnityEngine.Object) null)
+      if (RogueLikeController.instance != null)
         return RogueLikeController.instance.height;
       return 0;
     }
@@ -274,7 +274,7 @@ public class RogueLikeController : AbstractStateController
   {
     get
     {
-      if ((UnityEngine.Object) RogueLikeController.instance != (UnityEngine.Object) null)
+      if (RogueLikeController.instance != null)
         return RogueLikeController.instance.size;
       return Vector2i.zero;
     }
@@ -284,7 +284,7 @@ public class RogueLikeController : AbstractStateController
   {
     get
     {
-      if ((UnityEngine.Object) RogueLikeController.instance != (UnityEngine.Object) null)
+      if (RogueLikeController.instance != null)
         return RogueLikeController.instance.locationId;
       return -1;
     }
@@ -294,7 +294,7 @@ public class RogueLikeController : AbstractStateController
   {
     get
     {
-      if ((UnityEngine.Object) RogueLikeController.instance != (UnityEngine.Object) null)
+      if (RogueLikeController.instance != null)
         return RogueLikeController.instance.locationLevel;
       return 1;
     }
@@ -312,7 +312,7 @@ public class RogueLikeController : AbstractStateController
   {
     get
     {
-      if ((UnityEngine.Object) RogueLikeController.instance != (UnityEngine.Object) null)
+      if (RogueLikeController.instance != null)
         return RogueLikeController.instance.locationInfo;
       return (RogueLikeLocationInfo) null;
     }
@@ -322,7 +322,7 @@ public class RogueLikeController : AbstractStateController
   {
     get
     {
-      if ((UnityEngine.Object) RogueLikeController.instance != (UnityEngine.Object) null)
+      if (RogueLikeController.instance != null)
         return RogueLikeController.instance.seed;
       return -1;
     }
@@ -332,13 +332,13 @@ public class RogueLikeController : AbstractStateController
   {
     get
     {
-      if ((UnityEngine.Object) RogueLikeController.instance != (UnityEngine.Object) null)
+      if (RogueLikeController.instance != null)
         return RogueLikeController.instance.cheatDisableFogOfWar;
       return false;
     }
     set
     {
-      if (!((UnityEngine.Object) RogueLikeController.instance != (UnityEngine.Object) null))
+      if (!(RogueLikeController.instance != null))
         return;
       RogueLikeController.instance.cheatDisableFogOfWar = value;
     }
@@ -348,13 +348,13 @@ public class RogueLikeController : AbstractStateController
   {
     get
     {
-      if ((UnityEngine.Object) RogueLikeController.instance != (UnityEngine.Object) null)
+      if (RogueLikeController.instance != null)
         return RogueLikeController.instance.cheatEnableCameraControlByMouse;
       return false;
     }
     set
     {
-      if (!((UnityEngine.Object) RogueLikeController.instance != (UnityEngine.Object) null))
+      if (!(RogueLikeController.instance != null))
         return;
       RogueLikeController.instance.cheatEnableCameraControlByMouse = value;
     }
@@ -362,14 +362,14 @@ public class RogueLikeController : AbstractStateController
 
   public static Dictionary<ERogueLikeTileType, List<RogueLikeTile>> GetRegisteredTiles()
   {
-    if ((UnityEngine.Object) RogueLikeController.instance == (UnityEngine.Object) null)
+    if (RogueLikeController.instance == null)
       return (Dictionary<ERogueLikeTileType, List<RogueLikeTile>>) null;
     return RogueLikeController.instance.registeredTiles;
   }
 
   public static Vector2i GetPosition(ERogueLikePositionType type)
   {
-    if ((UnityEngine.Object) RogueLikeController.instance == (UnityEngine.Object) null)
+    if (RogueLikeController.instance == null)
       return RogueLikeLocationInfo.INVALID_POSITION;
     return RogueLikeController.instance.GetPositionInternal(type);
   }
@@ -389,7 +389,7 @@ public class RogueLikeController : AbstractStateController
 
   public static bool SetPosition(ERogueLikePositionType type, Vector2i pos)
   {
-    if ((UnityEngine.Object) RogueLikeController.instance == (UnityEngine.Object) null)
+    if (RogueLikeController.instance == null)
       return false;
     return RogueLikeController.instance.SetPositionInternal(type, pos);
   }
@@ -409,7 +409,7 @@ public class RogueLikeController : AbstractStateController
 
   public static bool ClearPosition(ERogueLikePositionType type)
   {
-    if ((UnityEngine.Object) RogueLikeController.instance == (UnityEngine.Object) null)
+    if (RogueLikeController.instance == null)
       return false;
     return RogueLikeController.instance.ClearPositionInternal(type);
   }
@@ -424,7 +424,7 @@ public class RogueLikeController : AbstractStateController
 
   public static bool RegisterTile(ERogueLikeTileType type, RogueLikeTile tile)
   {
-    if ((UnityEngine.Object) RogueLikeController.instance == (UnityEngine.Object) null)
+    if (RogueLikeController.instance == null)
       return false;
     return RogueLikeController.instance.RegisterTileInternal(type, tile);
   }
@@ -447,7 +447,7 @@ public class RogueLikeController : AbstractStateController
 
   public static bool UnregisterTile(ERogueLikeTileType type, RogueLikeTile tile)
   {
-    if ((UnityEngine.Object) RogueLikeController.instance == (UnityEngine.Object) null)
+    if (RogueLikeController.instance == null)
       return false;
     return RogueLikeController.instance.UnregisterTileInternal(type, tile);
   }
@@ -470,7 +470,7 @@ public class RogueLikeController : AbstractStateController
 
   public static Sprite GetArrowSpriteByOffset(Vector2i offset)
   {
-    if ((UnityEngine.Object) RogueLikeController.instance == (UnityEngine.Object) null)
+    if (RogueLikeController.instance == null)
       return (Sprite) null;
     return RogueLikeController.instance.GetArrowSpriteByOffsetInternal(offset);
   }
@@ -488,14 +488,14 @@ public class RogueLikeController : AbstractStateController
 
   public static List<RogueLikeTileEventAssets> GetTileEventAssets()
   {
-    if ((UnityEngine.Object) RogueLikeController.instance != (UnityEngine.Object) null)
+    if (RogueLikeController.instance != null)
       return RogueLikeController.instance.tilesAssets;
     return (List<RogueLikeTileEventAssets>) null;
   }
 
   public static RogueLikeTileEventAssets GetTileEventAssetByType(ERogueLikeTileType type)
   {
-    if ((UnityEngine.Object) RogueLikeController.instance == (UnityEngine.Object) null)
+    if (RogueLikeController.instance == null)
       return (RogueLikeTileEventAssets) null;
     return RogueLikeController.instance.GetTileEventAssetByTypeInternal(type);
   }
@@ -513,14 +513,14 @@ public class RogueLikeController : AbstractStateController
 
   public static List<RogueLikeTileEventStateAssets> GetTileEventStateAssets()
   {
-    if ((UnityEngine.Object) RogueLikeController.instance != (UnityEngine.Object) null)
+    if (RogueLikeController.instance != null)
       return RogueLikeController.instance.eventStateAssets;
     return (List<RogueLikeTileEventStateAssets>) null;
   }
 
   public static RogueLikeTileEventStateAssets GetTileEventStateAssetByType(ERogueLikeTileType type)
   {
-    if ((UnityEngine.Object) RogueLikeController.instance == (UnityEngine.Object) null)
+    if (RogueLikeController.instance == null)
       return (RogueLikeTileEventStateAssets) null;
     return RogueLikeController.instance.GetTileEventStateAssetByTypeInternal(type);
   }
@@ -538,7 +538,7 @@ public class RogueLikeController : AbstractStateController
 
   public static List<RogueLikeTile> GetRegisteredTiles(ERogueLikeTileType type)
   {
-    if ((UnityEngine.Object) RogueLikeController.instance == (UnityEngine.Object) null)
+    if (RogueLikeController.instance == null)
       return (List<RogueLikeTile>) null;
     return RogueLikeController.instance.GetRegisteredTilesInternal(type);
   }
@@ -553,7 +553,7 @@ public class RogueLikeController : AbstractStateController
 
   public static bool CanInteract(bool checkHUD)
   {
-    if ((UnityEngine.Object) RogueLikeController.instance != (UnityEngine.Object) null)
+    if (RogueLikeController.instance != null)
       return RogueLikeController.instance.CanInteractInternal(checkHUD, true);
     return false;
   }
@@ -561,7 +561,7 @@ public class RogueLikeController : AbstractStateController
   public bool CanInteractInternal(bool checkHUD, bool checkCheats = true)
   {
     bool flag1 = this.moveCoroutine == null && this.abilityCoroutine == null && (this.tileCoroutine == null && !WindowsManager.HasOpenedWindows(this.WINDOWS_TO_ALLOW_INTERACT));
-    bool flag2 = !((UnityEngine.Object) RogueLikeCamera.instance != (UnityEngine.Object) null) || RogueLikeCamera.instance.canInteract;
+    bool flag2 = !(RogueLikeCamera.instance != null) || RogueLikeCamera.instance.canInteract;
     bool flag3 = true;
     if (checkHUD)
       flag3 = !UniversalInput.IsPointerOverGameObject();
@@ -575,7 +575,7 @@ public class RogueLikeController : AbstractStateController
 
   public static void Setup(int locationId, int locationLevel)
   {
-    if ((UnityEngine.Object) RogueLikeController.instance == (UnityEngine.Object) null)
+    if (RogueLikeController.instance == null)
       return;
     RogueLikeController.instance.SetupInternal(locationId, locationLevel);
   }
@@ -829,18 +829,18 @@ public class RogueLikeController : AbstractStateController
       for (int index = 0; index < this.sortedHits.Count; ++index)
       {
         rogueLikeTile = this.sortedHits[index].collider.GetComponent<RogueLikeTile>();
-        if ((UnityEngine.Object) rogueLikeTile != (UnityEngine.Object) null)
+        if (rogueLikeTile != null)
           break;
       }
-      if ((UnityEngine.Object) rogueLikeTile != (UnityEngine.Object) null)
+      if (rogueLikeTile != null)
       {
         flag = true;
-        if ((UnityEngine.Object) RogueLikeController.hoveredTile != (UnityEngine.Object) null && (UnityEngine.Object) RogueLikeController.hoveredTile != (UnityEngine.Object) rogueLikeTile)
+        if (RogueLikeController.hoveredTile != null && RogueLikeController.hoveredTile != rogueLikeTile)
         {
           RogueLikeController.hoveredTile.OnHoverExit();
           RogueLikeController.hoveredTile = (RogueLikeTile) null;
         }
-        if ((UnityEngine.Object) RogueLikeController.hoveredTile == (UnityEngine.Object) null)
+        if (RogueLikeController.hoveredTile == null)
         {
           RogueLikeController.hoveredTile = rogueLikeTile;
           RogueLikeController.hoveredTile.OnHoverEnter();
@@ -851,7 +851,7 @@ public class RogueLikeController : AbstractStateController
     }
     if (!flag)
     {
-      if ((UnityEngine.Object) RogueLikeController.hoveredTile != (UnityEngine.Object) null)
+      if (RogueLikeController.hoveredTile != null)
       {
         RogueLikeController.hoveredTile.OnHoverExit();
         RogueLikeController.hoveredTile = (RogueLikeTile) null;
@@ -870,7 +870,7 @@ public class RogueLikeController : AbstractStateController
         if (current != null && current.isSelected)
         {
           flag1 = true;
-          if (this.result.Current == ERogueLikeResult.NONE && (UnityEngine.Object) RogueLikeController.hoveredTile != (UnityEngine.Object) null && current.isReady)
+          if (this.result.Current == ERogueLikeResult.NONE && RogueLikeController.hoveredTile != null && current.isReady)
           {
             bool closeEventWindow;
             this.UseAbilityInternal(current, RogueLikeController.hoveredTile, out closeEventWindow);
@@ -879,7 +879,7 @@ public class RogueLikeController : AbstractStateController
         }
       }
     }
-    if (flag1 || Result.Current != ERogueLikeResult.NONE || !((UnityEngine.Object) RogueLikeController.hoveredTile != (UnityEngine.Object) null) || RogueLikeFogOfWar.IsFogOfWarHere(RogueLikeController.hoveredTile.transform))
+    if (flag1 || Result.Current != ERogueLikeResult.NONE || !(RogueLikeController.hoveredTile != null) || RogueLikeFogOfWar.IsFogOfWarHere(RogueLikeController.hoveredTile.transform))
       return;
     this.UseTileInternal(RogueLikeController.hoveredTile);
   }
@@ -1193,13 +1193,13 @@ public class RogueLikeController : AbstractStateController
 
   private void CreateParty(Vector2i tilePos, CharacterInfo[] partyInfo)
   {
-    if ((UnityEngine.Object) this.partyInMap != (UnityEngine.Object) null)
+    if (this.partyInMap != null)
     {
       this.partyInMap.DestroySelf();
       this.partyInMap = (CharacterInMap) null;
     }
     RogueLikeTile tile = RogueLikeController.GetTile(tilePos);
-    if ((UnityEngine.Object) tile == (UnityEngine.Object) null)
+    if (tile == null)
     {
       RogueLikeController.logger.Error((object) ("CreateParty: tile is null for tilePos=" + (object) tilePos));
     }
@@ -1220,7 +1220,7 @@ public class RogueLikeController : AbstractStateController
         else
         {
           GameObject original = Resources.Load<GameObject>(byBaseIdAndLevel.PrefabName);
-          if ((UnityEngine.Object) original == (UnityEngine.Object) null)
+          if (original == null)
           {
             RogueLikeController.logger.Error((object) ("CreateParty: can't load prefab for character with id=" + (object) byBaseIdAndLevel.BaseId + " and level=" + (object) byBaseIdAndLevel.Level));
           }
@@ -1287,7 +1287,7 @@ public class RogueLikeController : AbstractStateController
         if (tilePosition != ERogueLikeTilePosition.NONE)
         {
           RogueLikeTile rogueLikeTile = this.SpawnTile(transform, locationInfo[index1, index2], tilePosition);
-          if ((UnityEngine.Object) rogueLikeTile != (UnityEngine.Object) null)
+          if (rogueLikeTile != null)
           {
             result[index1, index2] = rogueLikeTile;
             if (position1.x == index1 && position1.y == index2)
@@ -1340,7 +1340,7 @@ public class RogueLikeController : AbstractStateController
       randomList2 = GameDictionaries.GetLocationRoomPrefabsByRoomId(info.actRoomId, LocationRoomPrefabElement.ELocationRoomPrefabType.TOP_PASSABLE);
     }
     RogueLikeTile rogueLikeTile = RogueLikeController.SpawnObject<RogueLikeTile>(info.x, info.y, randomList1);
-    if ((UnityEngine.Object) rogueLikeTile == (UnityEngine.Object) null)
+    if (rogueLikeTile == null)
       return (RogueLikeTile) null;
     RogueLikeTileProps props = RogueLikeController.SpawnObject<RogueLikeTileProps>(info.x, info.y, randomList2);
     Vector3 vector3 = this.GetTileWorldPositionInternal(info.x, info.y, info.status == ERogueLikeTileStatus.RESTRICTED);
@@ -1363,7 +1363,7 @@ public class RogueLikeController : AbstractStateController
       if (element == null)
         return (T) null;
       T obj = Resources.Load<T>(element.PrefabName);
-      if ((UnityEngine.Object) obj == (UnityEngine.Object) null)
+      if (obj == null)
         return (T) null;
       else
         return UnityEngine.Object.Instantiate<T>(obj);
@@ -1372,7 +1372,7 @@ public class RogueLikeController : AbstractStateController
 
   public static Vector3 GetTileWorldPosition(int x, int y, bool useClimb)
   {
-    if ((UnityEngine.Object) RogueLikeController.instance == (UnityEngine.Object) null)
+    if (RogueLikeController.instance == null)
       return Vector3.zero;
     return RogueLikeController.instance.GetTileWorldPositionInternal(x, y, useClimb);
   }
@@ -1397,7 +1397,7 @@ public class RogueLikeController : AbstractStateController
 
   public static RogueLikeTile GetTile(int x, int y)
   {
-    if ((UnityEngine.Object) RogueLikeController.instance == (UnityEngine.Object) null)
+    if (RogueLikeController.instance == null)
       return (RogueLikeTile) null;
     return RogueLikeController.instance.GetTileInternal(x, y);
   }
@@ -1412,7 +1412,7 @@ public class RogueLikeController : AbstractStateController
 
   public static bool IsBorderTile(int x, int y)
   {
-    if ((UnityEngine.Object) RogueLikeController.instance == (UnityEngine.Object) null)
+    if (RogueLikeController.instance == null)
       return false;
     return RogueLikeController.instance.IsBorderTileInternal(x, y);
   }
@@ -1426,7 +1426,7 @@ public class RogueLikeController : AbstractStateController
 
   public static List<RogueLikeTile> GetNeighbours(int x, int y, int radius)
   {
-    if ((UnityEngine.Object) RogueLikeController.instance == (UnityEngine.Object) null)
+    if (RogueLikeController.instance == null)
       return (List<RogueLikeTile>) null;
     return RogueLikeController.instance.GetNeighboursInternal(x, y, radius);
   }
@@ -1438,7 +1438,7 @@ public class RogueLikeController : AbstractStateController
 
   public static void GetNeighbours(int x, int y, int radius, ref List<RogueLikeTile> result)
   {
-    if ((UnityEngine.Object) RogueLikeController.instance == (UnityEngine.Object) null)
+    if (RogueLikeController.instance == null)
       return;
     RogueLikeController.instance.GetNeighboursInternal(x, y, radius, ref result);
   }
@@ -1450,7 +1450,7 @@ public class RogueLikeController : AbstractStateController
 
   public static List<RogueLikeTile> GetNeighboursCross(int x, int y)
   {
-    if ((UnityEngine.Object) RogueLikeController.instance == (UnityEngine.Object) null)
+    if (RogueLikeController.instance == null)
       return (List<RogueLikeTile>) null;
     return RogueLikeController.instance.GetNeighboursCrossInternal(x, y);
   }
@@ -1462,7 +1462,7 @@ public class RogueLikeController : AbstractStateController
 
   public static void GetNeighboursCross(int x, int y, ref List<RogueLikeTile> result)
   {
-    if ((UnityEngine.Object) RogueLikeController.instance == (UnityEngine.Object) null)
+    if (RogueLikeController.instance == null)
       return;
     RogueLikeController.instance.GetNeighboursCrossInternal(x, y, ref result);
   }
@@ -1474,7 +1474,7 @@ public class RogueLikeController : AbstractStateController
 
   public static RogueLikeTile GetRandomTile(ERogueLikeTileType[] types, ERogueLikeTileStatus[] statuses)
   {
-    if ((UnityEngine.Object) RogueLikeController.instance == (UnityEngine.Object) null)
+    if (RogueLikeController.instance == null)
       return (RogueLikeTile) null;
     return RogueLikeController.instance.GetRandomTileInternal(types, statuses);
   }
@@ -1487,7 +1487,7 @@ public class RogueLikeController : AbstractStateController
     {
       for (int index2 = 0; index2 < this.tiles.GetLength(1); ++index2)
       {
-        if ((UnityEngine.Object) this.tiles[index1, index2] != (UnityEngine.Object) null)
+        if (this.tiles[index1, index2] != null)
         {
           rogueLikeTile = this.tiles[index1, index2];
           if (types.Contains<ERogueLikeTileType>(rogueLikeTile.type) && statuses.Contains<ERogueLikeTileStatus>(rogueLikeTile.status))
@@ -1502,7 +1502,7 @@ public class RogueLikeController : AbstractStateController
 
   public static ELoadInfoMask UnblockTile(int x, int y, int radius)
   {
-    if ((UnityEngine.Object) RogueLikeController.instance == (UnityEngine.Object) null)
+    if (RogueLikeController.instance == null)
       return ELoadInfoMask.NONE;
     return RogueLikeController.instance.UnblockTileInternal(x, y, radius);
   }
@@ -1523,7 +1523,7 @@ public class RogueLikeController : AbstractStateController
 
   public static int BlockTile(int x, int y, int radius)
   {
-    if ((UnityEngine.Object) RogueLikeController.instance == (UnityEngine.Object) null)
+    if (RogueLikeController.instance == null)
       return 0;
     return RogueLikeController.instance.BlockTileInternal(x, y, radius);
   }
@@ -1542,14 +1542,14 @@ public class RogueLikeController : AbstractStateController
 
   public static bool VisibleCharacter(CharacterInMap character, bool value)
   {
-    if ((UnityEngine.Object) RogueLikeController.instance == (UnityEngine.Object) null)
+    if (RogueLikeController.instance == null)
       return false;
     return RogueLikeController.instance.VisibleCharacterInternal(character, value);
   }
 
   private bool VisibleCharacterInternal(CharacterInMap character, bool value)
   {
-    if ((UnityEngine.Object) character == (UnityEngine.Object) null)
+    if (character == null)
       return false;
     character.gameObject.SetActive(value);
     return true;
@@ -1557,16 +1557,16 @@ public class RogueLikeController : AbstractStateController
 
   public static bool MoveCharacter(CharacterInMap character, RogueLikeTile tile)
   {
-    if ((UnityEngine.Object) RogueLikeController.instance == (UnityEngine.Object) null)
+    if (RogueLikeController.instance == null)
       return false;
     return RogueLikeController.instance.MoveCharacterInternal(character, tile);
   }
 
   private bool MoveCharacterInternal(CharacterInMap character, RogueLikeTile tile)
   {
-    if ((UnityEngine.Object) tile == (UnityEngine.Object) null)
+    if (tile == null)
       return false;
-    if ((UnityEngine.Object) character != (UnityEngine.Object) null)
+    if (character != null)
     {
       Vector3 worldPosition = this.GetTileWorldPositionInternal(tile.x, tile.y, false);
       Vector3 position = worldPosition + tile.placeholderOffset;
@@ -1594,14 +1594,14 @@ public class RogueLikeController : AbstractStateController
 
   public static bool Teleport(RogueLikeTile tile, IEnumerator beforeCallback, IEnumerator afterCallback)
   {
-    if ((UnityEngine.Object) RogueLikeController.instance == (UnityEngine.Object) null)
+    if (RogueLikeController.instance == null)
       return false;
     return RogueLikeController.instance.TeleportInternal(tile, beforeCallback, afterCallback);
   }
 
   private bool TeleportInternal(RogueLikeTile destTile, IEnumerator beforeCallback, IEnumerator afterCallback)
   {
-    if ((UnityEngine.Object) destTile == (UnityEngine.Object) null)
+    if (destTile == null)
       return false;
     this.targeting.Depathfinding();
     RogueLikeCamera.Move(destTile.transform.position, beforeCallback, afterCallback);
@@ -1610,7 +1610,7 @@ public class RogueLikeController : AbstractStateController
 
   public static void CancelAbility()
   {
-    if ((UnityEngine.Object) RogueLikeController.instance == (UnityEngine.Object) null)
+    if (RogueLikeController.instance == null)
       return;
     RogueLikeController.instance.CancelAbilityInternal();
   }
@@ -1628,7 +1628,7 @@ public class RogueLikeController : AbstractStateController
 
   public static bool UseAbility(AbstractRogueLikeAbility ability, RogueLikeTile tile, out bool closeEventWindow)
   {
-    if ((UnityEngine.Object) RogueLikeController.instance == (UnityEngine.Object) null)
+    if (RogueLikeController.instance == null)
     {
       closeEventWindow = false;
       return false;
@@ -1677,7 +1677,7 @@ public class RogueLikeController : AbstractStateController
 
   public static void UseTileNextFrame(RogueLikeTile tile)
   {
-    if ((UnityEngine.Object) RogueLikeController.instance == (UnityEngine.Object) null)
+    if (RogueLikeController.instance == null)
       return;
     RogueLikeController.instance.UseTileNextFrameInternal(tile);
   }
@@ -1695,7 +1695,7 @@ public class RogueLikeController : AbstractStateController
 
   public static bool UseTile(RogueLikeTile tile)
   {
-    if ((UnityEngine.Object) RogueLikeController.instance == (UnityEngine.Object) null)
+    if (RogueLikeController.instance == null)
       return false;
     return RogueLikeController.instance.UseTileInternal(tile);
   }
@@ -1738,9 +1738,9 @@ public class RogueLikeController : AbstractStateController
     {
       RogueLikeTile prev = index > 0 ? path[index - 1] : (RogueLikeTile) null;
       RogueLikeTile next = path[index];
-      if ((UnityEngine.Object) this.partyInMap != (UnityEngine.Object) null)
+      if (this.partyInMap != null)
       {
-        if ((UnityEngine.Object) prev != (UnityEngine.Object) null)
+        if (prev != null)
         {
           RogueLikeController.SetPosition(ERogueLikePositionType.LAST_POSITION, prev.x, prev.y);
         }
@@ -1804,7 +1804,7 @@ public class RogueLikeController : AbstractStateController
 
   public static void OnRogueLikeMapTurnDone(ERogueLikeTileType tileType)
   {
-    if ((UnityEngine.Object) RogueLikeController.instance == (UnityEngine.Object) null)
+    if (RogueLikeController.instance == null)
       return;
     RogueLikeController.instance.OnRogueLikeMapTurnDoneInternal(tileType);
   }
@@ -1825,7 +1825,7 @@ public class RogueLikeController : AbstractStateController
 
   public static void OnRogueLikeMapChanged()
   {
-    if ((UnityEngine.Object) RogueLikeController.instance == (UnityEngine.Object) null)
+    if (RogueLikeController.instance == null)
       return;
     RogueLikeController.instance.OnRogueLikeMapChangedInternal();
   }
@@ -1839,7 +1839,7 @@ public class RogueLikeController : AbstractStateController
 
   public static RogueLikeTile GetBestCampTile()
   {
-    if ((UnityEngine.Object) RogueLikeController.instance != (UnityEngine.Object) null)
+    if (RogueLikeController.instance != null)
       return RogueLikeController.instance.GetBestCampTileInternal();
     return (RogueLikeTile) null;
   }
@@ -1851,7 +1851,7 @@ public class RogueLikeController : AbstractStateController
 
   public static void FindBestCampTile()
   {
-    if ((UnityEngine.Object) RogueLikeController.instance == (UnityEngine.Object) null)
+    if (RogueLikeController.instance == null)
       return;
     RogueLikeController.instance.FindBestCampTileInternal();
   }
@@ -1865,7 +1865,7 @@ public class RogueLikeController : AbstractStateController
     {
       for (int index = 0; index < regTilesOfType.Count; ++index)
       {
-        if ((UnityEngine.Object) regTilesOfType[index] != (UnityEngine.Object) null && regTilesOfType[index].info.status == ERogueLikeTileStatus.OPENED && regTilesOfType[index].info.camp.turnsPenalty < num)
+        if (regTilesOfType[index] != null && regTilesOfType[index].info.status == ERogueLikeTileStatus.OPENED && regTilesOfType[index].info.camp.turnsPenalty < num)
         {
           num = regTilesOfType[index].info.camp.turnsPenalty;
           rogueLikeTile = regTilesOfType[index];
@@ -1883,16 +1883,16 @@ public class RogueLikeController : AbstractStateController
     switch (position)
     {
       case ERogueLikeVfxPosition.TILE_CENTER:
-        if ((UnityEngine.Object) tile != (UnityEngine.Object) null)
+        if (tile != null)
           return tile.transform.position;
         return RogueLikeController.INVALID_VFX_WORLD_POSITION;
       case ERogueLikeVfxPosition.CHARACTER_CENTER_POSITION:
-        if ((UnityEngine.Object) character != (UnityEngine.Object) null)
+        if (character != null)
           return character.transform.position;
         return RogueLikeController.INVALID_VFX_WORLD_POSITION;
       case ERogueLikeVfxPosition.CHARACTER_FOOT_POSITION:
         Vector3 result;
-        if ((UnityEngine.Object) character != (UnityEngine.Object) null && character.GetSocketWorldPosition("FOOT_SOCKET", out result))
+        if (character != null && character.GetSocketWorldPosition("FOOT_SOCKET", out result))
           return result;
         return RogueLikeController.INVALID_VFX_WORLD_POSITION;
       default:
@@ -1907,7 +1907,7 @@ public class RogueLikeController : AbstractStateController
     CharacterInMap party = RogueLikeController.PartyInMap;
     Vector3 vfxWorldPosition = RogueLikeController.GetVfxWorldPosition(vfxPosition, tile, party);
     VFX shownVfx = RogueLikeController.Vfx.ShowVFX(vfxId, vfxWorldPosition, Quaternion.identity);
-    if ((UnityEngine.Object) shownVfx.gameObject != (UnityEngine.Object) null)
+    if (shownVfx.gameObject != null)
     {
       float delay01 = Mathf.Clamp01(vfxDelay01);
       float lifeTime = shownVfx.lifeTime;
@@ -1926,7 +1926,7 @@ public class RogueLikeController : AbstractStateController
     RogueLikeController.MoveCharacter(party, tile);
     Vector3 vfxWorldPosition = RogueLikeController.GetVfxWorldPosition(vfxPosition, tile, party);
     VFX shownVfx = RogueLikeController.Vfx.ShowVFX(vfxId, vfxWorldPosition, Quaternion.identity);
-    if ((UnityEngine.Object) shownVfx.gameObject != (UnityEngine.Object) null)
+    if (shownVfx.gameObject != null)
     {
       float delay01 = Mathf.Clamp01(vfxDelay01);
       float lifeTime = shownVfx.lifeTime;
@@ -1941,7 +1941,7 @@ public class RogueLikeController : AbstractStateController
 
   public static List<AbstractRogueLikeAbility> GetRogueLikeAbilities()
   {
-    if ((UnityEngine.Object) RogueLikeController.instance == (UnityEngine.Object) null)
+    if (RogueLikeController.instance == null)
       return (List<AbstractRogueLikeAbility>) null;
     return RogueLikeController.instance.GetRogueLikeAbilitiesInternal();
   }
@@ -1953,7 +1953,7 @@ public class RogueLikeController : AbstractStateController
 
   public static AbstractRogueLikeAbility GetRogueLikeAbilityByCharacterBaseId(int baseId)
   {
-    if ((UnityEngine.Object) RogueLikeController.instance == (UnityEngine.Object) null)
+    if (RogueLikeController.instance == null)
       return (AbstractRogueLikeAbility) null;
     return RogueLikeController.instance.GetRogueLikeAbilityByCharacterBaseIdInternal(baseId);
   }
@@ -1968,7 +1968,7 @@ public class RogueLikeController : AbstractStateController
 
   public static List<AbstractRogueLikeAbility> GetRogueLikeAbilityByEffectType(ERogueLikeAbilityEffectType effectType)
   {
-    if ((UnityEngine.Object) RogueLikeController.instance == (UnityEngine.Object) null)
+    if (RogueLikeController.instance == null)
       return (List<AbstractRogueLikeAbility>) null;
     return RogueLikeController.instance.GetRogueLikeAbilityByEffectTypeInternal(effectType);
   }
@@ -1983,7 +1983,7 @@ public class RogueLikeController : AbstractStateController
 
   private void OnVolumeChanged(float volume01)
   {
-    if (!((UnityEngine.Object) this.audio != (UnityEngine.Object) null))
+    if (!(this.audio != null))
       return;
     this.audio.volume = volume01;
   }
