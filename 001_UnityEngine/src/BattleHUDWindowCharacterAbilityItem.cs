@@ -36,7 +36,7 @@ public class BattleHUDWindowCharacterAbilityItem : AbstractUIItem
 	protected override void Awake()
 	{
 		base.Awake();
-		if ((UnityEngine.Object)this.selected != (UnityEngine.Object)null)
+		if (this.selected != null)
 		{
 			this.selected.gameObject.SetActive(false);
 		}
@@ -63,7 +63,7 @@ public class BattleHUDWindowCharacterAbilityItem : AbstractUIItem
 		if (ability != null)
 		{
 			this.button.interactable = true;
-			if (this.icon != (UnityEngine.Object)null)
+			if (this.icon != null)
 			{
 				this.icon.sprite = UnityEngine.Resources.Load<UnityEngine.Sprite>(ability.entity.IconName);
 				this.icon.color = color;
@@ -77,16 +77,16 @@ public class BattleHUDWindowCharacterAbilityItem : AbstractUIItem
 		else
 		{
 			this.button.interactable = false;
-			if (this.icon != (UnityEngine.Object)null)
+			if (this.icon != null)
 			{
-				this.icon.sprite = ((this.emptySprite != (UnityEngine.Object)null) ? this.emptySprite : null);
-				this.icon.color = ((this.emptySprite != (UnityEngine.Object)null) ? color : color2);
+				this.icon.sprite = ((this.emptySprite != null) ? this.emptySprite : null);
+				this.icon.color = ((this.emptySprite != null) ? color : color2);
 			}
-			if (this.overlay != (UnityEngine.Object)null)
+			if (this.overlay != null)
 			{
 				this.overlay.fillAmount = 0f;
 			}
-			if (this.cooldownLabel != (UnityEngine.Object)null)
+			if (this.cooldownLabel != null)
 			{
 				this.cooldownLabel.text = string.Empty;
 			}
@@ -106,22 +106,22 @@ public class BattleHUDWindowCharacterAbilityItem : AbstractUIItem
 		int rageCost = this.ability.entity.RageCost;
 		if (rageCost <= 0)
 		{
-			if (this.overlay != (UnityEngine.Object)null)
+			if (this.overlay != null)
 			{
 				this.overlay.fillAmount = 0f;
 			}
-			if (this.cooldownLabel != (UnityEngine.Object)null)
+			if (this.cooldownLabel != null)
 			{
 				this.cooldownLabel.text = string.Empty;
 			}
 			return;
 		}
 		int num = UnityEngine.Mathf.Max(0, rageCost - curRage);
-		if (this.overlay != (UnityEngine.Object)null)
+		if (this.overlay != null)
 		{
 			this.overlay.fillAmount = ((num > 0) ? 1f : 0f);
 		}
-		if (this.cooldownLabel != (UnityEngine.Object)null)
+		if (this.cooldownLabel != null)
 		{
 			this.cooldownLabel.text = ((num > 0) ? num.ToString() : string.Empty);
 		}
@@ -152,7 +152,7 @@ public class BattleHUDWindowCharacterAbilityItem : AbstractUIItem
 
 	private void OnAbilitySelected()
 	{
-		if (this.selected != (UnityEngine.Object)null)
+		if (this.selected != null)
 		{
 			this.selected.gameObject.SetActive(true);
 		}
@@ -160,7 +160,7 @@ public class BattleHUDWindowCharacterAbilityItem : AbstractUIItem
 
 	private void OnAbilityDeselected()
 	{
-		if (this.selected != (UnityEngine.Object)null)
+		if (this.selected != null)
 		{
 			this.selected.gameObject.SetActive(false);
 		}

@@ -34,7 +34,7 @@ public class BattleHUDWindowCharacterInventoryItem : AbstractUIItem
 	protected override void Awake()
 	{
 		base.Awake();
-		if (this.selected != (UnityEngine.Object)null)
+		if (this.selected != null)
 		{
 			this.selected.gameObject.SetActive(false);
 		}
@@ -68,12 +68,12 @@ public class BattleHUDWindowCharacterInventoryItem : AbstractUIItem
 		if (this.item != null)
 		{
 			this.button.interactable = true;
-			if (this.icon != (UnityEngine.Object)null)
+			if (this.icon != null)
 			{
 				this.icon.sprite = UnityEngine.Resources.Load<UnityEngine.Sprite>(item.entity.IconName);
 				this.icon.color = ((item.amount > 0U) ? color : color2);
 			}
-			if (this.countLabel != (UnityEngine.Object)null)
+			if (this.countLabel != null)
 			{
 				this.countLabel.text = item.amount.ToString();
 			}
@@ -85,12 +85,12 @@ public class BattleHUDWindowCharacterInventoryItem : AbstractUIItem
 		else
 		{
 			this.button.interactable = false;
-			if (this.icon != (UnityEngine.Object)null)
+			if (this.icon != null)
 			{
-				this.icon.sprite = ((!(this.emptySprite != (UnityEngine.Object)null)) ? null : this.emptySprite);
-				this.icon.color = ((!(this.emptySprite != (UnityEngine.Object)null)) ? color3 : color);
+				this.icon.sprite = ((!(this.emptySprite != null)) ? null : this.emptySprite);
+				this.icon.color = ((!(this.emptySprite != null)) ? color3 : color);
 			}
-			if (this.countLabel != (UnityEngine.Object)null)
+			if (this.countLabel != null)
 			{
 				this.countLabel.text = string.Empty;
 			}
@@ -124,7 +124,7 @@ public class BattleHUDWindowCharacterInventoryItem : AbstractUIItem
 
 	private void OnItemSelected()
 	{
-		if (this.selected != (UnityEngine.Object)null)
+		if (this.selected != null)
 		{
 			this.selected.gameObject.SetActive(true);
 		}
@@ -132,7 +132,7 @@ public class BattleHUDWindowCharacterInventoryItem : AbstractUIItem
 
 	private void OnItemDeselected()
 	{
-		if (this.selected != (UnityEngine.Object)null)
+		if (this.selected != null)
 		{
 			this.selected.gameObject.SetActive(false);
 		}

@@ -62,7 +62,7 @@ public class BattleHUDWindowCharacterTacticItem : AbstractUIItem
 		if (tactic != null)
 		{
 			this.button.interactable = true;
-			if (this.icon != (UnityEngine.Object)null)
+			if (this.icon != null)
 			{
 				this.icon.color = color;
 			}
@@ -74,12 +74,12 @@ public class BattleHUDWindowCharacterTacticItem : AbstractUIItem
 		else
 		{
 			this.button.interactable = false;
-			if (this.icon != (UnityEngine.Object)null)
+			if (this.icon != null)
 			{
-				this.icon.sprite = ((!(this.emptySprite != (UnityEngine.Object)null)) ? null : this.emptySprite);
-				this.icon.color = ((!(this.emptySprite != (UnityEngine.Object)null)) ? color2 : color);
+				this.icon.sprite = ((!(this.emptySprite != null)) ? null : this.emptySprite);
+				this.icon.color = ((!(this.emptySprite != null)) ? color2 : color);
 			}
-			if (this.overlay != (UnityEngine.Object)null)
+			if (this.overlay != null)
 			{
 				this.overlay.fillAmount = 0f;
 			}
