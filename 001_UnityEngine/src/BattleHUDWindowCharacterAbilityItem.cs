@@ -57,8 +57,8 @@ public class BattleHUDWindowCharacterAbilityItem : AbstractUIItem
 
 	public void SetupItem(Ability ability)
 	{
-		UnityEngine.Color color = new UnityEngine.Color(1f, 1f, 1f, 1f);
-		UnityEngine.Color color2 = new UnityEngine.Color(0f, 0f, 0f, 0f);
+		UnityEngine.Color shownColor = new UnityEngine.Color(1f, 1f, 1f, 1f);
+		UnityEngine.Color hiddenColor = new UnityEngine.Color(0f, 0f, 0f, 0f);
 		this.ability = ability;
 		if (ability != null)
 		{
@@ -66,7 +66,7 @@ public class BattleHUDWindowCharacterAbilityItem : AbstractUIItem
 			if (this.icon != null)
 			{
 				this.icon.sprite = UnityEngine.Resources.Load<UnityEngine.Sprite>(ability.entity.IconName);
-				this.icon.color = color;
+				this.icon.color = shownColor;
 			}
 			this.OnCharacterRageChanged(ability.character.curRage, ability.character.maxRage);
 			ability.character.onRageChanged += new Action<int, int>(this.OnCharacterRageChanged);
@@ -80,7 +80,7 @@ public class BattleHUDWindowCharacterAbilityItem : AbstractUIItem
 			if (this.icon != null)
 			{
 				this.icon.sprite = ((this.emptySprite != null) ? this.emptySprite : null);
-				this.icon.color = ((this.emptySprite != null) ? color : color2);
+				this.icon.color = ((this.emptySprite != null) ? shownColor : hiddenColor);
 			}
 			if (this.overlay != null)
 			{
@@ -116,14 +116,14 @@ public class BattleHUDWindowCharacterAbilityItem : AbstractUIItem
 			}
 			return;
 		}
-		int num = UnityEngine.Mathf.Max(0, rageCost - curRage);
+		int missingRage = UnityEngine.Mathf.Max(0, rageCost - curRage);
 		if (this.overlay != null)
 		{
-			this.overlay.fillAmount = ((num > 0) ? 1f : 0f);
+			this.overlay.fillAmount = ((missingRage > 0) ? 1f : 0f);
 		}
 		if (this.cooldownLabel != null)
 		{
-			this.cooldownLabel.text = ((num > 0) ? num.ToString() : string.Empty);
+			this.cooldownLabel.text = ((missingRage > 0) ? missingRage.ToString() : string.Empty);
 		}
 	}
 
@@ -142,10 +142,10 @@ public class BattleHUDWindowCharacterAbilityItem : AbstractUIItem
 					logger.Error(TypeOf<BattleHUDWindowCharacterAbilityItem>.Name + " is null, why?");
 				}
 			}
-			catch (Exception value2)
+			catch (Exception exception)
 			{
 				logger.Error(this);
-				throw value2;
+				throw exception;
 			}
 		}
 	}

@@ -60,9 +60,9 @@ public class BattleHUDWindowCharacterInventoryItem : AbstractUIItem
 
 	public void SetupItem(Item item, Character character)
 	{
-		UnityEngine.Color color = new UnityEngine.Color(1f, 1f, 1f, 1f);
-		UnityEngine.Color color2 = new UnityEngine.Color(0.5f, 0.5f, 0.5f, 1f);
-		UnityEngine.Color color3 = new UnityEngine.Color(0f, 0f, 0f, 0f);
+		UnityEngine.Color shownColor = new UnityEngine.Color(1f, 1f, 1f, 1f);
+		UnityEngine.Color depletedColor = new UnityEngine.Color(0.5f, 0.5f, 0.5f, 1f);
+		UnityEngine.Color hiddenColor = new UnityEngine.Color(0f, 0f, 0f, 0f);
 		this.item = item;
 		this.character = character;
 		if (this.item != null)
@@ -71,7 +71,7 @@ public class BattleHUDWindowCharacterInventoryItem : AbstractUIItem
 			if (this.icon != null)
 			{
 				this.icon.sprite = UnityEngine.Resources.Load<UnityEngine.Sprite>(item.entity.IconName);
-				this.icon.color = ((item.amount > 0U) ? color : color2);
+				this.icon.color = ((item.amount > 0U) ? shownColor : depletedColor);
 			}
 			if (this.countLabel != null)
 			{
@@ -88,7 +88,7 @@ public class BattleHUDWindowCharacterInventoryItem : AbstractUIItem
 			if (this.icon != null)
 			{
 				this.icon.sprite = ((!(this.emptySprite != null)) ? null : this.emptySprite);
-				this.icon.color = ((!(this.emptySprite != null)) ? color3 : color);
+				this.icon.color = ((!(this.emptySprite != null)) ? hiddenColor : shownColor);
 			}
 			if (this.countLabel != null)
 			{

@@ -49,8 +49,8 @@ public class BattleHUDWindowCharacterTacticItem : AbstractUIItem
 
 	public void SetupItem(Tactic tactic)
 	{
-		UnityEngine.Color color = new UnityEngine.Color(1f, 1f, 1f, 1f);
-		UnityEngine.Color color2 = new UnityEngine.Color(0f, 0f, 0f, 0f);
+		UnityEngine.Color shownColor = new UnityEngine.Color(1f, 1f, 1f, 1f);
+		UnityEngine.Color hiddenColor = new UnityEngine.Color(0f, 0f, 0f, 0f);
 		if (this.tactic != null)
 		{
 			this.tactic.onReadyChanged -= new Action<bool>(this.OnReadyChanged);
@@ -64,7 +64,7 @@ public class BattleHUDWindowCharacterTacticItem : AbstractUIItem
 			this.button.interactable = true;
 			if (this.icon != null)
 			{
-				this.icon.color = color;
+				this.icon.color = shownColor;
 			}
 			this.OnReadyChanged(tactic.isReady);
 			tactic.onReadyChanged += new Action<bool>(this.OnReadyChanged);
@@ -77,7 +77,7 @@ public class BattleHUDWindowCharacterTacticItem : AbstractUIItem
 			if (this.icon != null)
 			{
 				this.icon.sprite = ((!(this.emptySprite != null)) ? null : this.emptySprite);
-				this.icon.color = ((!(this.emptySprite != null)) ? color2 : color);
+				this.icon.color = ((!(this.emptySprite != null)) ? hiddenColor : shownColor);
 			}
 			if (this.overlay != null)
 			{
