@@ -14,7 +14,7 @@ public class RogueLikeController : AbstractStateController
   public static Action<ERogueLikeTileType, int> onRogueLikeMapTurnDone = null;
   public static Action<RogueLikeLocationInfo> onRogueLikeMapChanged = null;
   public static Action<RogueLikeTile> onRogueLikeMapBestCampTileFound = null;
-  public static RogueLikeTile hoveredTile = (RogueLikeTile) null;
+  public static RogueLikeTile hoveredTile = null;
   public static Action<RogueLikeTile> onRogueLikeCursorHover = null;
   public static Action<RogueLikeTile> onTileRegistered = null;
   public static Action<RogueLikeTile> onTileUnregistered = null;
@@ -99,7 +99,7 @@ public class RogueLikeController : AbstractStateController
     {
       if (RogueLikeController.instance != null)
         return RogueLikeController.instance.swapper;
-      return (RogueLikeSwapperController) null;
+      return null;
     }
   }
 
@@ -109,7 +109,7 @@ public class RogueLikeController : AbstractStateController
     {
       if (RogueLikeController.instance != null)
         return RogueLikeController.instance.quests;
-      return (RogueLikeQuestController) null;
+      return null;
     }
   }
 
@@ -119,7 +119,7 @@ public class RogueLikeController : AbstractStateController
     {
       if (RogueLikeController.instance != null)
         return RogueLikeController.instance.globalBuffs;
-      return (RogueLikeGlobalBuffsController) null;
+      return null;
     }
   }
 
@@ -129,7 +129,7 @@ public class RogueLikeController : AbstractStateController
     {
       if (RogueLikeController.instance != null)
         return RogueLikeController.instance.pool;
-      return (RogueLikePoolController) null;
+      return null;
     }
   }
 
@@ -139,7 +139,7 @@ public class RogueLikeController : AbstractStateController
     {
       if (RogueLikeController.instance != null)
         return RogueLikeController.instance.vfx;
-      return (RogueLikeVFXController) null;
+      return null;
     }
   }
 
@@ -149,7 +149,7 @@ public class RogueLikeController : AbstractStateController
     {
       if (RogueLikeController.instance != null)
         return RogueLikeController.instance.targeting;
-      return (RogueLikeTargetingController) null;
+      return null;
     }
   }
 
@@ -159,7 +159,7 @@ public class RogueLikeController : AbstractStateController
     {
       if (RogueLikeController.instance != null)
         return RogueLikeController.instance.pathfinding;
-      return (RogueLikePathfindingController) null;
+      return null;
     }
   }
 
@@ -169,7 +169,7 @@ public class RogueLikeController : AbstractStateController
     {
       if (RogueLikeController.instance != null)
         return RogueLikeController.instance.delayedTask;
-      return (RogueLikeDelayedTaskController) null;
+      return null;
     }
   }
 
@@ -179,7 +179,7 @@ public class RogueLikeController : AbstractStateController
     {
       if (RogueLikeController.instance != null)
         return RogueLikeController.instance.result;
-      return (RogueLikeResultController) null;
+      return null;
     }
   }
 
@@ -189,7 +189,7 @@ public class RogueLikeController : AbstractStateController
     {
       if (RogueLikeController.instance != null)
         return RogueLikeController.instance.preloader;
-      return (RogueLikePreloaderController) null;
+      return null;
     }
   }
 
@@ -199,7 +199,7 @@ public class RogueLikeController : AbstractStateController
     {
       if (RogueLikeController.instance != null)
         return RogueLikeController.instance.banter;
-      return (RogueLikeBanterController) null;
+      return null;
     }
   }
 
@@ -215,7 +215,7 @@ public class RogueLikeController : AbstractStateController
     {
       if (RogueLikeController.instance != null)
         return RogueLikeController.instance.partyInMap;
-      return (CharacterInMap) null;
+      return null;
     }
   }
 
@@ -223,7 +223,7 @@ public class RogueLikeController : AbstractStateController
   {
     if (RogueLikeController.instance != null)
       return RogueLikeController.instance.tiles;
-    return (RogueLikeTile[,]) null;
+    return null;
   }
 
   private int width
@@ -314,7 +314,7 @@ public class RogueLikeController : AbstractStateController
     {
       if (RogueLikeController.instance != null)
         return RogueLikeController.instance.locationInfo;
-      return (RogueLikeLocationInfo) null;
+      return null;
     }
   }
 
@@ -431,7 +431,7 @@ public class RogueLikeController : AbstractStateController
 
   private bool RegisterTileInternal(ERogueLikeTileType type, RogueLikeTile tile)
   {
-    List<RogueLikeTile> rogueLikeTileList = (List<RogueLikeTile>) null;
+    List<RogueLikeTile> rogueLikeTileList = null;
     if (!this.registeredTiles.TryGetValue(type, out rogueLikeTileList))
     {
       rogueLikeTileList = new List<RogueLikeTile>();
@@ -471,7 +471,7 @@ public class RogueLikeController : AbstractStateController
   public static Sprite GetArrowSpriteByOffset(Vector2i offset)
   {
     if (RogueLikeController.instance == null)
-      return (Sprite) null;
+      return null;
     return RogueLikeController.instance.GetArrowSpriteByOffsetInternal(offset);
   }
 
@@ -483,20 +483,20 @@ public class RogueLikeController : AbstractStateController
       if (rogueLikeArrowAssets != null && rogueLikeArrowAssets.offset == offset)
         return rogueLikeArrowAssets.sprite;
     }
-    return (Sprite) null;
+    return null;
   }
 
   public static List<RogueLikeTileEventAssets> GetTileEventAssets()
   {
     if (RogueLikeController.instance != null)
       return RogueLikeController.instance.tilesAssets;
-    return (List<RogueLikeTileEventAssets>) null;
+    return null;
   }
 
   public static RogueLikeTileEventAssets GetTileEventAssetByType(ERogueLikeTileType type)
   {
     if (RogueLikeController.instance == null)
-      return (RogueLikeTileEventAssets) null;
+      return null;
     return RogueLikeController.instance.GetTileEventAssetByTypeInternal(type);
   }
 
@@ -508,20 +508,20 @@ public class RogueLikeController : AbstractStateController
       if (rogueLikeTileEventAssets != null && rogueLikeTileEventAssets.type == type)
         return rogueLikeTileEventAssets;
     }
-    return (RogueLikeTileEventAssets) null;
+    return null;
   }
 
   public static List<RogueLikeTileEventStateAssets> GetTileEventStateAssets()
   {
     if (RogueLikeController.instance != null)
       return RogueLikeController.instance.eventStateAssets;
-    return (List<RogueLikeTileEventStateAssets>) null;
+    return null;
   }
 
   public static RogueLikeTileEventStateAssets GetTileEventStateAssetByType(ERogueLikeTileType type)
   {
     if (RogueLikeController.instance == null)
-      return (RogueLikeTileEventStateAssets) null;
+      return null;
     return RogueLikeController.instance.GetTileEventStateAssetByTypeInternal(type);
   }
 
@@ -533,13 +533,13 @@ public class RogueLikeController : AbstractStateController
       if (eventStateAssets != null && eventStateAssets.type == type)
         return eventStateAssets;
     }
-    return (RogueLikeTileEventStateAssets) null;
+    return null;
   }
 
   public static List<RogueLikeTile> GetRegisteredTiles(ERogueLikeTileType type)
   {
     if (RogueLikeController.instance == null)
-      return (List<RogueLikeTile>) null;
+      return null;
     return RogueLikeController.instance.GetRegisteredTilesInternal(type);
   }
 
@@ -605,7 +605,7 @@ public class RogueLikeController : AbstractStateController
     if (RogueLikeController.onInitialized != null)
     {
       RogueLikeController.onInitialized();
-      RogueLikeController.onInitialized = (Action) null;
+      RogueLikeController.onInitialized = null;
     }
     this.OnVolumeChanged(GlobalSettingsController.current.SoundVolume.value);
     GlobalSettingsController.current.SoundVolume.onValueChanged += new Action<float>(this.OnVolumeChanged);
@@ -643,7 +643,7 @@ public class RogueLikeController : AbstractStateController
       }
     }
     else
-      RogueLikeController.logger.Error((object) "Awake: locationInfo is null");
+      RogueLikeController.logger.Error("Awake: locationInfo is null");
   }
 
   private void OnRogueLikeActivated()
@@ -657,7 +657,7 @@ public class RogueLikeController : AbstractStateController
       if (RogueLikeController.onStarted != null)
       {
         RogueLikeController.onStarted();
-        RogueLikeController.onStarted = (Action) null;
+        RogueLikeController.onStarted = null;
       }
       GlobalTutorialController.Triggers.Invoke(ECustomTriggerType.ROGUE_LIKE_STARTED);
       LocationEntity entityById = GameDictionaries.GetEntityById<int, LocationEntity>(this.locationId);
@@ -667,7 +667,7 @@ public class RogueLikeController : AbstractStateController
       }
       else
       {
-        RogueLikeController.logger.Error((object) ("location entity with id=" + (object) this.locationId + " is null"));
+        RogueLikeController.logger.Error("location entity with id=" + this.locationId + " is null");
       }
     }));
   }
@@ -697,17 +697,17 @@ public class RogueLikeController : AbstractStateController
     if (this.moveCoroutine != null)
     {
       this.StopCoroutine(this.moveCoroutine);
-      this.moveCoroutine = (Coroutine) null;
+      this.moveCoroutine = null;
     }
     if (this.abilityCoroutine != null)
     {
       this.StopCoroutine(this.abilityCoroutine);
-      this.abilityCoroutine = (Coroutine) null;
+      this.abilityCoroutine = null;
     }
     if (this.tileCoroutine == null)
       return;
     this.StopCoroutine(this.tileCoroutine);
-    this.tileCoroutine = (Coroutine) null;
+    this.tileCoroutine = null;
   }
 
   public static void RunAfterInitialize(Action callback)
@@ -730,7 +730,7 @@ public class RogueLikeController : AbstractStateController
     LocationEntity entityById = GameDictionaries.GetEntityById<int, LocationEntity>(this.locationId);
     if (entityById == null)
     {
-      RogueLikeController.logger.Error((object) ("location entity with id=" + (object) this.locationId + " is null"));
+      RogueLikeController.logger.Error("location entity with id=" + this.locationId + " is null");
     }
     else
     {
@@ -754,9 +754,9 @@ public class RogueLikeController : AbstractStateController
       }
       this.seed = this.locationInfo.seed;
       Sprite sprite1 = Resources.Load<Sprite>(entityById.GlobalBuffsIconName);
-      GlobalBuff globalBuff1 = GlobalBuff.Create((object) entityById, false, sprite1, entityById.GlobalBuffsLocaleKey, string.Empty, entityById.GlobalBuffs);
+      GlobalBuff globalBuff1 = GlobalBuff.Create(entityById, false, sprite1, entityById.GlobalBuffsLocaleKey, string.Empty, entityById.GlobalBuffs);
       this.globalBuffs.AddGlobalBuffs(globalBuff1);
-      GlobalBuff globalBuff2 = GlobalBuff.Create((object) this, false, (Sprite) null, this.locationInfo.customGlobalBuffsId);
+      GlobalBuff globalBuff2 = GlobalBuff.Create(this, false, null, this.locationInfo.customGlobalBuffsId);
       this.globalBuffs.AddGlobalBuffs(globalBuff2);
       this.globalBuffs.WatchSinmeter(this.locationInfo);
       this.CreateTiles(ref this.tiles, ref this.tilesHeight, this.locationInfo);
@@ -766,7 +766,7 @@ public class RogueLikeController : AbstractStateController
       if (RogueLikeController.onReady != null)
       {
         RogueLikeController.onReady();
-        RogueLikeController.onReady = (Action) null;
+        RogueLikeController.onReady = null;
       }
       IGlobalState state = GlobalSequenceController.GetState(EGlobalStateType.ROGUE_LIKE_LOCATION);
       if (state != null)
@@ -825,7 +825,7 @@ public class RogueLikeController : AbstractStateController
       for (int index = 0; index < this.hitsCount; ++index)
         this.sortedHits.Add(this.hits[index]);
       this.sortedHits.Sort(new Comparison<RaycastHit2D>(Physics2DUtils.SortByDistance));
-      RogueLikeTile rogueLikeTile = (RogueLikeTile) null;
+      RogueLikeTile rogueLikeTile = null;
       for (int index = 0; index < this.sortedHits.Count; ++index)
       {
         rogueLikeTile = this.sortedHits[index].collider.GetComponent<RogueLikeTile>();
@@ -838,7 +838,7 @@ public class RogueLikeController : AbstractStateController
         if (RogueLikeController.hoveredTile != null && RogueLikeController.hoveredTile != rogueLikeTile)
         {
           RogueLikeController.hoveredTile.OnHoverExit();
-          RogueLikeController.hoveredTile = (RogueLikeTile) null;
+          RogueLikeController.hoveredTile = null;
         }
         if (RogueLikeController.hoveredTile == null)
         {
@@ -854,10 +854,10 @@ public class RogueLikeController : AbstractStateController
       if (RogueLikeController.hoveredTile != null)
       {
         RogueLikeController.hoveredTile.OnHoverExit();
-        RogueLikeController.hoveredTile = (RogueLikeTile) null;
+        RogueLikeController.hoveredTile = null;
       }
       if (RogueLikeController.onRogueLikeCursorHover != null)
-        RogueLikeController.onRogueLikeCursorHover((RogueLikeTile) null);
+        RogueLikeController.onRogueLikeCursorHover(null);
     }
     if (!GamepadCursor.IsPressedNothing || !UniversalInput.GetKeyDown("Mouse_Left_Button"))
       return;
@@ -896,7 +896,7 @@ public class RogueLikeController : AbstractStateController
     if (locationDifficulty != null)
       return new RogueLikeDifficultyInfo(locationDifficulty);
     else
-      throw new Exception("can't find difficulty of " + typeof (LocationEntity).Name + " with id=" + (object) entity.Id + " and level=" + (object) level);
+      throw new Exception("can't find difficulty of " + typeof (LocationEntity).Name + " with id=" + entity.Id + " and level=" + level);
   }
 
   private RogueLikeSchemeInfo CreateSchemeInfo(int locationId, int locationLevel, int seed, LocationEntity locationEntity)
@@ -912,7 +912,7 @@ public class RogueLikeController : AbstractStateController
     int rows = mapHeight / roomHeight;
     RogueLikeSchemeRoomInfo[,] matrix = new RogueLikeSchemeRoomInfo[columns, rows];
     int[,] neighbours = new int[columns, rows];
-    RogueLikeController.logger.Warning((object) ("Seed: " + (object) seed));
+    RogueLikeController.logger.Warning("Seed: " + seed);
     return Randomx.RunWithSeed<RogueLikeSchemeInfo>(seed, (Func<RogueLikeSchemeInfo>) (() =>
     {
       for (int index1 = 0; index1 < matrix.GetLength(0); ++index1)
@@ -932,7 +932,7 @@ public class RogueLikeController : AbstractStateController
       }
       float cancel1;
       countdownLatch.Cancel(out cancel1);
-      RogueLikeController.logger.Debug((object) ("GenerateRooms: rooms completed in " + cancel1.ToString("n2") + " seconds"));
+      RogueLikeController.logger.Debug("GenerateRooms: rooms completed in " + cancel1.ToString("n2") + " seconds");
       List<RogueLikeSchemePathInfo> paths = new List<RogueLikeSchemePathInfo>();
       countdownLatch.Watch();
       for (int index1 = 0; index1 < matrix.GetLength(0); ++index1)
@@ -969,7 +969,7 @@ public class RogueLikeController : AbstractStateController
       }
       float cancel2;
       countdownLatch.Cancel(out cancel2);
-      RogueLikeController.logger.Debug((object) ("CreateSchemeInfo: paths completed in " + cancel2.ToString("n2") + " seconds"));
+      RogueLikeController.logger.Debug("CreateSchemeInfo: paths completed in " + cancel2.ToString("n2") + " seconds");
       countdownLatch.Watch();
       for (int index1 = 0; index1 < neighbours.GetLength(0); ++index1)
       {
@@ -985,7 +985,7 @@ public class RogueLikeController : AbstractStateController
       }
       float cancel3;
       countdownLatch.Cancel(out cancel3);
-      RogueLikeController.logger.Debug((object) ("GenerateRooms: remove alone rooms " + cancel3.ToString("n2") + " seconds"));
+      RogueLikeController.logger.Debug("GenerateRooms: remove alone rooms " + cancel3.ToString("n2") + " seconds");
       RogueLikeSchemeInfo schemeInfo = new RogueLikeSchemeInfo(locationId, locationLevel, seed, mapWidth, mapHeight, roomWidth, roomHeight, rooms, paths);
       if (RogueLikeController.onRoomsGenerated != null)
         RogueLikeController.onRoomsGenerated(schemeInfo);
@@ -1005,8 +1005,8 @@ public class RogueLikeController : AbstractStateController
       Vector2i startPos;
       bool flag1 = room1.Mark(ERogueLikeSchemeRoomInfoType.START, out startPos);
       if (!flag1)
-        RogueLikeController.logger.Error((object) "CreateActInfo: startTile not exist");
-      RogueLikeSchemeRoomInfo rogueLikeSchemeRoomInfo1 = (RogueLikeSchemeRoomInfo) null;
+        RogueLikeController.logger.Error("CreateActInfo: startTile not exist");
+      RogueLikeSchemeRoomInfo rogueLikeSchemeRoomInfo1 = null;
       float maxDistance = float.MinValue;
       for (int index2 = 0; index2 < schemeInfo.rooms.Count; ++index2)
       {
@@ -1023,10 +1023,10 @@ public class RogueLikeController : AbstractStateController
         Vector2i typePos2;
         bool flag2 = rogueLikeSchemeRoomInfo1.Mark(ERogueLikeSchemeRoomInfoType.BOSS, out typePos2);
         if (!flag2)
-          RogueLikeController.logger.Error((object) "CreateActInfo: bossRoom not created");
+          RogueLikeController.logger.Error("CreateActInfo: bossRoom not created");
       }
       else
-        RogueLikeController.logger.Error((object) "CreateActInfo: bossRoom is null, wtf?");
+        RogueLikeController.logger.Error("CreateActInfo: bossRoom is null, wtf?");
       RogueLikeLocationInfo locationInfo = GamerController.gamer.CreateLocationById(schemeInfo.locationId, schemeInfo.locationLevel, schemeInfo.seed, schemeInfo.mapWidth, schemeInfo.mapHeight, startPos);
       for (int index2 = 0; index2 < schemeInfo.rooms.Count; ++index2)
       {
@@ -1166,27 +1166,27 @@ public class RogueLikeController : AbstractStateController
             int turnsBeforeActivation = random1.GetRandomTurnsBeforeActivation(num);
             RogueLikeDelayedTaskInfo entry = RogueLikeDelayedTaskInfo.CreateSpawnShop(turnsBeforeActivation, entityById.Id);
             locationInfo.AddDelayedTask(entry);
-            RogueLikeController.logger.Debug((object) ("CreateActInfo: planning " + (object) entry.type + " in " + (object) turnsBeforeActivation + " turns"));
+            RogueLikeController.logger.Debug("CreateActInfo: planning " + entry.type + " in " + turnsBeforeActivation + " turns");
           }
           else
           {
-            RogueLikeController.logger.Error((object) ("CreateActInfo: can't planning delayed event with type " + (object) random1.EventType + ", " + typeof (LocationShopEntity).Name + " is null for eventId=" + (object) random1.EventId));
+            RogueLikeController.logger.Error("CreateActInfo: can't planning delayed event with type " + random1.EventType + ", " + typeof (LocationShopEntity).Name + " is null for eventId=" + random1.EventId);
           }
         }
       }
       else
-        RogueLikeController.logger.Error((object) ("CreateActInfo: shopIds is null for " + typeof (LocationEntity).Name + " with id=" + (object) locationEntity.Id));
+        RogueLikeController.logger.Error("CreateActInfo: shopIds is null for " + typeof (LocationEntity).Name + " with id=" + locationEntity.Id);
       int questId;
       int turnsBeforeActivation2;
       if (this.quests.GetRandomQuestId(locationInfo.id, locationInfo.seed, out questId, out turnsBeforeActivation2))
       {
         RogueLikeDelayedTaskInfo entry = RogueLikeDelayedTaskInfo.CreateSpawnQuest(turnsBeforeActivation2, questId);
         locationInfo.AddDelayedTask(entry);
-        RogueLikeController.logger.Debug((object) ("CreateActInfo: planning " + (object) entry.type + " in " + (object) turnsBeforeActivation2 + " turns"));
+        RogueLikeController.logger.Debug("CreateActInfo: planning " + entry.type + " in " + turnsBeforeActivation2 + " turns");
       }
       float cancel;
       countdownLatch.Cancel(out cancel);
-      RogueLikeController.logger.Debug((object) ("CreateActInfo: completed in " + cancel.ToString("n2") + " seconds"));
+      RogueLikeController.logger.Debug("CreateActInfo: completed in " + cancel.ToString("n2") + " seconds");
       return locationInfo;
     }));
   }
@@ -1196,33 +1196,33 @@ public class RogueLikeController : AbstractStateController
     if (this.partyInMap != null)
     {
       this.partyInMap.DestroySelf();
-      this.partyInMap = (CharacterInMap) null;
+      this.partyInMap = null;
     }
     RogueLikeTile tile = RogueLikeController.GetTile(tilePos);
     if (tile == null)
     {
-      RogueLikeController.logger.Error((object) ("CreateParty: tile is null for tilePos=" + (object) tilePos));
+      RogueLikeController.logger.Error("CreateParty: tile is null for tilePos=" + tilePos);
     }
     else
     {
       CharacterInfo characterInfo = partyInfo[1];
       if (characterInfo == null)
       {
-        RogueLikeController.logger.Error((object) "CreateParty: leaderInfo is null");
+        RogueLikeController.logger.Error("CreateParty: leaderInfo is null");
       }
       else
       {
         CharacterEntity byBaseIdAndLevel = GameDictionaries.GetCharacterEntityByBaseIdAndLevel(characterInfo.baseId, characterInfo.level);
         if (byBaseIdAndLevel == null)
         {
-          RogueLikeController.logger.Error((object) ("CreateParty: leaderEntity is null for id=" + (object) characterInfo.baseId + " and level=" + (object) characterInfo.level));
+          RogueLikeController.logger.Error("CreateParty: leaderEntity is null for id=" + characterInfo.baseId + " and level=" + characterInfo.level);
         }
         else
         {
           GameObject original = Resources.Load<GameObject>(byBaseIdAndLevel.PrefabName);
           if (original == null)
           {
-            RogueLikeController.logger.Error((object) ("CreateParty: can't load prefab for character with id=" + (object) byBaseIdAndLevel.BaseId + " and level=" + (object) byBaseIdAndLevel.Level));
+            RogueLikeController.logger.Error("CreateParty: can't load prefab for character with id=" + byBaseIdAndLevel.BaseId + " and level=" + byBaseIdAndLevel.Level);
           }
           else
           {
@@ -1308,7 +1308,7 @@ public class RogueLikeController : AbstractStateController
     }
     float cancel;
     countdownLatch.Cancel(out cancel);
-    RogueLikeController.logger.Debug((object) ("CreateTiles: completed in " + cancel.ToString("n2") + " seconds"));
+    RogueLikeController.logger.Debug("CreateTiles: completed in " + cancel.ToString("n2") + " seconds");
     float num7 = vector2_2.x - vector2_1.x;
     float num8 = vector2_2.y - vector2_1.y;
     float x1 = vector2_1.x + num7 / 2f;
@@ -1341,7 +1341,7 @@ public class RogueLikeController : AbstractStateController
     }
     RogueLikeTile rogueLikeTile = RogueLikeController.SpawnObject<RogueLikeTile>(info.x, info.y, randomList1);
     if (rogueLikeTile == null)
-      return (RogueLikeTile) null;
+      return null;
     RogueLikeTileProps props = RogueLikeController.SpawnObject<RogueLikeTileProps>(info.x, info.y, randomList2);
     Vector3 vector3 = this.GetTileWorldPositionInternal(info.x, info.y, info.status == ERogueLikeTileStatus.RESTRICTED);
     rogueLikeTile.SetupScript(parentTransform, info, vector3);
@@ -1355,16 +1355,16 @@ public class RogueLikeController : AbstractStateController
   private static T SpawnObject<T>(int x, int y, RandomList<RandomLocationRoomPrefabElement> randomList) where T : Component
   {
     if (randomList == null)
-      return (T) null;
+      return null;
     int objectSeed = Randomx.PseudoSeed(x, y);
     return Randomx.RunWithSeed<T>(objectSeed, (Func<T>) (() =>
     {
       LocationRoomPrefabElement element = randomList.GetRandom().Element;
       if (element == null)
-        return (T) null;
+        return null;
       T obj = Resources.Load<T>(element.PrefabName);
       if (obj == null)
-        return (T) null;
+        return null;
       else
         return UnityEngine.Object.Instantiate<T>(obj);
     }));
@@ -1398,14 +1398,14 @@ public class RogueLikeController : AbstractStateController
   public static RogueLikeTile GetTile(int x, int y)
   {
     if (RogueLikeController.instance == null)
-      return (RogueLikeTile) null;
+      return null;
     return RogueLikeController.instance.GetTileInternal(x, y);
   }
 
   private RogueLikeTile GetTileInternal(int x, int y)
   {
     if (!this.tiles.Contains<RogueLikeTile>(x, y))
-      return (RogueLikeTile) null;
+      return null;
     else
       return this.tiles[x, y];
   }
@@ -1427,7 +1427,7 @@ public class RogueLikeController : AbstractStateController
   public static List<RogueLikeTile> GetNeighbours(int x, int y, int radius)
   {
     if (RogueLikeController.instance == null)
-      return (List<RogueLikeTile>) null;
+      return null;
     return RogueLikeController.instance.GetNeighboursInternal(x, y, radius);
   }
 
@@ -1451,7 +1451,7 @@ public class RogueLikeController : AbstractStateController
   public static List<RogueLikeTile> GetNeighboursCross(int x, int y)
   {
     if (RogueLikeController.instance == null)
-      return (List<RogueLikeTile>) null;
+      return null;
     return RogueLikeController.instance.GetNeighboursCrossInternal(x, y);
   }
 
@@ -1475,14 +1475,14 @@ public class RogueLikeController : AbstractStateController
   public static RogueLikeTile GetRandomTile(ERogueLikeTileType[] types, ERogueLikeTileStatus[] statuses)
   {
     if (RogueLikeController.instance == null)
-      return (RogueLikeTile) null;
+      return null;
     return RogueLikeController.instance.GetRandomTileInternal(types, statuses);
   }
 
   private RogueLikeTile GetRandomTileInternal(ERogueLikeTileType[] types, ERogueLikeTileStatus[] statuses)
   {
     List<RogueLikeTile> rogueLikeTileList = new List<RogueLikeTile>();
-    RogueLikeTile rogueLikeTile = (RogueLikeTile) null;
+    RogueLikeTile rogueLikeTile = null;
     for (int index1 = 0; index1 < this.tiles.GetLength(0); ++index1)
     {
       for (int index2 = 0; index2 < this.tiles.GetLength(1); ++index2)
@@ -1494,7 +1494,7 @@ public class RogueLikeController : AbstractStateController
             rogueLikeTileList.Add(this.tiles[index1, index2]);
         }
         else
-          rogueLikeTile = (RogueLikeTile) null;
+          rogueLikeTile = null;
       }
     }
     return rogueLikeTileList.Random<RogueLikeTile>();
@@ -1652,7 +1652,7 @@ public class RogueLikeController : AbstractStateController
     else
     {
       closeEventWindow = ability.abilityUseCloseEventWindow;
-      this.abilityCoroutine = this.StartCoroutine(this.UseAbilityCoroutine(ability, tile, (Action) (() => this.abilityCoroutine = (Coroutine) null)));
+      this.abilityCoroutine = this.StartCoroutine(this.UseAbilityCoroutine(ability, tile, (Action) (() => this.abilityCoroutine = null)));
       return true;
     }
   }
@@ -1660,11 +1660,11 @@ public class RogueLikeController : AbstractStateController
   private IEnumerator UseAbilityCoroutine(AbstractRogueLikeAbility ability, RogueLikeTile tile, Action callback)
   {
     RogueLikeAbilityResult abilityResult = new RogueLikeAbilityResult();
-    yield return (object) null;
-    yield return (object) ability.Use(tile, abilityResult);
+    yield return null;
+    yield return ability.Use(tile, abilityResult);
     if (abilityResult.result)
     {
-      RogueLikeController.logger.Debug((object) ("UseAbility: " + ability.entity.GameDesignName + " of " + ability.characterInfo.debugName + " used on " + tile.name));
+      RogueLikeController.logger.Debug("UseAbility: " + ability.entity.GameDesignName + " of " + ability.characterInfo.debugName + " used on " + tile.name);
       ELoadInfoMask saveMask = abilityResult.saveMask;
       saveMask |= ELoadInfoMask.LOCATION;
       GamerController.gamer.statsInfo.ROGUE_LIKE_ABILITIES_USED.Increment();
@@ -1689,7 +1689,7 @@ public class RogueLikeController : AbstractStateController
 
   private IEnumerator UseTileNextFrameCoroutine(RogueLikeTile tile)
   {
-    yield return (object) new WaitForEndOfFrame();
+    yield return new WaitForEndOfFrame();
     this.UseTileInternal(tile);
   }
 
@@ -1704,8 +1704,8 @@ public class RogueLikeController : AbstractStateController
   {
     if (target.status == ERogueLikeTileStatus.RESTRICTED || target.mark.Has(ERogueLikeTileMark.LOCKED))
     {
-      RogueLikeController.logger.Debug((object) ("UseTile: " + target.name + " is " + (object) target.status + ", denied"));
-      target.TaskDenied(ref this.tileCoroutine, (Action<RogueLikeTile>) (x => this.tileCoroutine = (Coroutine) null));
+      RogueLikeController.logger.Debug("UseTile: " + target.name + " is " + target.status + ", denied");
+      target.TaskDenied(ref this.tileCoroutine, (Action<RogueLikeTile>) (x => this.tileCoroutine = null));
       return true;
     }
     Vector2i position = this.locationInfo.GetPosition(ERogueLikePositionType.LAST_POSITION);
@@ -1718,7 +1718,7 @@ public class RogueLikeController : AbstractStateController
         ELoadInfoMask elInfoMask;
         x.Use(out elInfoMask);
         GamerController.gamer.Save(elInfoMask, this.locationId);
-        this.tileCoroutine = (Coroutine) null;
+        this.tileCoroutine = null;
       }));
     else if (target.status == ERogueLikeTileStatus.OPENED)
       target.TaskUse(ref this.tileCoroutine, (Action<RogueLikeTile>) (x =>
@@ -1726,7 +1726,7 @@ public class RogueLikeController : AbstractStateController
         ELoadInfoMask elInfoMask;
         x.Use(out elInfoMask);
         GamerController.gamer.Save(elInfoMask, this.locationId);
-        this.tileCoroutine = (Coroutine) null;
+        this.tileCoroutine = null;
       }));
     return true;
   }
@@ -1736,7 +1736,7 @@ public class RogueLikeController : AbstractStateController
     ELoadInfoMask saveMask = ELoadInfoMask.LOCATION;
     for (int index = 0; index < path.Count; ++index)
     {
-      RogueLikeTile prev = index > 0 ? path[index - 1] : (RogueLikeTile) null;
+      RogueLikeTile prev = index > 0 ? path[index - 1] : null;
       RogueLikeTile next = path[index];
       if (this.partyInMap != null)
       {
@@ -1764,9 +1764,9 @@ public class RogueLikeController : AbstractStateController
         CoroutineWrappers wrappers = new CoroutineWrappers();
         wrappers.Add(this.partyInMap.MoveCoroutine(flipX, destPos, speedInfo, this.OnMoveCoroutineComplete(stop, next)));
         if (needOpen)
-          wrappers.Add(next.OpenCoroutine(moveDuration, (Action<RogueLikeTile>) (x => this.tileCoroutine = (Coroutine) null)));
+          wrappers.Add(next.OpenCoroutine(moveDuration, (Action<RogueLikeTile>) (x => this.tileCoroutine = null)));
         ParallelGroupCoroutineExecutor executor = new ParallelGroupCoroutineExecutor();
-        yield return (object) executor.Execute(this, wrappers);
+        yield return executor.Execute(this, wrappers);
         executor.Dispose();
         RogueLikeController.SetPosition(ERogueLikePositionType.LAST_USED, next.x, next.y);
         saveMask |= stop.saveMask;
@@ -1779,7 +1779,7 @@ public class RogueLikeController : AbstractStateController
     }
     GamerController.gamer.Save(saveMask, this.locationId);
     RogueLikeController.Pathfinding.ResetCache();
-    this.moveCoroutine = (Coroutine) null;
+    this.moveCoroutine = null;
   }
 
   private IEnumerator OnMoveCoroutineComplete(MoveResultWrapper result, RogueLikeTile tile)
@@ -1841,7 +1841,7 @@ public class RogueLikeController : AbstractStateController
   {
     if (RogueLikeController.instance != null)
       return RogueLikeController.instance.GetBestCampTileInternal();
-    return (RogueLikeTile) null;
+    return null;
   }
 
   private RogueLikeTile GetBestCampTileInternal()
@@ -1859,7 +1859,7 @@ public class RogueLikeController : AbstractStateController
   private void FindBestCampTileInternal()
   {
     int num = int.MaxValue;
-    RogueLikeTile rogueLikeTile = (RogueLikeTile) null;
+    RogueLikeTile rogueLikeTile = null;
     List<RogueLikeTile> regTilesOfType = this.GetRegisteredTilesInternal(ERogueLikeTileType.CAMP);
     if (regTilesOfType != null)
     {
@@ -1896,7 +1896,7 @@ public class RogueLikeController : AbstractStateController
           return result;
         return RogueLikeController.INVALID_VFX_WORLD_POSITION;
       default:
-        RogueLikeController.logger.Error((object) ("GetVfxWorldPosition: unknown " + typeof (ERogueLikeVfxPosition).Name + " " + (object) position));
+        RogueLikeController.logger.Error("GetVfxWorldPosition: unknown " + typeof (ERogueLikeVfxPosition).Name + " " + position);
         return RogueLikeController.INVALID_VFX_WORLD_POSITION;
     }
   }
@@ -1911,9 +1911,9 @@ public class RogueLikeController : AbstractStateController
     {
       float delay01 = Mathf.Clamp01(vfxDelay01);
       float lifeTime = shownVfx.lifeTime;
-      yield return (object) new WaitForSeconds(lifeTime * delay01);
+      yield return new WaitForSeconds(lifeTime * delay01);
       RogueLikeController.VisibleCharacter(party, false);
-      yield return (object) new WaitForSeconds(lifeTime * (1f - delay01));
+      yield return new WaitForSeconds(lifeTime * (1f - delay01));
     }
     else
       RogueLikeController.VisibleCharacter(party, false);
@@ -1930,19 +1930,19 @@ public class RogueLikeController : AbstractStateController
     {
       float delay01 = Mathf.Clamp01(vfxDelay01);
       float lifeTime = shownVfx.lifeTime;
-      yield return (object) new WaitForSeconds(lifeTime * delay01);
+      yield return new WaitForSeconds(lifeTime * delay01);
       RogueLikeController.VisibleCharacter(party, true);
-      yield return (object) new WaitForSeconds(lifeTime * (1f - delay01));
+      yield return new WaitForSeconds(lifeTime * (1f - delay01));
     }
     else
       RogueLikeController.VisibleCharacter(party, true);
-    yield return (object) new WaitForSeconds(0.3f);
+    yield return new WaitForSeconds(0.3f);
   }
 
   public static List<AbstractRogueLikeAbility> GetRogueLikeAbilities()
   {
     if (RogueLikeController.instance == null)
-      return (List<AbstractRogueLikeAbility>) null;
+      return null;
     return RogueLikeController.instance.GetRogueLikeAbilitiesInternal();
   }
 
@@ -1954,31 +1954,31 @@ public class RogueLikeController : AbstractStateController
   public static AbstractRogueLikeAbility GetRogueLikeAbilityByCharacterBaseId(int baseId)
   {
     if (RogueLikeController.instance == null)
-      return (AbstractRogueLikeAbility) null;
+      return null;
     return RogueLikeController.instance.GetRogueLikeAbilityByCharacterBaseIdInternal(baseId);
   }
 
   private AbstractRogueLikeAbility GetRogueLikeAbilityByCharacterBaseIdInternal(int baseId)
   {
-    AbstractRogueLikeAbility rogueLikeAbility = (AbstractRogueLikeAbility) null;
+    AbstractRogueLikeAbility rogueLikeAbility = null;
     if (this.rogueLikeAbilitiesByCharacterBaseId.TryGetValue(baseId, out rogueLikeAbility))
       return rogueLikeAbility;
-    return (AbstractRogueLikeAbility) null;
+    return null;
   }
 
   public static List<AbstractRogueLikeAbility> GetRogueLikeAbilityByEffectType(ERogueLikeAbilityEffectType effectType)
   {
     if (RogueLikeController.instance == null)
-      return (List<AbstractRogueLikeAbility>) null;
+      return null;
     return RogueLikeController.instance.GetRogueLikeAbilityByEffectTypeInternal(effectType);
   }
 
   private List<AbstractRogueLikeAbility> GetRogueLikeAbilityByEffectTypeInternal(ERogueLikeAbilityEffectType effectType)
   {
-    List<AbstractRogueLikeAbility> rogueLikeAbilityList = (List<AbstractRogueLikeAbility>) null;
+    List<AbstractRogueLikeAbility> rogueLikeAbilityList = null;
     if (this.rogueLikeAbilitiesByEffectType.TryGetValue(effectType, out rogueLikeAbilityList))
       return rogueLikeAbilityList;
-    return (List<AbstractRogueLikeAbility>) null;
+    return null;
   }
 
   private void OnVolumeChanged(float volume01)
@@ -2012,7 +2012,7 @@ public class RogueLikeController : AbstractStateController
         if (characterRogueLikeAbility != null)
           data = AbstractRogueLikeAbility.CreateAbility(characterInfo, characterRogueLikeAbility);
         else
-          data = (AbstractRogueLikeAbility) null;
+          data = null;
         if (data != null)
         {
           this.rogueLikeAbilitiesList.Add(data);
@@ -2031,7 +2031,7 @@ public class RogueLikeController : AbstractStateController
             RogueLikeController.onRogueLikeAbilityChanged(characterInfo.baseId, data);
         }
         else
-          RogueLikeController.logger.Error((object) ("OnPartyCharactersChanged: character with baseId=" + (object) characterInfo.baseId + " already contains ability"));
+          RogueLikeController.logger.Error("OnPartyCharactersChanged: character with baseId=" + characterInfo.baseId + " already contains ability");
       }
     }
   }
