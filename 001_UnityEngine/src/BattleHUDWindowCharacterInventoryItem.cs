@@ -87,8 +87,8 @@ public class BattleHUDWindowCharacterInventoryItem : AbstractUIItem
 			this.button.interactable = false;
 			if (this.icon != null)
 			{
-				this.icon.sprite = ((!(this.emptySprite != null)) ? null : this.emptySprite);
-				this.icon.color = ((!(this.emptySprite != null)) ? hiddenColor : shownColor);
+				this.icon.sprite = ((this.emptySprite == null) ? null : this.emptySprite);
+				this.icon.color = ((this.emptySprite == null) ? hiddenColor : shownColor);
 			}
 			if (this.countLabel != null)
 			{

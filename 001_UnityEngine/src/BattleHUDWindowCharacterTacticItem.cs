@@ -76,8 +76,8 @@ public class BattleHUDWindowCharacterTacticItem : AbstractUIItem
 			this.button.interactable = false;
 			if (this.icon != null)
 			{
-				this.icon.sprite = ((!(this.emptySprite != null)) ? null : this.emptySprite);
-				this.icon.color = ((!(this.emptySprite != null)) ? hiddenColor : shownColor);
+				this.icon.sprite = ((this.emptySprite == null) ? null : this.emptySprite);
+				this.icon.color = ((this.emptySprite == null) ? hiddenColor : shownColor);
 			}
 			if (this.overlay != null)
 			{

@@ -417,7 +417,7 @@ public class BattleTeamController : MonoBehaviour
 
     public void Flee(ETeamType teamType)
     {
-        if (!(this.current != null) || this.current.teamType != teamType)
+        if (this.current == null || this.current.teamType != teamType)
             return;
         this.memberRound.Flee(teamType);
         this.current.Flee();

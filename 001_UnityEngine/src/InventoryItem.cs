@@ -13,7 +13,7 @@ public class InventoryItem : AbstractUIItem
     {
 		get
 		{
-			return (!(icon != null)) ? null : icon.sprite;
+			return (icon == null) ? null : icon.sprite;
 		}
     }
 

@@ -338,7 +338,7 @@ public class RogueLikeController : AbstractStateController
     }
     set
     {
-      if (!(RogueLikeController.instance != null))
+      if (RogueLikeController.instance == null)
         return;
       RogueLikeController.instance.cheatDisableFogOfWar = value;
     }
@@ -354,7 +354,7 @@ public class RogueLikeController : AbstractStateController
     }
     set
     {
-      if (!(RogueLikeController.instance != null))
+      if (RogueLikeController.instance == null)
         return;
       RogueLikeController.instance.cheatEnableCameraControlByMouse = value;
     }
@@ -561,7 +561,7 @@ public class RogueLikeController : AbstractStateController
   public bool CanInteractInternal(bool checkHUD, bool checkCheats = true)
   {
     bool flag1 = this.moveCoroutine == null && this.abilityCoroutine == null && (this.tileCoroutine == null && !WindowsManager.HasOpenedWindows(this.WINDOWS_TO_ALLOW_INTERACT));
-    bool flag2 = !(RogueLikeCamera.instance != null) || RogueLikeCamera.instance.canInteract;
+    bool flag2 = RogueLikeCamera.instance == null || RogueLikeCamera.instance.canInteract;
     bool flag3 = true;
     if (checkHUD)
       flag3 = !UniversalInput.IsPointerOverGameObject();
@@ -879,7 +879,7 @@ public class RogueLikeController : AbstractStateController
         }
       }
     }
-    if (flag1 || Result.Current != ERogueLikeResult.NONE || !(RogueLikeController.hoveredTile != null) || RogueLikeFogOfWar.IsFogOfWarHere(RogueLikeController.hoveredTile.transform))
+    if (flag1 || Result.Current != ERogueLikeResult.NONE || RogueLikeController.hoveredTile == null || RogueLikeFogOfWar.IsFogOfWarHere(RogueLikeController.hoveredTile.transform))
       return;
     this.UseTileInternal(RogueLikeController.hoveredTile);
   }
@@ -1983,7 +1983,7 @@ public class RogueLikeController : AbstractStateController
 
   private void OnVolumeChanged(float volume01)
   {
-    if (!(this.audio != null))
+    if (this.audio == null)
       return;
     this.audio.volume = volume01;
   }

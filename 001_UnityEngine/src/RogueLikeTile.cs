@@ -95,7 +95,7 @@ public class RogueLikeTile : AbstractRogueLikeTile
 	{
 		get
 		{
-			return (!(tileEvent != null)) ? Vector3.zero : tileEvent.placeholderOffset;
+			return (tileEvent == null) ? Vector3.zero : tileEvent.placeholderOffset;
 		}
 	}
 

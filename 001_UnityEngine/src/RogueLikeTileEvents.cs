@@ -215,7 +215,7 @@ public class RogueLikeTileEvent : AbstractRogueLikeTile
 	{
 		get
 		{
-			return (!(this.placeholderOffsetObj != null)) ? Vector3.zero : (this.placeholderOffsetObj.position - base.transform.position);
+			return (this.placeholderOffsetObj == null) ? Vector3.zero : (this.placeholderOffsetObj.position - base.transform.position);
 		}
 	}
 
@@ -598,7 +598,7 @@ public class RogueLikeTilePathfinding : MonoBehaviour
 	{
 		get
 		{
-			return (!(this.icon != null)) ? null : this.icon.sprite;
+			return (this.icon == null) ? null : this.icon.sprite;
 		}
 		set
 		{
