@@ -560,16 +560,16 @@ public class RogueLikeController : AbstractStateController
 
   public bool CanInteractInternal(bool checkHUD, bool checkCheats = true)
   {
-    bool flag1 = this.moveCoroutine == null && this.abilityCoroutine == null && (this.tileCoroutine == null && !WindowsManager.HasOpenedWindows(this.WINDOWS_TO_ALLOW_INTERACT));
-    bool flag2 = RogueLikeCamera.instance == null || RogueLikeCamera.instance.canInteract;
-    bool flag3 = true;
+    bool isIdle = this.moveCoroutine == null && this.abilityCoroutine == null && (this.tileCoroutine == null && !WindowsManager.HasOpenedWindows(this.WINDOWS_TO_ALLOW_INTERACT));
+    bool cameraAllows = RogueLikeCamera.instance == null || RogueLikeCamera.instance.canInteract;
+    bool pointerAllows = true;
     if (checkHUD)
-      flag3 = !UniversalInput.IsPointerOverGameObject();
-    bool flag4 = true;
+      pointerAllows = !UniversalInput.IsPointerOverGameObject();
+    bool cheatsAllow = true;
     if (checkCheats)
-      flag4 = !(GlobalCheatsController.IsClicked || GlobalCheatsController.IsMouseOver);
-    if (flag1 && flag2 && flag3)
-      return flag4;
+      cheatsAllow = !(GlobalCheatsController.IsClicked || GlobalCheatsController.IsMouseOver);
+    if (isIdle && cameraAllows && pointerAllows)
+      return cheatsAllow;
     return false;
   }
 
@@ -743,9 +743,9 @@ public class RogueLikeController : AbstractStateController
           for (int index = 0; index < entityById.RoomIds.Length; ++index)
           {
             int id = entityById.RoomIds[index];
-            LocationRoomEntity entityById1 = GameDictionaries.GetEntityById<int, LocationRoomEntity>(id);
-            if (entityById1 != null && entityById1.IsEnabled)
-              roomEntities.Add(entityById1);
+            LocationRoomEntity roomEntity = GameDictionaries.GetEntityById<int, LocationRoomEntity>(id);
+            if (roomEntity != null && roomEntity.IsEnabled)
+              roomEntities.Add(roomEntity);
           }
           RogueLikeSchemeInfo schemeInfo = this.CreateSchemeInfo(this.locationId, this.locationLevel, randomSeed, entityById);
           RogueLikeDifficultyInfo difficulty = RogueLikeController.GetLocationDifficultyByLevel(entityById, this.locationLevel);
@@ -753,11 +753,11 @@ public class RogueLikeController : AbstractStateController
         }), this.locationId);
       }
       this.seed = this.locationInfo.seed;
-      Sprite sprite1 = Resources.Load<Sprite>(entityById.GlobalBuffsIconName);
-      GlobalBuff globalBuff1 = GlobalBuff.Create(entityById, false, sprite1, entityById.GlobalBuffsLocaleKey, string.Empty, entityById.GlobalBuffs);
-      this.globalBuffs.AddGlobalBuffs(globalBuff1);
-      GlobalBuff globalBuff2 = GlobalBuff.Create(this, false, null, this.locationInfo.customGlobalBuffsId);
-      this.globalBuffs.AddGlobalBuffs(globalBuff2);
+      Sprite globalBuffsIcon = Resources.Load<Sprite>(entityById.GlobalBuffsIconName);
+      GlobalBuff locationGlobalBuff = GlobalBuff.Create(entityById, false, globalBuffsIcon, entityById.GlobalBuffsLocaleKey, string.Empty, entityById.GlobalBuffs);
+      this.globalBuffs.AddGlobalBuffs(locationGlobalBuff);
+      GlobalBuff customGlobalBuff = GlobalBuff.Create(this, false, null, this.locationInfo.customGlobalBuffsId);
+      this.globalBuffs.AddGlobalBuffs(customGlobalBuff);
       this.globalBuffs.WatchSinmeter(this.locationInfo);
       this.CreateTiles(ref this.tiles, ref this.tilesHeight, this.locationInfo);
       this.FindBestCampTileInternal();
@@ -816,7 +816,7 @@ public class RogueLikeController : AbstractStateController
 
   private void Update()
   {
-    bool flag = false;
+    bool isTileHovered = false;
     if (this.result.Current == ERogueLikeResult.NONE && this.CanInteractInternal(true, true))
     {
       Ray ray = Camera.main.ScreenPointToRay((Vector3) UniversalInput.mousePosition);
@@ -834,7 +834,7 @@ public class RogueLikeController : AbstractStateController
       }
       if (rogueLikeTile != null)
       {
-        flag = true;
+        isTileHovered = true;
         if (RogueLikeController.hoveredTile != null && RogueLikeController.hoveredTile != rogueLikeTile)
         {
           RogueLikeController.hoveredTile.OnHoverExit();
@@ -849,7 +849,7 @@ public class RogueLikeController : AbstractStateController
           RogueLikeController.onRogueLikeCursorHover(rogueLikeTile);
       }
     }
-    if (!flag)
+    if (!isTileHovered)
     {
       if (RogueLikeController.hoveredTile != null)
       {
@@ -861,7 +861,7 @@ public class RogueLikeController : AbstractStateController
     }
     if (!GamepadCursor.IsPressedNothing || !UniversalInput.GetKeyDown("Mouse_Left_Button"))
       return;
-    bool flag1 = false;
+    bool isAbilitySelected = false;
     using (Dictionary<int, AbstractRogueLikeAbility>.ValueCollection.Enumerator enumerator = this.rogueLikeAbilitiesByCharacterBaseId.Values.GetEnumerator())
     {
       while (enumerator.MoveNext())
@@ -869,7 +869,7 @@ public class RogueLikeController : AbstractStateController
         AbstractRogueLikeAbility current = enumerator.Current;
         if (current != null && current.isSelected)
         {
-          flag1 = true;
+          isAbilitySelected = true;
           if (this.result.Current == ERogueLikeResult.NONE && RogueLikeController.hoveredTile != null && current.isReady)
           {
             bool closeEventWindow;
@@ -879,7 +879,7 @@ public class RogueLikeController : AbstractStateController
         }
       }
     }
-    if (flag1 || Result.Current != ERogueLikeResult.NONE || RogueLikeController.hoveredTile == null || RogueLikeFogOfWar.IsFogOfWarHere(RogueLikeController.hoveredTile.transform))
+    if (isAbilitySelected || Result.Current != ERogueLikeResult.NONE || RogueLikeController.hoveredTile == null || RogueLikeFogOfWar.IsFogOfWarHere(RogueLikeController.hoveredTile.transform))
       return;
     this.UseTileInternal(RogueLikeController.hoveredTile);
   }
@@ -930,9 +930,9 @@ public class RogueLikeController : AbstractStateController
           rooms.Add(info);
         }
       }
-      float cancel1;
-      countdownLatch.Cancel(out cancel1);
-      RogueLikeController.logger.Debug("GenerateRooms: rooms completed in " + cancel1.ToString("n2") + " seconds");
+      float roomsSeconds;
+      countdownLatch.Cancel(out roomsSeconds);
+      RogueLikeController.logger.Debug("GenerateRooms: rooms completed in " + roomsSeconds.ToString("n2") + " seconds");
       List<RogueLikeSchemePathInfo> paths = new List<RogueLikeSchemePathInfo>();
       countdownLatch.Watch();
       for (int index1 = 0; index1 < matrix.GetLength(0); ++index1)
@@ -941,10 +941,10 @@ public class RogueLikeController : AbstractStateController
         {
           if (index1 + 1 < matrix.GetLength(0))
           {
-            int num1 = 1;
+            int pathThickness = 1;
             RogueLikeSchemeRoomInfo left = matrix[index1, index2];
             RogueLikeSchemeRoomInfo right = matrix[index1 + 1, index2];
-            RogueLikeSchemePathInfo rogueLikeSchemePathInfo = RogueLikeSchemePathInfo.ParseHorizontal(left, right, num1);
+            RogueLikeSchemePathInfo rogueLikeSchemePathInfo = RogueLikeSchemePathInfo.ParseHorizontal(left, right, pathThickness);
             if (rogueLikeSchemePathInfo != null)
             {
               paths.Add(rogueLikeSchemePathInfo);
@@ -954,10 +954,10 @@ public class RogueLikeController : AbstractStateController
           }
           if (index2 + 1 < matrix.GetLength(1))
           {
-            int num1 = 1;
+            int pathThickness = 1;
             RogueLikeSchemeRoomInfo top = matrix[index1, index2];
             RogueLikeSchemeRoomInfo bottom = matrix[index1, index2 + 1];
-            RogueLikeSchemePathInfo rogueLikeSchemePathInfo = RogueLikeSchemePathInfo.ParseVertical(top, bottom, num1);
+            RogueLikeSchemePathInfo rogueLikeSchemePathInfo = RogueLikeSchemePathInfo.ParseVertical(top, bottom, pathThickness);
             if (rogueLikeSchemePathInfo != null)
             {
               paths.Add(rogueLikeSchemePathInfo);
@@ -967,9 +967,9 @@ public class RogueLikeController : AbstractStateController
           }
         }
       }
-      float cancel2;
-      countdownLatch.Cancel(out cancel2);
-      RogueLikeController.logger.Debug("CreateSchemeInfo: paths completed in " + cancel2.ToString("n2") + " seconds");
+      float pathsSeconds;
+      countdownLatch.Cancel(out pathsSeconds);
+      RogueLikeController.logger.Debug("CreateSchemeInfo: paths completed in " + pathsSeconds.ToString("n2") + " seconds");
       countdownLatch.Watch();
       for (int index1 = 0; index1 < neighbours.GetLength(0); ++index1)
       {
@@ -983,9 +983,9 @@ public class RogueLikeController : AbstractStateController
           }
         }
       }
-      float cancel3;
-      countdownLatch.Cancel(out cancel3);
-      RogueLikeController.logger.Debug("GenerateRooms: remove alone rooms " + cancel3.ToString("n2") + " seconds");
+      float aloneRoomsSeconds;
+      countdownLatch.Cancel(out aloneRoomsSeconds);
+      RogueLikeController.logger.Debug("GenerateRooms: remove alone rooms " + aloneRoomsSeconds.ToString("n2") + " seconds");
       RogueLikeSchemeInfo schemeInfo = new RogueLikeSchemeInfo(locationId, locationLevel, seed, mapWidth, mapHeight, roomWidth, roomHeight, rooms, paths);
       if (RogueLikeController.onRoomsGenerated != null)
         RogueLikeController.onRoomsGenerated(schemeInfo);
@@ -1000,29 +1000,29 @@ public class RogueLikeController : AbstractStateController
     RogueLikeVoronoi voronoi = new RogueLikeVoronoi(schemeInfo.mapWidth, schemeInfo.mapHeight, locationEntity.VoronoiPoints, roomEntities);
     return Randomx.RunWithSeed<RogueLikeLocationInfo>(seed, (Func<RogueLikeLocationInfo>) (() =>
     {
-      int index1 = Randomx.Range(schemeInfo.rooms.Count);
-      RogueLikeSchemeRoomInfo room1 = schemeInfo.rooms[index1];
+      int startRoomIndex = Randomx.Range(schemeInfo.rooms.Count);
+      RogueLikeSchemeRoomInfo startRoom = schemeInfo.rooms[startRoomIndex];
       Vector2i startPos;
-      bool flag1 = room1.Mark(ERogueLikeSchemeRoomInfoType.START, out startPos);
-      if (!flag1)
+      bool isStartMarked = startRoom.Mark(ERogueLikeSchemeRoomInfoType.START, out startPos);
+      if (!isStartMarked)
         RogueLikeController.logger.Error("CreateActInfo: startTile not exist");
-      RogueLikeSchemeRoomInfo rogueLikeSchemeRoomInfo1 = null;
+      RogueLikeSchemeRoomInfo bossRoom = null;
       float maxDistance = float.MinValue;
       for (int index2 = 0; index2 < schemeInfo.rooms.Count; ++index2)
       {
-        RogueLikeSchemeRoomInfo room2 = schemeInfo.rooms[index2];
-        float distance = Vector2.Distance(new Vector2((float) room2.xMin, (float) room2.yMin), new Vector2((float) room1.xMin, (float) room1.yMin));
+        RogueLikeSchemeRoomInfo otherRoom = schemeInfo.rooms[index2];
+        float distance = Vector2.Distance(new Vector2((float) otherRoom.xMin, (float) otherRoom.yMin), new Vector2((float) startRoom.xMin, (float) startRoom.yMin));
         if ((double) distance > (double) maxDistance)
         {
-          rogueLikeSchemeRoomInfo1 = room2;
+          bossRoom = otherRoom;
           maxDistance = distance;
         }
       }
-      if (rogueLikeSchemeRoomInfo1 != null)
+      if (bossRoom != null)
       {
-        Vector2i typePos2;
-        bool flag2 = rogueLikeSchemeRoomInfo1.Mark(ERogueLikeSchemeRoomInfoType.BOSS, out typePos2);
-        if (!flag2)
+        Vector2i bossPos;
+        bool isBossMarked = bossRoom.Mark(ERogueLikeSchemeRoomInfoType.BOSS, out bossPos);
+        if (!isBossMarked)
           RogueLikeController.logger.Error("CreateActInfo: bossRoom not created");
       }
       else
@@ -1033,8 +1033,8 @@ public class RogueLikeController : AbstractStateController
         RogueLikeSchemeRoomInfo room = schemeInfo.rooms[index2];
         if (room.type == ERogueLikeSchemeRoomInfoType.NONE)
         {
-          Vector2i typePos2;
-          room.Mark(ERogueLikeSchemeRoomInfoType.NONE, out typePos2);
+          Vector2i unusedPos;
+          room.Mark(ERogueLikeSchemeRoomInfoType.NONE, out unusedPos);
         }
         RogueLikeSpawnerRule rogueLikeSpawnerRule = new RogueLikeSpawnerRule(room.size);
         rogueLikeSpawnerRule.Add(ERogueLikeTileType.BATTLE, 4);
@@ -1087,26 +1087,26 @@ public class RogueLikeController : AbstractStateController
         RogueLikeSchemePathInfo path = schemeInfo.paths[index2];
         RogueLikeSpawnerRule rogueLikeSpawnerRule = new RogueLikeSpawnerRule(path.size);
         int maxSpecialTiles = path.size / 2;
-        int num1 = 0;
+        int battleTiles = 0;
         if (maxSpecialTiles > 0)
         {
-          num1 = Randomx.Range(0, Mathf.Max(1, maxSpecialTiles));
-          maxSpecialTiles -= num1;
+          battleTiles = Randomx.Range(0, Mathf.Max(1, maxSpecialTiles));
+          maxSpecialTiles -= battleTiles;
         }
-        int num2 = 0;
+        int trapTiles = 0;
         if (maxSpecialTiles > 0)
         {
-          num2 = Randomx.Range(0, Mathf.Max(1, maxSpecialTiles));
+          trapTiles = Randomx.Range(0, Mathf.Max(1, maxSpecialTiles));
         }
-        if (num1 == 0 && num2 == 0 && Randomx.Random100(66f))
+        if (battleTiles == 0 && trapTiles == 0 && Randomx.Random100(66f))
         {
           if (Randomx.Random100(50f))
-            num1 = 1;
+            battleTiles = 1;
           else
-            num2 = 1;
+            trapTiles = 1;
         }
-        rogueLikeSpawnerRule.Add(ERogueLikeTileType.BATTLE, num1);
-        rogueLikeSpawnerRule.Add(ERogueLikeTileType.TRAP, num2);
+        rogueLikeSpawnerRule.Add(ERogueLikeTileType.BATTLE, battleTiles);
+        rogueLikeSpawnerRule.Add(ERogueLikeTileType.TRAP, trapTiles);
         rogueLikeSpawnerRule.AddToEnd(ERogueLikeTileType.NONE);
         for (int xMin = path.xMin; xMin < path.xMax; ++xMin)
         {
@@ -1149,44 +1149,44 @@ public class RogueLikeController : AbstractStateController
           rogueLikeTileInfo.status = ERogueLikeTileStatus.AVAILABLE;
           rogueLikeTileInfo.AddMark(ERogueLikeTileMark.NEIGHBOUR);
         }
-        foreach (RogueLikeTileInfo rogueLikeTileInfo2 in locationInfo.GetNeighbours(rogueLikeTileInfo.x, rogueLikeTileInfo.y, 1))
-          rogueLikeTileInfo2.AddMark(ERogueLikeTileMark.NEIGHBOUR);
+        foreach (RogueLikeTileInfo neighbourOfNeighbour in locationInfo.GetNeighbours(rogueLikeTileInfo.x, rogueLikeTileInfo.y, 1))
+          neighbourOfNeighbour.AddMark(ERogueLikeTileMark.NEIGHBOUR);
       }
       Dictionary<ERogueLikeLocationStatsType, int> stats = new Dictionary<ERogueLikeLocationStatsType, int>();
       locationInfo.GetRoomStats(stats);
       if (locationEntity.DelayedEvents != null)
       {
-        LocationDelayedEventElement random1 = locationEntity.DelayedEvents.Random<LocationDelayedEventElement>();
-        if (random1 != null && random1.EventType == ELocationEventType.SHOP)
+        LocationDelayedEventElement delayedEvent = locationEntity.DelayedEvents.Random<LocationDelayedEventElement>();
+        if (delayedEvent != null && delayedEvent.EventType == ELocationEventType.SHOP)
         {
-          LocationShopEntity entityById = GameDictionaries.GetEntityById<int, LocationShopEntity>(random1.EventId);
+          LocationShopEntity entityById = GameDictionaries.GetEntityById<int, LocationShopEntity>(delayedEvent.EventId);
           if (entityById != null)
           {
-            int num = stats[ERogueLikeLocationStatsType.BATTLES];
-            int turnsBeforeActivation = random1.GetRandomTurnsBeforeActivation(num);
+            int battlesCount = stats[ERogueLikeLocationStatsType.BATTLES];
+            int turnsBeforeActivation = delayedEvent.GetRandomTurnsBeforeActivation(battlesCount);
             RogueLikeDelayedTaskInfo entry = RogueLikeDelayedTaskInfo.CreateSpawnShop(turnsBeforeActivation, entityById.Id);
             locationInfo.AddDelayedTask(entry);
             RogueLikeController.logger.Debug("CreateActInfo: planning " + entry.type + " in " + turnsBeforeActivation + " turns");
           }
           else
           {
-            RogueLikeController.logger.Error("CreateActInfo: can't planning delayed event with type " + random1.EventType + ", " + typeof (LocationShopEntity).Name + " is null for eventId=" + random1.EventId);
+            RogueLikeController.logger.Error("CreateActInfo: can't planning delayed event with type " + delayedEvent.EventType + ", " + typeof (LocationShopEntity).Name + " is null for eventId=" + delayedEvent.EventId);
           }
         }
       }
       else
         RogueLikeController.logger.Error("CreateActInfo: shopIds is null for " + typeof (LocationEntity).Name + " with id=" + locationEntity.Id);
       int questId;
-      int turnsBeforeActivation2;
-      if (this.quests.GetRandomQuestId(locationInfo.id, locationInfo.seed, out questId, out turnsBeforeActivation2))
+      int questTurnsBeforeActivation;
+      if (this.quests.GetRandomQuestId(locationInfo.id, locationInfo.seed, out questId, out questTurnsBeforeActivation))
       {
-        RogueLikeDelayedTaskInfo entry = RogueLikeDelayedTaskInfo.CreateSpawnQuest(turnsBeforeActivation2, questId);
+        RogueLikeDelayedTaskInfo entry = RogueLikeDelayedTaskInfo.CreateSpawnQuest(questTurnsBeforeActivation, questId);
         locationInfo.AddDelayedTask(entry);
-        RogueLikeController.logger.Debug("CreateActInfo: planning " + entry.type + " in " + turnsBeforeActivation2 + " turns");
+        RogueLikeController.logger.Debug("CreateActInfo: planning " + entry.type + " in " + questTurnsBeforeActivation + " turns");
       }
-      float cancel;
-      countdownLatch.Cancel(out cancel);
-      RogueLikeController.logger.Debug("CreateActInfo: completed in " + cancel.ToString("n2") + " seconds");
+      float seconds;
+      countdownLatch.Cancel(out seconds);
+      RogueLikeController.logger.Debug("CreateActInfo: completed in " + seconds.ToString("n2") + " seconds");
       return locationInfo;
     }));
   }
@@ -1227,11 +1227,11 @@ public class RogueLikeController : AbstractStateController
           else
           {
             Vector3 tileWorldPositionInternal = this.GetTileWorldPositionInternal(tile.x, tile.y, false);
-            Vector3 vector3 = tileWorldPositionInternal + tile.placeholderOffset;
+            Vector3 partyPosition = tileWorldPositionInternal + tile.placeholderOffset;
             this.partyInMap = UnityEngine.Object.Instantiate<GameObject>(original).AddOrGetComponent<CharacterInMap>();
             this.partyInMap.Setup(byBaseIdAndLevel, new CharacterInfo(byBaseIdAndLevel.BaseId, byBaseIdAndLevel.Level, characterInfo.curHealth));
             this.partyInMap.transform.SetParent(this.transform);
-            this.partyInMap.transform.position = CharacterPlaceholder.GetCharacterPosition(vector3);
+            this.partyInMap.transform.position = CharacterPlaceholder.GetCharacterPosition(partyPosition);
             this.partyInMap.transform.localRotation = Quaternion.identity;
             this.partyInMap.transform.localScale = Vector3.one;
             this.partyInMap.LookAt(tileWorldPositionInternal);
@@ -1246,39 +1246,39 @@ public class RogueLikeController : AbstractStateController
   {
     CountdownLatch countdownLatch = new CountdownLatch();
     countdownLatch.Watch();
-    Vector2 zero = Vector2.zero;
-    Vector2 vector = Vector2.zero;
-    Vector2 vector2_1 = new Vector2(float.MaxValue, float.MaxValue);
-    Vector2 vector2_2 = new Vector2(float.MinValue, float.MinValue);
+    Vector2 startPos = Vector2.zero;
+    Vector2 lastPos = Vector2.zero;
+    Vector2 minTilePos = new Vector2(float.MaxValue, float.MaxValue);
+    Vector2 maxTilePos = new Vector2(float.MinValue, float.MinValue);
     result = new RogueLikeTile[locationInfo.width, locationInfo.height];
     heights = new float[locationInfo.width, locationInfo.height];
     float x = 0.0f;
     float y = 0.0f;
-    float num1 = 4f;
-    float num2 = float.MaxValue;
-    float num3 = float.MinValue;
+    float noiseScale = 4f;
+    float minHeight = float.MaxValue;
+    float maxHeight = float.MinValue;
     for (int index1 = 0; index1 < heights.GetLength(0); ++index1)
     {
       for (int index2 = 0; index2 < heights.GetLength(1); ++index2)
       {
-        float num4 = x + (float) index1 / (float) heights.GetLength(0) * num1;
-        float num5 = y + (float) index2 / (float) heights.GetLength(1) * num1;
-        float num6 = Mathf.PerlinNoise(num4, num5);
-        if ((double) num6 > (double) num3)
-          num3 = num6;
-        if ((double) num6 < (double) num2)
-          num2 = num6;
-        heights[index1, index2] = num6;
+        float noiseX = x + (float) index1 / (float) heights.GetLength(0) * noiseScale;
+        float noiseY = y + (float) index2 / (float) heights.GetLength(1) * noiseScale;
+        float noise = Mathf.PerlinNoise(noiseX, noiseY);
+        if ((double) noise > (double) maxHeight)
+          maxHeight = noise;
+        if ((double) noise < (double) minHeight)
+          minHeight = noise;
+        heights[index1, index2] = noise;
       }
     }
     for (int index1 = 0; index1 < heights.GetLength(0); ++index1)
     {
       for (int index2 = 0; index2 < heights.GetLength(1); ++index2)
-        heights[index1, index2] = Mathx.Unlerp(heights[index1, index2], num2, num3);
+        heights[index1, index2] = Mathx.Unlerp(heights[index1, index2], minHeight, maxHeight);
     }
     Transform transform = new GameObject("Rooms").transform;
-    Vector2i position1 = locationInfo.GetPosition(ERogueLikePositionType.START);
-    Vector2i position2 = locationInfo.GetPosition(ERogueLikePositionType.LAST_POSITION);
+    Vector2i startTilePos = locationInfo.GetPosition(ERogueLikePositionType.START);
+    Vector2i lastTilePos = locationInfo.GetPosition(ERogueLikePositionType.LAST_POSITION);
     for (int index1 = 0; index1 < locationInfo.width; ++index1)
     {
       for (int index2 = 0; index2 < locationInfo.height; ++index2)
@@ -1290,33 +1290,33 @@ public class RogueLikeController : AbstractStateController
           if (rogueLikeTile != null)
           {
             result[index1, index2] = rogueLikeTile;
-            if (position1.x == index1 && position1.y == index2)
-              zero = (Vector2) rogueLikeTile.transform.position;
-            if (position2.x == index1 && position2.y == index2)
-              vector = (Vector2) rogueLikeTile.transform.position;
-            if ((double) rogueLikeTile.transform.position.x < (double) vector2_1.x)
-              vector2_1.x = rogueLikeTile.transform.position.x;
-            if ((double) rogueLikeTile.transform.position.x > (double) vector2_2.x)
-              vector2_2.x = rogueLikeTile.transform.position.x;
-            if ((double) rogueLikeTile.transform.position.y < (double) vector2_1.y)
-              vector2_1.y = rogueLikeTile.transform.position.y;
-            if ((double) rogueLikeTile.transform.position.y > (double) vector2_2.y)
-              vector2_2.y = rogueLikeTile.transform.position.y;
+            if (startTilePos.x == index1 && startTilePos.y == index2)
+              startPos = (Vector2) rogueLikeTile.transform.position;
+            if (lastTilePos.x == index1 && lastTilePos.y == index2)
+              lastPos = (Vector2) rogueLikeTile.transform.position;
+            if ((double) rogueLikeTile.transform.position.x < (double) minTilePos.x)
+              minTilePos.x = rogueLikeTile.transform.position.x;
+            if ((double) rogueLikeTile.transform.position.x > (double) maxTilePos.x)
+              maxTilePos.x = rogueLikeTile.transform.position.x;
+            if ((double) rogueLikeTile.transform.position.y < (double) minTilePos.y)
+              minTilePos.y = rogueLikeTile.transform.position.y;
+            if ((double) rogueLikeTile.transform.position.y > (double) maxTilePos.y)
+              maxTilePos.y = rogueLikeTile.transform.position.y;
           }
         }
       }
     }
-    float cancel;
-    countdownLatch.Cancel(out cancel);
-    RogueLikeController.logger.Debug("CreateTiles: completed in " + cancel.ToString("n2") + " seconds");
-    float num7 = vector2_2.x - vector2_1.x;
-    float num8 = vector2_2.y - vector2_1.y;
-    float x1 = vector2_1.x + num7 / 2f;
-    float y1 = vector2_1.y + num8 / 2f;
-    Bounds bounds = new Bounds(new Vector3(x1, y1, 0.0f), new Vector3(num7, num8, 0.0f));
+    float seconds;
+    countdownLatch.Cancel(out seconds);
+    RogueLikeController.logger.Debug("CreateTiles: completed in " + seconds.ToString("n2") + " seconds");
+    float boundsWidth = maxTilePos.x - minTilePos.x;
+    float boundsHeight = maxTilePos.y - minTilePos.y;
+    float centerX = minTilePos.x + boundsWidth / 2f;
+    float centerY = minTilePos.y + boundsHeight / 2f;
+    Bounds bounds = new Bounds(new Vector3(centerX, centerY, 0.0f), new Vector3(boundsWidth, boundsHeight, 0.0f));
     if (RogueLikeController.onRoomsCreated == null)
       return;
-    RogueLikeController.onRoomsCreated(zero, vector, bounds);
+    RogueLikeController.onRoomsCreated(startPos, lastPos, bounds);
   }
 
   private void OnSetupTile(RogueLikeTileInfo tile, LocationEntity locationEntity, RogueLikeDifficultyInfo difficulty)
@@ -1327,24 +1327,24 @@ public class RogueLikeController : AbstractStateController
 
   private RogueLikeTile SpawnTile(Transform parentTransform, RogueLikeTileInfo info, ERogueLikeTilePosition position)
   {
-    RandomList<RandomLocationRoomPrefabElement> randomList1;
-    RandomList<RandomLocationRoomPrefabElement> randomList2;
+    RandomList<RandomLocationRoomPrefabElement> bottomPrefabs;
+    RandomList<RandomLocationRoomPrefabElement> topPrefabs;
     if (info.status == ERogueLikeTileStatus.RESTRICTED)
     {
-      randomList1 = GameDictionaries.GetLocationRoomPrefabsByRoomId(info.actRoomId, LocationRoomPrefabElement.ELocationRoomPrefabType.BOTTOM_IMPASSABLE);
-      randomList2 = GameDictionaries.GetLocationRoomPrefabsByRoomId(info.actRoomId, LocationRoomPrefabElement.ELocationRoomPrefabType.TOP_IMPASSABLE);
+      bottomPrefabs = GameDictionaries.GetLocationRoomPrefabsByRoomId(info.actRoomId, LocationRoomPrefabElement.ELocationRoomPrefabType.BOTTOM_IMPASSABLE);
+      topPrefabs = GameDictionaries.GetLocationRoomPrefabsByRoomId(info.actRoomId, LocationRoomPrefabElement.ELocationRoomPrefabType.TOP_IMPASSABLE);
     }
     else
     {
-      randomList1 = GameDictionaries.GetLocationRoomPrefabsByRoomId(info.actRoomId, LocationRoomPrefabElement.ELocationRoomPrefabType.BOTTOM_PASSABLE);
-      randomList2 = GameDictionaries.GetLocationRoomPrefabsByRoomId(info.actRoomId, LocationRoomPrefabElement.ELocationRoomPrefabType.TOP_PASSABLE);
+      bottomPrefabs = GameDictionaries.GetLocationRoomPrefabsByRoomId(info.actRoomId, LocationRoomPrefabElement.ELocationRoomPrefabType.BOTTOM_PASSABLE);
+      topPrefabs = GameDictionaries.GetLocationRoomPrefabsByRoomId(info.actRoomId, LocationRoomPrefabElement.ELocationRoomPrefabType.TOP_PASSABLE);
     }
-    RogueLikeTile rogueLikeTile = RogueLikeController.SpawnObject<RogueLikeTile>(info.x, info.y, randomList1);
+    RogueLikeTile rogueLikeTile = RogueLikeController.SpawnObject<RogueLikeTile>(info.x, info.y, bottomPrefabs);
     if (rogueLikeTile == null)
       return null;
-    RogueLikeTileProps props = RogueLikeController.SpawnObject<RogueLikeTileProps>(info.x, info.y, randomList2);
-    Vector3 vector3 = this.GetTileWorldPositionInternal(info.x, info.y, info.status == ERogueLikeTileStatus.RESTRICTED);
-    rogueLikeTile.SetupScript(parentTransform, info, vector3);
+    RogueLikeTileProps props = RogueLikeController.SpawnObject<RogueLikeTileProps>(info.x, info.y, topPrefabs);
+    Vector3 worldPosition = this.GetTileWorldPositionInternal(info.x, info.y, info.status == ERogueLikeTileStatus.RESTRICTED);
+    rogueLikeTile.SetupScript(parentTransform, info, worldPosition);
     rogueLikeTile.AddTileProps(props);
     rogueLikeTile.AddTileEvent(rogueLikeTile.actRoomId);
     rogueLikeTile.AddTileAdditionals();
@@ -1380,14 +1380,14 @@ public class RogueLikeController : AbstractStateController
   private Vector3 GetTileWorldPositionInternal(int x, int y, bool useClimb)
   {
     Vector3 point = new Vector3((float) x + (float) y * this.tilesShift + (float) x * this.tilesOffset, (float) y + (float) x * this.tilesShift + (float) y * this.tilesOffset, 0.0f);
-    Vector3 vector3 = Matrix4x4.Rotate(Quaternion.Euler(0.0f, 0.0f, this.tilesRotateAngle)).MultiplyPoint3x4(point);
+    Vector3 position = Matrix4x4.Rotate(Quaternion.Euler(0.0f, 0.0f, this.tilesRotateAngle)).MultiplyPoint3x4(point);
     if (this.tilesClimbEnabled & useClimb)
     {
-      vector3.y += this.tilesClimbStep;
-      int num = (int) ((double) this.tilesHeight[x, y] * (double) this.tilesClimbStepMax);
-      vector3.y += (float) num * this.tilesClimbStep;
+      position.y += this.tilesClimbStep;
+      int climbSteps = (int) ((double) this.tilesHeight[x, y] * (double) this.tilesClimbStepMax);
+      position.y += (float) climbSteps * this.tilesClimbStep;
     }
-    return vector3;
+    return position;
   }
 
   public static RogueLikeTile GetTile(Vector2i pos)
@@ -1811,8 +1811,8 @@ public class RogueLikeController : AbstractStateController
 
   private void OnRogueLikeMapTurnDoneInternal(ERogueLikeTileType tileType)
   {
-    bool flag = this.locationInfo.IncrementTurnsDone();
-    if (flag)
+    bool isTurnCounted = this.locationInfo.IncrementTurnsDone();
+    if (isTurnCounted)
     {
       if (RogueLikeController.onRogueLikeMapTurnDone != null)
         RogueLikeController.onRogueLikeMapTurnDone(tileType, this.locationInfo.turnsCount);
@@ -1858,16 +1858,16 @@ public class RogueLikeController : AbstractStateController
 
   private void FindBestCampTileInternal()
   {
-    int num = int.MaxValue;
+    int minTurnsPenalty = int.MaxValue;
     RogueLikeTile rogueLikeTile = null;
     List<RogueLikeTile> regTilesOfType = this.GetRegisteredTilesInternal(ERogueLikeTileType.CAMP);
     if (regTilesOfType != null)
     {
       for (int index = 0; index < regTilesOfType.Count; ++index)
       {
-        if (regTilesOfType[index] != null && regTilesOfType[index].info.status == ERogueLikeTileStatus.OPENED && regTilesOfType[index].info.camp.turnsPenalty < num)
+        if (regTilesOfType[index] != null && regTilesOfType[index].info.status == ERogueLikeTileStatus.OPENED && regTilesOfType[index].info.camp.turnsPenalty < minTurnsPenalty)
         {
-          num = regTilesOfType[index].info.camp.turnsPenalty;
+          minTurnsPenalty = regTilesOfType[index].info.camp.turnsPenalty;
           rogueLikeTile = regTilesOfType[index];
         }
       }
