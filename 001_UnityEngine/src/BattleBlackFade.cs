@@ -56,7 +56,7 @@ public class BattleBlackFade : MonoBehaviour
         {
             if (characters[i] != null)
             {
-                characters[i].sortingOrder = 6;
+                characters[i].sortingOrder = Constants.CHARACTER_WITH_SUPER_ABILITY_ORDER_LAYER;
             }
         }
 
@@ -87,7 +87,7 @@ public class BattleBlackFade : MonoBehaviour
         {
             if (characters[i] != null)
             {
-                characters[i].sortingOrder = 1;
+                characters[i].sortingOrder = Constants.CHARACTER_ORDER_LAYER;
             }
         }
 
