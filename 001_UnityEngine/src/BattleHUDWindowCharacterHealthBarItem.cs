@@ -130,7 +130,7 @@ public class BattleHUDWindowCharacterHealthBarItem : AbstractUIItem
 		if (this.character != null)
 		{
 			Vector3 worldPosition;
-			if (this.character.GetSocketWorldPosition("INFO_SOCKET", out worldPosition))
+			if (this.character.GetSocketWorldPosition(Constants.Sockets.INFO_SOCKET, out worldPosition))
 			{
 				ScreenHelper.SetUIPosition(base.rectTransform, this.canvas, worldPosition, Vector2.zero);
 			}

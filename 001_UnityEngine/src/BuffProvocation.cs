@@ -26,7 +26,7 @@ public class BuffProvocation : MonoBehaviour
     public void Setup(Character character)
     {
         Vector3 buffForwardSocketPosition;
-        if (!character.GetSocketWorldPosition("BUFF_FORWARD_SOCKET", out buffForwardSocketPosition))
+        if (!character.GetSocketWorldPosition(Constants.Sockets.BUFF_FORWARD_SOCKET, out buffForwardSocketPosition))
         {
             buffForwardSocketPosition = character.transform.position;
             logger.Error("Setup: socket not found for socket name=BUFF_FORWARD_SOCKET");

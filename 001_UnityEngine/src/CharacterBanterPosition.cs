@@ -21,7 +21,7 @@ public class CharacterBanterPosition : IBanterPosition
 			{
 				return Vector3.zero;
 			}
-			return character.GetSocketWorldPosition("BANTER_SOCKET", out position) ? position : character.transform.position + Vector3.up * character.sizeUI.y;
+			return character.GetSocketWorldPosition(Constants.Sockets.BANTER_SOCKET, out position) ? position : character.transform.position + Vector3.up * character.sizeUI.y;
 		}
 	}
 }

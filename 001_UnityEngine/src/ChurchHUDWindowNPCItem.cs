@@ -50,12 +50,12 @@ public class ChurchHUDWindowNPCItem : AbstractUIItem
 	{
 		if (npcInChurch != null)
 		{
-			if (npcInChurch.GetSocketWorldPosition("BANTER_SOCKET", out position))
+			if (npcInChurch.GetSocketWorldPosition(Constants.Sockets.BANTER_SOCKET, out position))
 			{
 				return true;
 			}
 
-			if (npcInChurch.GetSocketWorldPosition("INFO_SOCKET", out position))
+			if (npcInChurch.GetSocketWorldPosition(Constants.Sockets.INFO_SOCKET, out position))
 			{
 				return true;
 			}

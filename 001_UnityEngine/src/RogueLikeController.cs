@@ -1892,7 +1892,7 @@ public class RogueLikeController : AbstractStateController
         return RogueLikeController.INVALID_VFX_WORLD_POSITION;
       case ERogueLikeVfxPosition.CHARACTER_FOOT_POSITION:
         Vector3 result;
-        if (character != null && character.GetSocketWorldPosition("FOOT_SOCKET", out result))
+        if (character != null && character.GetSocketWorldPosition(Constants.Sockets.FOOT_SOCKET, out result))
           return result;
         return RogueLikeController.INVALID_VFX_WORLD_POSITION;
       default:
