@@ -8,7 +8,7 @@ public abstract class AbstractForTargetsActionTask : AbstractActionTask {
 			if (task != null) {
 				tasks.Add(task);
 			} else {
-				logger.Error("actionTask is null for element=" + element.forTargets_actions[i].type);
+				logger.Error("actionTask is null for element=" + (element.forTargets_actions[i] != null ? element.forTargets_actions[i].type.ToString() : "null"));
 			}
 		}
 	}

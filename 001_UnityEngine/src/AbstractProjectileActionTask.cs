@@ -24,7 +24,7 @@ public abstract class AbstractProjectileActionTask : AbstractActionTask
             if (actionTask != null)
                 this.beforeDeathTasks.Add(actionTask);
             else
-                this.logger.Error("actionTask is null for element=" + element.rangeProjectile_beforeDeathActions[i].type);
+                this.logger.Error("actionTask is null for element=" + (element.rangeProjectile_beforeDeathActions[i] != null ? element.rangeProjectile_beforeDeathActions[i].type.ToString() : "null"));
         }
     }
 

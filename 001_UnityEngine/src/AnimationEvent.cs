@@ -23,7 +23,7 @@ public class AnimationEvent
             }
             else
             {
-                logger.Error("actionTask is null for element=" + element.actions[i].type);
+                logger.Error("actionTask is null for element=" + (element.actions[i] != null ? element.actions[i].type.ToString() : "null"));
             }
         }
     }

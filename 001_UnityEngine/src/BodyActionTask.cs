@@ -13,7 +13,7 @@ public class BodyActionTask : AbstractActionTask
             if (actionTask != null)
                 this.tasks.Add(actionTask);
             else
-                this.logger.Error("actionTask is null for element=" + element.body_actions[i].type);
+                this.logger.Error("actionTask is null for element=" + (element.body_actions[i] != null ? element.body_actions[i].type.ToString() : "null"));
         }
     }
 

@@ -20,7 +20,7 @@ public class ConditionActionTask : AbstractActionTask
         {
             var actionTask = ActionScheme.Create(owner, element.condition_actions[i]);
             if (actionTask == null)
-                this.logger.Error("actionTask is null for element=" + element.condition_actions[i].type);
+                this.logger.Error("actionTask is null for element=" + (element.condition_actions[i] != null ? element.condition_actions[i].type.ToString() : "null"));
             else
                 this.tasks.Add(actionTask);
         }

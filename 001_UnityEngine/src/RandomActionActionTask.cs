@@ -15,7 +15,7 @@ public class RandomActionActionTask : AbstractActionTask
 
             if (actionTask == null)
             {
-                logger.Error("actionTask is null for element=" + element.randomAction_actions[i].type);
+                logger.Error("actionTask is null for element=" + (element.randomAction_actions[i] != null ? element.randomAction_actions[i].type.ToString() : "null"));
             }
             else
             {

@@ -19,7 +19,7 @@ public class RandomChanceActTask : AbstractActTask
             }
             else
             {
-                logger.Error("actTask is null for element=" + element.randomChance_actions[i].type);
+                logger.Error("actTask is null for element=" + (element.randomChance_actions[i] != null ? element.randomChance_actions[i].type.ToString() : "null"));
             }
         }
     }

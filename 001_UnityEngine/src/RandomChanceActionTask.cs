@@ -17,7 +17,7 @@ public class RandomChanceActionTask : AbstractActionTask
 
             if (actionTask == null)
             {
-                logger.Error("actionTask is null for element=" + element.randomChance_actions[i].type);
+                logger.Error("actionTask is null for element=" + (element.randomChance_actions[i] != null ? element.randomChance_actions[i].type.ToString() : "null"));
             }
             else
             {

@@ -21,7 +21,7 @@ public class SeekingActionTask : AbstractActionTask
             }
             else
             {
-                logger.Error("actionTask is null for element=" + element.seeking_actions[i].type);
+                logger.Error("actionTask is null for element=" + (element.seeking_actions[i] != null ? element.seeking_actions[i].type.ToString() : "null"));
             }
         }
     }

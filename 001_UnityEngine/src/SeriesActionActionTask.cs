@@ -18,7 +18,7 @@ public class SeriesActionActionTask : AbstractActionTask
             IActionTask actionTask = ActionScheme.Create(owner, element.seriesAction_actions[i]);
             if (actionTask == null)
             {
-                logger.Error("actionTask is null for element=" + element.seriesAction_actions[i].type);
+                logger.Error("actionTask is null for element=" + (element.seriesAction_actions[i] != null ? element.seriesAction_actions[i].type.ToString() : "null"));
                 continue;
             }
             tasks.Add(actionTask);
