@@ -52,7 +52,7 @@ public abstract class AbstractRogueLikeTile : MonoBehaviour
 
 	private void UpdateSpriteElement(SpriteRenderer sr)
 	{
-		if (!(sr == null))
+		if (sr != null)
 		{
 			Color color = stateColor.value;
 			color.a = sr.color.a * stateVisible.value;

@@ -24,7 +24,7 @@ public abstract class AbstractSelectableUIItem : AbstractUIItem
 
 	public static void StaticRegister(AbstractSelectableUIItem selectable)
 	{
-		if (!(selectable == null) && selectable.group != null)
+		if (selectable != null && selectable.group != null)
 		{
 			List<AbstractSelectableUIItem> value = null;
 			if (!selectables.TryGetValue(selectable.group, out value))
@@ -41,7 +41,7 @@ public abstract class AbstractSelectableUIItem : AbstractUIItem
 
 	public static void StaticUnregister(AbstractSelectableUIItem selectable)
 	{
-		if (!(selectable == null) && selectable.group != null)
+		if (selectable != null && selectable.group != null)
 		{
 			List<AbstractSelectableUIItem> value = null;
 			if (selectables.TryGetValue(selectable.group, out value) && value.Contains(selectable))
@@ -53,7 +53,7 @@ public abstract class AbstractSelectableUIItem : AbstractUIItem
 
 	public static void StaticSelect(AbstractSelectableUIItem selectable)
 	{
-		if (!(selectable == null) && selectable.group != null)
+		if (selectable != null && selectable.group != null)
 		{
 			StaticSelect(selectable.group, selectable);
 		}
@@ -66,7 +66,7 @@ public abstract class AbstractSelectableUIItem : AbstractUIItem
 			for (int i = 0; i < value.Count; i++)
 			{
 				AbstractSelectableUIItem abstractSelectableUIItem = value[i];
-				if (!(abstractSelectableUIItem == null))
+				if (abstractSelectableUIItem != null)
 				{
 					bool value2 = abstractSelectableUIItem == selectable;
 					abstractSelectableUIItem.OnSelected(value2);
@@ -105,7 +105,7 @@ public abstract class AbstractSelectableUIItem : AbstractUIItem
 		for (int i = 0; i < selectableObjects.Count; i++)
 		{
 			GameObject gameObject = selectableObjects[i];
-			if (!(gameObject == null))
+			if (gameObject != null)
 			{
 				gameObject.SetActive(value);
 			}

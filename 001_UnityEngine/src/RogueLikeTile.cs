@@ -676,7 +676,7 @@ public class RogueLikeTile : AbstractRogueLikeTile
 
 	private static void SetBlend(AbstractRogueLikeTile tile, bool value)
 	{
-		if (!(tile == null))
+		if (tile != null)
 		{
 			tile.stateGreyscale.isConstant = !value;
 			tile.stateVisited.isConstant = !value;
@@ -686,7 +686,7 @@ public class RogueLikeTile : AbstractRogueLikeTile
 
 	private static void ExtractBlendCoroutines(AbstractRogueLikeTile tile, ERogueLikeTilePart part, float duration, Dictionary<ERogueLikeTilePart, Vector2> blendVisible, Dictionary<ERogueLikeTilePart, Vector2> blendVisited, Dictionary<ERogueLikeTilePart, Vector2> blendGreyscale, CoroutineWrappers result)
 	{
-		if (!(tile == null))
+		if (tile != null)
 		{
 			if (blendVisible.ContainsKey(part))
 			{

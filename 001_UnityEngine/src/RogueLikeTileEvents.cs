@@ -270,7 +270,7 @@ public class RogueLikeTileEventBattle : RogueLikeTileEvent
 		for (int i = 0; i < this.elements.Count; i++)
 		{
 			SpriteRenderer spriteRenderer = this.elements[i];
-			if (!(spriteRenderer == null))
+			if (spriteRenderer != null)
 			{
 				spriteRenderer.sortingOrder = this.sortingOrder;
 			}
@@ -451,10 +451,10 @@ public struct RogueLikeTileEventSkins
 		for (int i = 0; i < this.values.Count; i++)
 		{
 			SpriteRenderer target = this.values[i].target;
-			if (!(target == null))
+			if (target != null)
 			{
 				Sprite spriteByLocationType = this.values[i].GetSpriteByLocationType(locationType);
-				if (!(spriteByLocationType == null))
+				if (spriteByLocationType != null)
 				{
 					target.sprite = spriteByLocationType;
 				}
@@ -482,7 +482,7 @@ public class RogueLikeTileEventWithElements : RogueLikeTileEvent
 		for (int i = 0; i < this.elements.Count; i++)
 		{
 			SpriteRenderer spriteRenderer = this.elements[i];
-			if (!(spriteRenderer == null))
+			if (spriteRenderer != null)
 			{
 				spriteRenderer.sortingOrder = this.sortingOrder;
 			}
@@ -490,7 +490,7 @@ public class RogueLikeTileEventWithElements : RogueLikeTileEvent
 		for (int j = 0; j < this.elementsInverse.Count; j++)
 		{
 			SpriteRenderer spriteRenderer2 = this.elementsInverse[j];
-			if (!(spriteRenderer2 == null))
+			if (spriteRenderer2 != null)
 			{
 				spriteRenderer2.sortingOrder = this.sortingOrder;
 			}
@@ -503,7 +503,7 @@ public class RogueLikeTileEventWithElements : RogueLikeTileEvent
 		for (int i = 0; i < this.elements.Count; i++)
 		{
 			SpriteRenderer spriteRenderer = this.elements[i];
-			if (!(spriteRenderer == null))
+			if (spriteRenderer != null)
 			{
 				this.UpdateSpriteElement(spriteRenderer, false);
 			}
@@ -511,7 +511,7 @@ public class RogueLikeTileEventWithElements : RogueLikeTileEvent
 		for (int j = 0; j < this.elementsInverse.Count; j++)
 		{
 			SpriteRenderer spriteRenderer2 = this.elementsInverse[j];
-			if (!(spriteRenderer2 == null))
+			if (spriteRenderer2 != null)
 			{
 				this.UpdateSpriteElement(spriteRenderer2, true);
 			}

@@ -41,7 +41,7 @@ public class ShopRogueLikeMapEvent : AbstractRogueLikeMapEvent
 			{
 				ShopItemInfo shopItemInfo = this.shopInfo.items[i];
 				BaseItemEntity shopItemEntity = GameDictionaries.GetBaseItemEntityById(shopItemInfo.itemId);
-				if (!(shopItemEntity == null))
+				if (shopItemEntity != null)
 				{
 					this.window.AddButton<ShopItemEventButton>(ERogueLikeEventStatePosition.RIGHT, i == 0, GlobalAssetsController.RogueLikeEventBuyItemButtonPrefab, delegate(ShopItemEventButton x)
 					{
