@@ -328,17 +328,17 @@ public class RogueLikeTile : AbstractRogueLikeTile
 
 	private ELocationType GetLocationTypeByLocationRoomId(int locationRoomId)
 	{
-		LocationRoomEntity entityById = GameDictionaries.GetEntityById<int, LocationRoomEntity>(locationRoomId);
-		if (entityById == null)
+		LocationRoomEntity roomEntity = GameDictionaries.GetEntityById<int, LocationRoomEntity>(locationRoomId);
+		if (roomEntity == null)
 		{
 			return ELocationType.FOREST;
 		}
-		LocationTilesEntity entityById2 = GameDictionaries.GetEntityById<int, LocationTilesEntity>(entityById.LocationTilesId);
-		if (entityById2 == null)
+		LocationTilesEntity tilesEntity = GameDictionaries.GetEntityById<int, LocationTilesEntity>(roomEntity.LocationTilesId);
+		if (tilesEntity == null)
 		{
 			return ELocationType.FOREST;
 		}
-		return entityById2.Type;
+		return tilesEntity.Type;
 	}
 
 	private void OnRogueLikeMapTurnDone(ERogueLikeTileType tileType, int turnsDone)
@@ -365,19 +365,19 @@ public class RogueLikeTile : AbstractRogueLikeTile
 
 	public ELoadInfoMask ChangeState(ERogueLikeTileType newType, ERogueLikeTileStatus newStatus, ERogueLikeTileMark newMark)
 	{
-		bool flag = false;
+		bool changed = false;
 		if (info.type != newType)
 		{
 			UnregisterTile();
 			info.type = newType;
-			flag = true;
+			changed = true;
 			AddTileEvent(info.actRoomId);
 			RegisterTile();
 		}
 		if (info.status != newStatus)
 		{
 			info.status = newStatus;
-			flag = true;
+			changed = true;
 			if (newStatus == ERogueLikeTileStatus.VISITED)
 			{
 				RogueLikeController.OnRogueLikeMapTurnDone(info.type);
@@ -386,14 +386,14 @@ public class RogueLikeTile : AbstractRogueLikeTile
 		if (info.mark != newMark)
 		{
 			info.mark = newMark;
-			flag = true;
+			changed = true;
 		}
 		UpdateVisual();
-		if (flag)
+		if (changed)
 		{
 			RogueLikeController.OnRogueLikeMapChanged();
 		}
-		return (!flag) ? ((ELoadInfoMask)0) : ELoadInfoMask.ROGUE_LIKE;
+		return (!changed) ? ((ELoadInfoMask)0) : ELoadInfoMask.ROGUE_LIKE;
 	}
 
 	public void CalculateVisual(ERogueLikeTileStatus inspectStatus, ERogueLikeTileMark inspectMark, out ERogueLikeTilePart visible, out ERogueLikeTilePart visited, out ERogueLikeTilePart greyscale)
@@ -401,43 +401,43 @@ public class RogueLikeTile : AbstractRogueLikeTile
 		visible = ERogueLikeTilePart.TILE;
 		visited = (ERogueLikeTilePart)0;
 		greyscale = (ERogueLikeTilePart)0;
-		bool flag = !inspectMark.Has(ERogueLikeTileMark.NEIGHBOUR);
-		if (flag)
+		bool tileGreyscale = !inspectMark.Has(ERogueLikeTileMark.NEIGHBOUR);
+		if (tileGreyscale)
 		{
 			greyscale |= ERogueLikeTilePart.TILE;
 		}
-		bool flag2 = CheckStatus(inspectStatus, ERogueLikeTileStatus.RESTRICTED) || (CheckStatus(inspectStatus, ERogueLikeTileStatus.VISITED_FOREVER) && (!mark.Has(ERogueLikeTileMark.NEIGHBOUR) || RogueLikeController.IsBorderTile(info.x, info.y)));
-		if (flag2)
+		bool cloudLeftVisible = CheckStatus(inspectStatus, ERogueLikeTileStatus.RESTRICTED) || (CheckStatus(inspectStatus, ERogueLikeTileStatus.VISITED_FOREVER) && (!mark.Has(ERogueLikeTileMark.NEIGHBOUR) || RogueLikeController.IsBorderTile(info.x, info.y)));
+		if (cloudLeftVisible)
 		{
 			visible |= ERogueLikeTilePart.CLOUD_LEFT;
 		}
-		bool flag3 = !inspectMark.Has(ERogueLikeTileMark.NEIGHBOUR);
-		if (flag3)
+		bool cloudRightVisible = !inspectMark.Has(ERogueLikeTileMark.NEIGHBOUR);
+		if (cloudRightVisible)
 		{
 			visible |= ERogueLikeTilePart.CLOUD_RIGHT;
 		}
-		bool flag4 = type == ERogueLikeTileType.NONE || CheckStatus(inspectStatus, ERogueLikeTileStatus.RESTRICTED | ERogueLikeTileStatus.VISITED_FOREVER);
-		if (flag4)
+		bool propsVisible = type == ERogueLikeTileType.NONE || CheckStatus(inspectStatus, ERogueLikeTileStatus.RESTRICTED | ERogueLikeTileStatus.VISITED_FOREVER);
+		if (propsVisible)
 		{
 			visible |= ERogueLikeTilePart.PROPS;
 		}
-		bool flag5 = !inspectMark.Has(ERogueLikeTileMark.NEIGHBOUR);
-		if (flag5)
+		bool propsGreyscale = !inspectMark.Has(ERogueLikeTileMark.NEIGHBOUR);
+		if (propsGreyscale)
 		{
 			greyscale |= ERogueLikeTilePart.PROPS;
 		}
-		bool flag6 = type != ERogueLikeTileType.NONE && CheckStatus(inspectStatus, ERogueLikeTileStatus.RESTRICTED) && mark.Has(ERogueLikeTileMark.BORDER);
-		if (flag6)
+		bool markVisible = type != ERogueLikeTileType.NONE && CheckStatus(inspectStatus, ERogueLikeTileStatus.RESTRICTED) && mark.Has(ERogueLikeTileMark.BORDER);
+		if (markVisible)
 		{
 			visible |= ERogueLikeTilePart.MARK;
 		}
-		bool flag7 = CheckStatus(inspectStatus, ERogueLikeTileStatus.AVAILABLE | ERogueLikeTileStatus.OPENED | ERogueLikeTileStatus.VISITED);
-		if (flag7)
+		bool eventVisible = CheckStatus(inspectStatus, ERogueLikeTileStatus.AVAILABLE | ERogueLikeTileStatus.OPENED | ERogueLikeTileStatus.VISITED);
+		if (eventVisible)
 		{
 			visible |= ERogueLikeTilePart.EVENT;
 		}
-		bool flag8 = CheckStatus(inspectStatus, ERogueLikeTileStatus.VISITED);
-		if (flag8)
+		bool eventVisited = CheckStatus(inspectStatus, ERogueLikeTileStatus.VISITED);
+		if (eventVisited)
 		{
 			visited |= ERogueLikeTilePart.EVENT;
 		}
@@ -455,13 +455,13 @@ public class RogueLikeTile : AbstractRogueLikeTile
 			ERogueLikeTilePart visible = ERogueLikeTilePart.TILE | ERogueLikeTilePart.PROPS;
 			ERogueLikeTilePart visited = ERogueLikeTilePart.TILE | ERogueLikeTilePart.PROPS;
 			ERogueLikeTilePart greyscale = (ERogueLikeTilePart)0;
-			bool flag = CheckStatus(status, ERogueLikeTileStatus.RESTRICTED | ERogueLikeTileStatus.AVAILABLE | ERogueLikeTileStatus.OPENED | ERogueLikeTileStatus.VISITED);
-			if (flag)
+			bool eventVisible = CheckStatus(status, ERogueLikeTileStatus.RESTRICTED | ERogueLikeTileStatus.AVAILABLE | ERogueLikeTileStatus.OPENED | ERogueLikeTileStatus.VISITED);
+			if (eventVisible)
 			{
 				visible |= ERogueLikeTilePart.EVENT;
 			}
-			bool flag2 = CheckStatus(status, ERogueLikeTileStatus.VISITED);
-			if (flag2)
+			bool eventVisited = CheckStatus(status, ERogueLikeTileStatus.VISITED);
+			if (eventVisited)
 			{
 				visited |= ERogueLikeTilePart.EVENT;
 			}
@@ -607,10 +607,10 @@ public class RogueLikeTile : AbstractRogueLikeTile
 		List<RogueLikeTile> ns = RogueLikeController.GetNeighbours(x, y, 1);
 		for (int i = 0; i < ns.Count; i++)
 		{
-			RogueLikeTile rogueLikeTile = ns[i];
-			if (rogueLikeTile.status == ERogueLikeTileStatus.UNAVAILABLE && !neighbours.Contains(rogueLikeTile))
+			RogueLikeTile neighbour = ns[i];
+			if (neighbour.status == ERogueLikeTileStatus.UNAVAILABLE && !neighbours.Contains(neighbour))
 			{
-				neighbours.Add(rogueLikeTile);
+				neighbours.Add(neighbour);
 			}
 		}
 		CoroutineWrappers wrappers = new CoroutineWrappers();
@@ -630,13 +630,13 @@ public class RogueLikeTile : AbstractRogueLikeTile
 			RogueLikeFogOfWar.OpenView(base.transform, false);
 			for (int k = 0; k < neighbours.Count; k++)
 			{
-				RogueLikeTile rogueLikeTile2 = neighbours[k];
-				if (rogueLikeTile2.CheckStatus(ERogueLikeTileStatus.UNAVAILABLE))
+				RogueLikeTile neighbour = neighbours[k];
+				if (neighbour.CheckStatus(ERogueLikeTileStatus.UNAVAILABLE))
 				{
-					rogueLikeTile2.ChangeStatus(ERogueLikeTileStatus.AVAILABLE);
+					neighbour.ChangeStatus(ERogueLikeTileStatus.AVAILABLE);
 				}
-				rogueLikeTile2.AddMark(ERogueLikeTileMark.NEIGHBOUR);
-				RogueLikeFogOfWar.OpenView(rogueLikeTile2.transform, false);
+				neighbour.AddMark(ERogueLikeTileMark.NEIGHBOUR);
+				RogueLikeFogOfWar.OpenView(neighbour.transform, false);
 			}
 			RogueLikeController.SetPosition(ERogueLikePositionType.USED, x, y);
 			RogueLikeFogOfWar.Apply();
@@ -690,18 +690,18 @@ public class RogueLikeTile : AbstractRogueLikeTile
 		{
 			if (blendVisible.ContainsKey(part))
 			{
-				Vector2 vector = blendVisible[part];
-				result.Add(tile.FloatCoroutine(tile.stateVisible, vector.x, vector.y, duration));
+				Vector2 visibleBlend = blendVisible[part];
+				result.Add(tile.FloatCoroutine(tile.stateVisible, visibleBlend.x, visibleBlend.y, duration));
 			}
 			if (blendVisited.ContainsKey(part))
 			{
-				Vector2 vector2 = blendVisited[part];
-				result.Add(tile.FloatCoroutine(tile.stateVisited, vector2.x, vector2.y, duration));
+				Vector2 visitedBlend = blendVisited[part];
+				result.Add(tile.FloatCoroutine(tile.stateVisited, visitedBlend.x, visitedBlend.y, duration));
 			}
 			if (blendGreyscale.ContainsKey(part))
 			{
-				Vector2 vector3 = blendGreyscale[part];
-				result.Add(tile.FloatCoroutine(tile.stateGreyscale, vector3.x, vector3.y, duration));
+				Vector2 greyscaleBlend = blendGreyscale[part];
+				result.Add(tile.FloatCoroutine(tile.stateGreyscale, greyscaleBlend.x, greyscaleBlend.y, duration));
 			}
 		}
 	}
@@ -713,30 +713,30 @@ public class RogueLikeTile : AbstractRogueLikeTile
 		resultGreyscale = new Dictionary<ERogueLikeTilePart, Vector2>();
 		for (int i = 0; i < Constants.Tiles.PARTS_ARRAY.Length; i++)
 		{
-			ERogueLikeTilePart eRogueLikeTilePart = Constants.Tiles.PARTS_ARRAY[i];
-			bool flag = fromVisible.Has(eRogueLikeTilePart);
-			bool flag2 = toVisible.Has(eRogueLikeTilePart);
-			if (flag != flag2)
+			ERogueLikeTilePart part = Constants.Tiles.PARTS_ARRAY[i];
+			bool wasVisible = fromVisible.Has(part);
+			bool isVisible = toVisible.Has(part);
+			if (wasVisible != isVisible)
 			{
-				float num = flag ? 1 : 0;
-				float num2 = flag2 ? 1 : 0;
-				resultVisible.Add(eRogueLikeTilePart, new Vector2(num, num2));
+				float visibleFrom = wasVisible ? 1 : 0;
+				float visibleTo = isVisible ? 1 : 0;
+				resultVisible.Add(part, new Vector2(visibleFrom, visibleTo));
 			}
-			bool flag3 = fromVisited.Has(eRogueLikeTilePart);
-			bool flag4 = toVisited.Has(eRogueLikeTilePart);
-			if (flag3 != flag4)
+			bool wasVisited = fromVisited.Has(part);
+			bool isVisited = toVisited.Has(part);
+			if (wasVisited != isVisited)
 			{
-				float num3 = flag3 ? 1 : 0;
-				float num4 = flag4 ? 1 : 0;
-				resultVisited.Add(eRogueLikeTilePart, new Vector2(num3, num4));
+				float visitedFrom = wasVisited ? 1 : 0;
+				float visitedTo = isVisited ? 1 : 0;
+				resultVisited.Add(part, new Vector2(visitedFrom, visitedTo));
 			}
-			bool flag5 = fromGreyscale.Has(eRogueLikeTilePart);
-			bool flag6 = toGreyscale.Has(eRogueLikeTilePart);
-			if (flag5 != flag6)
+			bool wasGreyscale = fromGreyscale.Has(part);
+			bool isGreyscale = toGreyscale.Has(part);
+			if (wasGreyscale != isGreyscale)
 			{
-				float num5 = flag5 ? 1 : 0;
-				float num6 = flag6 ? 1 : 0;
-				resultGreyscale.Add(eRogueLikeTilePart, new Vector2(num5, num6));
+				float greyscaleFrom = wasGreyscale ? 1 : 0;
+				float greyscaleTo = isGreyscale ? 1 : 0;
+				resultGreyscale.Add(part, new Vector2(greyscaleFrom, greyscaleTo));
 			}
 		}
 		return resultVisible.Count != 0 || resultVisited.Count != 0 || resultGreyscale.Count != 0;
@@ -830,8 +830,8 @@ public class RogueLikeTile : AbstractRogueLikeTile
 		{
 		case ERogueLikeTileType.NONE:
 		{
-			bool flag = RogueLikeController.DelayedTask.ExecuteTaskIfNeed(GamerController.gamer.GetCurrentLocation(), this);
-			if (flag)
+			bool executed = RogueLikeController.DelayedTask.ExecuteTaskIfNeed(GamerController.gamer.GetCurrentLocation(), this);
+			if (executed)
 			{
 				result |= ELoadInfoMask.LOCATION;
 			}
