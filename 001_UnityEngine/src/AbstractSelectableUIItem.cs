@@ -68,8 +68,8 @@ public abstract class AbstractSelectableUIItem : AbstractUIItem
 				AbstractSelectableUIItem abstractSelectableUIItem = value[i];
 				if (abstractSelectableUIItem != null)
 				{
-					bool value2 = abstractSelectableUIItem == selectable;
-					abstractSelectableUIItem.OnSelected(value2);
+					bool selected = abstractSelectableUIItem == selectable;
+					abstractSelectableUIItem.OnSelected(selected);
 				}
 			}
 		}

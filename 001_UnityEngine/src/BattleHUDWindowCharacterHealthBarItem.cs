@@ -184,12 +184,12 @@ public class BattleHUDWindowCharacterHealthBarItem : AbstractUIItem
 	{
 		if (passiveEffect == EPassiveEffectType.STUN)
 		{
-			bool flag = count > 0;
+			bool stunned = count > 0;
 			if (this.stunGroup != null)
 			{
-				this.stunGroup.SetActive(flag);
+				this.stunGroup.SetActive(stunned);
 			}
-			if (flag)
+			if (stunned)
 			{
 				if (this.stun01 != null)
 				{
@@ -209,17 +209,17 @@ public class BattleHUDWindowCharacterHealthBarItem : AbstractUIItem
 
 	private void OnCharacterSelected(Character selected)
 	{
-		bool flag = this.character != null && this.character.isGamer && this.character == selected;
+		bool isSelected = this.character != null && this.character.isGamer && this.character == selected;
 		if (this.selectionAlly != null)
 		{
-			this.selectionAlly.SetActive(flag);
+			this.selectionAlly.SetActive(isSelected);
 		}
 	}
 
 	private void OnCharacterDeselected(Character deselected)
 	{
-		bool flag = this.character != null && this.character == deselected;
-		if (flag && this.selectionAlly != null)
+		bool isDeselected = this.character != null && this.character == deselected;
+		if (isDeselected && this.selectionAlly != null)
 		{
 			this.selectionAlly.SetActive(false);
 		}
@@ -232,17 +232,17 @@ public class BattleHUDWindowCharacterHealthBarItem : AbstractUIItem
 
 	private void OnEnemySelected(Character selected)
 	{
-		bool flag = this.character != null && this.character.isEnemy && this.character == selected;
+		bool isSelected = this.character != null && this.character.isEnemy && this.character == selected;
 		if (this.selectionEnemy != null)
 		{
-			this.selectionEnemy.SetActive(flag);
+			this.selectionEnemy.SetActive(isSelected);
 		}
 	}
 
 	private void OnEnemyDeselected(Character deselected)
 	{
-		bool flag = this.character != null && this.character == deselected;
-		if (flag && this.selectionEnemy != null)
+		bool isDeselected = this.character != null && this.character == deselected;
+		if (isDeselected && this.selectionEnemy != null)
 		{
 			this.selectionEnemy.SetActive(false);
 		}

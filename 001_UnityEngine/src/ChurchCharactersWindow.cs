@@ -141,39 +141,39 @@ public class ChurchCharactersWindow : BaseWindow
 
 	private void OnPartyMoved(CharacterInfo characterInfo, EPartyLocation fromLocation, int fromIndex, EPartyLocation toLocation, int toIndex)
 	{
-		List<ChurchCharactersCharacterItem> list;
-		List<ChurchCharactersCharacterItem> list2;
-		RectTransform rectTransform;
+		List<ChurchCharactersCharacterItem> fromItems;
+		List<ChurchCharactersCharacterItem> toItems;
+		RectTransform toLayout;
 		switch (fromLocation)
 		{
 		case EPartyLocation.PARTY:
-			list = characterPartyItems;
-			list2 = characterReservedItems;
-			rectTransform = characterReservedLayout;
+			fromItems = characterPartyItems;
+			toItems = characterReservedItems;
+			toLayout = characterReservedLayout;
 			break;
 		case EPartyLocation.RESERVED:
-			list = characterReservedItems;
-			list2 = characterPartyItems;
-			rectTransform = characterPartyLayout;
+			fromItems = characterReservedItems;
+			toItems = characterPartyItems;
+			toLayout = characterPartyLayout;
 			break;
 		default:
 			logger.Error("Unknown from location type " + fromLocation);
 			return;
 		}
-		for (int num = list.Count - 1; num >= 0; num--)
+		for (int i = fromItems.Count - 1; i >= 0; i--)
 		{
-			ChurchCharactersCharacterItem churchCharactersCharacterItem = list[num];
+			ChurchCharactersCharacterItem churchCharactersCharacterItem = fromItems[i];
 			if (churchCharactersCharacterItem != null && (object)churchCharactersCharacterItem.characterInfo == characterInfo)
 			{
 				churchCharactersCharacterItem.DestroySelf();
-				list.RemoveAt(num);
+				fromItems.RemoveAt(i);
 				break;
 			}
 		}
-		ChurchCharactersCharacterItem churchCharactersCharacterItem2 = CreateItem(characterInfo, characterItemTemplate, rectTransform, toLocation, list2, OnPressCharacterItem);
-		if (churchCharactersCharacterItem2 != null)
+		ChurchCharactersCharacterItem movedItem = CreateItem(characterInfo, characterItemTemplate, toLayout, toLocation, toItems, OnPressCharacterItem);
+		if (movedItem != null)
 		{
-			churchCharactersCharacterItem2.transform.SetSiblingIndex(toIndex + 1);
+			movedItem.transform.SetSiblingIndex(toIndex + 1);
 		}
 	}
 
@@ -182,8 +182,8 @@ public class ChurchCharactersWindow : BaseWindow
 		item.Select();
 		int characterIdx;
 		EPartyLocation destLocation;
-		bool characterIdxByBaseId = internalParty.GetCharacterIdxByBaseId(item.characterInfo.baseId, item.characterLocation, out characterIdx, out destLocation);
-		if (characterIdxByBaseId)
+		bool found = internalParty.GetCharacterIdxByBaseId(item.characterInfo.baseId, item.characterLocation, out characterIdx, out destLocation);
+		if (found)
 		{
 			internalParty.MoveCharacter(characterIdx, destLocation);
 		}
@@ -191,8 +191,8 @@ public class ChurchCharactersWindow : BaseWindow
 
 	public void OnPressCloseButton()
 	{
-		bool flag = GamerController.gamer.partyInfo.MoveGroup(internalParty.party, internalParty.reserved);
-		if (flag)
+		bool moved = GamerController.gamer.partyInfo.MoveGroup(internalParty.party, internalParty.reserved);
+		if (moved)
 		{
 			GamerController.gamer.Save(ELoadInfoMask.PARTY, -1);
 		}

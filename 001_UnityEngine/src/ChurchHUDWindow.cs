@@ -319,12 +319,12 @@ public class ChurchHUDWindow : BaseWindow
 
 	private void OnBanterRemoved(BanterInfo info)
 	{
-		for (int num = banterItemList.Count - 1; num >= 0; num--)
+		for (int i = banterItemList.Count - 1; i >= 0; i--)
 		{
-			BanterItem banterItem = banterItemList[num];
+			BanterItem banterItem = banterItemList[i];
 			if ((object)banterItem.info == info)
 			{
-				banterItemList.RemoveAt(num);
+				banterItemList.RemoveAt(i);
 				banterItem.DestroySelf();
 				break;
 			}
@@ -353,12 +353,12 @@ public class ChurchHUDWindow : BaseWindow
 		{
 			return;
 		}
-		for (int num = npcItemsList.Count - 1; num >= 0; num--)
+		for (int i = npcItemsList.Count - 1; i >= 0; i--)
 		{
-			ChurchHUDWindowNPCItem churchHUDWindowNPCItem = npcItemsList[num];
+			ChurchHUDWindowNPCItem churchHUDWindowNPCItem = npcItemsList[i];
 			if (churchHUDWindowNPCItem != null && churchHUDWindowNPCItem.npcInChurch == npc)
 			{
-				npcItemsList.RemoveAt(num);
+				npcItemsList.RemoveAt(i);
 				churchHUDWindowNPCItem.DestroySelf();
 			}
 		}
@@ -377,14 +377,14 @@ public class ChurchHUDWindow : BaseWindow
 			}
 			for (int j = 0; j < locationEntity.DifficultyIds.Length; j++)
 			{
-				int num = j + 1;
+				int locationLevel = j + 1;
 				int locationDifficultyEntityId = locationEntity.DifficultyIds[j];
-				LocationDifficultyEntity entityById = GameDictionaries.GetEntityById<int, LocationDifficultyEntity>(locationDifficultyEntityId);
-				if (entityById == null)
+				LocationDifficultyEntity difficultyEntity = GameDictionaries.GetEntityById<int, LocationDifficultyEntity>(locationDifficultyEntityId);
+				if (difficultyEntity == null)
 				{
 					continue;
 				}
-				CharacterEntity characterEntityByBaseIdAndLevel = GameDictionaries.GetCharacterEntityByBaseIdAndLevel(entityById.BossId, 1);
+				CharacterEntity characterEntityByBaseIdAndLevel = GameDictionaries.GetCharacterEntityByBaseIdAndLevel(difficultyEntity.BossId, 1);
 				if (characterEntityByBaseIdAndLevel == null || characterEntityByBaseIdAndLevel.SubType != ECharacterSubType.SINLORD)
 				{
 					continue;
@@ -393,13 +393,13 @@ public class ChurchHUDWindow : BaseWindow
 				if (actByLocationId != null)
 				{
 					bool acquired = GamerController.gamer.actsInfo.currentActId >= actByLocationId.Id;
-					bool flag = GamerController.gamer.actsInfo.IsLocationCompleted(locationEntity.Id, num);
+					bool completed = GamerController.gamer.actsInfo.IsLocationCompleted(locationEntity.Id, locationLevel);
 					if (headItemTemplate != null)
 					{
 						ChurchHUDWindowHeadItem churchHUDWindowHeadItem = Object.Instantiate(headItemTemplate);
 						churchHUDWindowHeadItem.gameObject.SetActive(true);
 						churchHUDWindowHeadItem.SetupScript(headItemLayout);
-						churchHUDWindowHeadItem.SetupHead(characterEntityByBaseIdAndLevel, acquired, flag);
+						churchHUDWindowHeadItem.SetupHead(characterEntityByBaseIdAndLevel, acquired, completed);
 						headItemsList.Add(churchHUDWindowHeadItem);
 					}
 				}

@@ -35,24 +35,24 @@ public class RandomEventRogueLikeMapEvent : AbstractRogueLikeMapEvent
 		base.SetLocalizedTitle(this.randomEventEntity.NameLocaleKey);
 		GameObject icon = Resources.Load<GameObject>(this.randomEventEntity.EventIconName);
 		this.ChangeIcon(icon);
-		int num = 0;
+		int buttonsCount = 0;
 		if (this.randomEventEntity.Elements.Length > 0)
 		{
 			for (int i = 0; i < this.randomEventEntity.Elements.Length; i++)
 			{
 				RandomEventElement eventElement = this.randomEventEntity.Elements[i];
 				RandomEventCharacterType randomEventCharacterType = eventElement.RequiredCharacterType;
-				bool flag = false;
+				bool available = false;
 				if (randomEventCharacterType.AvailableForAll)
 				{
-					flag = true;
+					available = true;
 				}
 				else
 				{
 					var charactersByCharacterType = GamerController.gamer.partyInfo.GetCharactersByCharacterType(randomEventCharacterType.CharacterType, EPartyLocation.PARTY);
-					flag = (charactersByCharacterType.Count > 0);
+					available = (charactersByCharacterType.Count > 0);
 				}
-				if (flag)
+				if (available)
 				{
 					string changeString = LocalizationUtils.ToLocalizedSinmeterChange(eventElement.SinmeterChangeMin, eventElement.SinmeterChangeMax);
 					this.window.AddButton<CommonEventButton>(ERogueLikeEventStatePosition.BOTTOM, true, GlobalAssetsController.RogueLikeEventScaleButtonPrefab, delegate(CommonEventButton x)
@@ -62,11 +62,11 @@ public class RandomEventRogueLikeMapEvent : AbstractRogueLikeMapEvent
 					{
 						this.OnUse(btn, eventElement);
 					});
-					num++;
+					buttonsCount++;
 				}
 			}
 		}
-		if (num == 0)
+		if (buttonsCount == 0)
 		{
 			this.window.AddButton<CommonEventButton>(ERogueLikeEventStatePosition.BOTTOM, true, GlobalAssetsController.RogueLikeEventScaleButtonPrefab, delegate(CommonEventButton x)
 			{
@@ -110,17 +110,17 @@ public class RandomEventRogueLikeMapEvent : AbstractRogueLikeMapEvent
 		}
 		int locationId = RogueLikeController.LocationId;
 		int locationLevel = RogueLikeController.LocationLevel;
-		LocationEntity byId = GameDictionaries.GetEntityById<int, LocationEntity>(locationId);
-		if (byId == null)
+		LocationEntity locationEntity = GameDictionaries.GetEntityById<int, LocationEntity>(locationId);
+		if (locationEntity == null)
 		{
 			this.logger.Error("location entity with id=" + locationId + " is null");
 			this.Deactivate();
 			return;
 		}
-		RogueLikeDifficultyInfo locationDifficultyByLevel = RogueLikeController.GetLocationDifficultyByLevel(byId, locationLevel);
+		RogueLikeDifficultyInfo locationDifficultyByLevel = RogueLikeController.GetLocationDifficultyByLevel(locationEntity, locationLevel);
 		if (locationDifficultyByLevel == null)
 		{
-			this.logger.Error("difficulty is null for " + TypeOf<LocationEntity>.Name + " with id=" + byId.Id + " and level=" + locationLevel);
+			this.logger.Error("difficulty is null for " + TypeOf<LocationEntity>.Name + " with id=" + locationEntity.Id + " and level=" + locationLevel);
 			this.Deactivate();
 			return;
 		}
@@ -132,13 +132,13 @@ public class RandomEventRogueLikeMapEvent : AbstractRogueLikeMapEvent
 			switch (answerType)
 			{
 			case ERogueLikeRandomEventAnswerType.TRAP:
-				this.newEventType = RogueLikeController.Swapper.UpdateTile(ERogueLikeTileType.TRAP, base.tile, byId, locationDifficultyByLevel);
+				this.newEventType = RogueLikeController.Swapper.UpdateTile(ERogueLikeTileType.TRAP, base.tile, locationEntity, locationDifficultyByLevel);
 				break;
 			case ERogueLikeRandomEventAnswerType.CHEST:
-				this.newEventType = RogueLikeController.Swapper.UpdateTile(ERogueLikeTileType.CHEST, base.tile, byId, locationDifficultyByLevel);
+				this.newEventType = RogueLikeController.Swapper.UpdateTile(ERogueLikeTileType.CHEST, base.tile, locationEntity, locationDifficultyByLevel);
 				break;
 			case ERogueLikeRandomEventAnswerType.ALTAR:
-				this.newEventType = RogueLikeController.Swapper.UpdateTile(ERogueLikeTileType.ALTAR, base.tile, byId, locationDifficultyByLevel);
+				this.newEventType = RogueLikeController.Swapper.UpdateTile(ERogueLikeTileType.ALTAR, base.tile, locationEntity, locationDifficultyByLevel);
 				break;
 			case ERogueLikeRandomEventAnswerType.ITEMS:
 			{
@@ -167,7 +167,7 @@ public class RandomEventRogueLikeMapEvent : AbstractRogueLikeMapEvent
 		}
 		else
 		{
-			this.newEventType = RogueLikeController.Swapper.UpdateTile(ERogueLikeTileType.BATTLE, base.tile, byId, locationDifficultyByLevel);
+			this.newEventType = RogueLikeController.Swapper.UpdateTile(ERogueLikeTileType.BATTLE, base.tile, locationEntity, locationDifficultyByLevel);
 		}
 		RogueLikeLocationInfo locationById = GamerController.gamer.GetLocationById(locationId);
 		if (locationById != null)

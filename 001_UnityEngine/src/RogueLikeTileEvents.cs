@@ -299,8 +299,8 @@ public class RogueLikeTileEventBattle : RogueLikeTileEvent
 		{
 			for (int j = 0; j < this.characterInMap.spriteRenderers.Count; j++)
 			{
-				SpriteRenderer sr2 = this.characterInMap.spriteRenderers[j];
-				this.UpdateSpriteElement(sr2);
+				SpriteRenderer characterRenderer = this.characterInMap.spriteRenderers[j];
+				this.UpdateSpriteElement(characterRenderer);
 			}
 		}
 	}
@@ -339,8 +339,8 @@ public class RogueLikeTileEventBattle : RogueLikeTileEvent
 			return;
 		}
 		CharacterEntity characterEntity = list[0];
-		GameObject gameObject = Resources.Load<GameObject>(characterEntity.PrefabName);
-		if (gameObject == null)
+		GameObject characterPrefab = Resources.Load<GameObject>(characterEntity.PrefabName);
+		if (characterPrefab == null)
 		{
 			RogueLikeTileEventBattle.logger.Error(string.Concat(new object[]
 			{
@@ -351,8 +351,8 @@ public class RogueLikeTileEventBattle : RogueLikeTileEvent
 			}));
 			return;
 		}
-		GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(gameObject);
-		this.characterInMap = CustomExtensions.AddOrGetComponent<CharacterInMap>(gameObject2);
+		GameObject characterObject = UnityEngine.Object.Instantiate<GameObject>(characterPrefab);
+		this.characterInMap = CustomExtensions.AddOrGetComponent<CharacterInMap>(characterObject);
 		this.characterInMap.Setup(characterEntity, new CharacterInfo(characterEntity.BaseId, characterEntity.Level, characterEntity.ParamHP));
 		this.characterInMap.transform.SetParent(base.transform);
 		this.characterInMap.transform.localPosition = CharacterPlaceholder.GetCharacterPosition(Vector3.zero);
@@ -489,10 +489,10 @@ public class RogueLikeTileEventWithElements : RogueLikeTileEvent
 		}
 		for (int j = 0; j < this.elementsInverse.Count; j++)
 		{
-			SpriteRenderer spriteRenderer2 = this.elementsInverse[j];
-			if (spriteRenderer2 != null)
+			SpriteRenderer inverseRenderer = this.elementsInverse[j];
+			if (inverseRenderer != null)
 			{
-				spriteRenderer2.sortingOrder = this.sortingOrder;
+				inverseRenderer.sortingOrder = this.sortingOrder;
 			}
 		}
 	}
@@ -510,10 +510,10 @@ public class RogueLikeTileEventWithElements : RogueLikeTileEvent
 		}
 		for (int j = 0; j < this.elementsInverse.Count; j++)
 		{
-			SpriteRenderer spriteRenderer2 = this.elementsInverse[j];
-			if (spriteRenderer2 != null)
+			SpriteRenderer inverseRenderer = this.elementsInverse[j];
+			if (inverseRenderer != null)
 			{
-				this.UpdateSpriteElement(spriteRenderer2, true);
+				this.UpdateSpriteElement(inverseRenderer, true);
 			}
 		}
 	}

@@ -89,20 +89,20 @@ public class ShopRogueLikeMapEvent : AbstractRogueLikeMapEvent
 		else
 		{
 			int itemId = BuiltinSettingsController.GameplayCurrencySoulItemId;
-			uint num = shopItemInfo.price;
-			QueryFindRequiredInventoryItem queryFindRequiredInventoryItem = GamerController.gamer.inventoryInfo.QueryFindRequiredInventoryItem(itemId, num, new EInventoryLocation[]
+			uint price = shopItemInfo.price;
+			QueryFindRequiredInventoryItem queryFindRequiredInventoryItem = GamerController.gamer.inventoryInfo.QueryFindRequiredInventoryItem(itemId, price, new EInventoryLocation[]
 			{
 				EInventoryLocation.BACKPACK,
 				EInventoryLocation.CARGO
 			});
 			if (!queryFindRequiredInventoryItem.isReady)
 			{
-				this.logger.Error("OnPressBuyItem: gamer don't have required items with id=" + itemId + " with amount=" + num);
+				this.logger.Error("OnPressBuyItem: gamer don't have required items with id=" + itemId + " with amount=" + price);
 			}
 			else
 			{
-				bool flag = GamerController.gamer.inventoryInfo.AddItem(new ItemInfo(shopItemInfo.itemId, shopItemInfo.amount));
-				if (!flag)
+				bool added = GamerController.gamer.inventoryInfo.AddItem(new ItemInfo(shopItemInfo.itemId, shopItemInfo.amount));
+				if (!added)
 				{
 					this.logger.Error("OnPressBuyItem: can't add new item " + shopItemInfo);
 				}
