@@ -85,8 +85,8 @@ public class ChangesInfoItem : AbstractUIItem
 		{
 			commonLabel.text = string.Empty;
 		}
-		float num = ((animationClip != null) ? animationClip.length : 1f);
-		RuntimeController.Delay(new WaitForSeconds(num), DestroySelf);
+		float lifetime = ((animationClip != null) ? animationClip.length : 1f);
+		RuntimeController.Delay(new WaitForSeconds(lifetime), DestroySelf);
 	}
 
 	public void SetupItem(Canvas canvas, ChangesInfo changesInfo)
@@ -115,117 +115,117 @@ public class ChangesInfoItem : AbstractUIItem
 		else if (data is CharacterParamChangesInfoData)
 		{
 			CharacterParamChangesInfoData cpcid = data as CharacterParamChangesInfoData;
-			string text2 = string.Empty;
+			string text = string.Empty;
 			switch (cpcid.param)
 			{
 			case ECharacterParam.RAGE:
 			{
-				string text3 = string.Empty;
+				string rageText = string.Empty;
 				if (cpcid.delta < 0f)
 				{
-					text3 = cpcid.delta.ToString("n0") + " " + ECharacterParam.RAGE.ToLocalizedString();
+					rageText = cpcid.delta.ToString("n0") + " " + ECharacterParam.RAGE.ToLocalizedString();
 				}
 				else if (cpcid.delta == 0f)
 				{
-					text3 = string.Empty;
+					rageText = string.Empty;
 				}
 				else if (cpcid.delta > 0f)
 				{
-					text3 = "+" + cpcid.delta + " " + ECharacterParam.RAGE.ToLocalizedString();
+					rageText = "+" + cpcid.delta + " " + ECharacterParam.RAGE.ToLocalizedString();
 				}
-				text2 = text3.ToUpperInvariant().Colorize(spiritColor);
+				text = rageText.ToUpperInvariant().Colorize(spiritColor);
 				break;
 			}
 			default:
 			{
 				string paramString = GetParamString(commonLabel, cpcid.delta, cpcid.delta.ToString("n0") + " " + cpcid.param.ToLocalizedString(), string.Empty);
-				text2 = paramString.ToUpperInvariant().Colorize(paramColor);
+				text = paramString.ToUpperInvariant().Colorize(paramColor);
 				break;
 			}
 			}
-			commonLabel.text = text2.Size(smallFontSize);
+			commonLabel.text = text.Size(smallFontSize);
 		}
 		else if (data is ActionChangesInfoData)
 		{
 			ActionChangesInfoData acid = data as ActionChangesInfoData;
-			string text4 = string.Empty;
+			string text = string.Empty;
 			switch (acid.type)
 			{
 			case ActionChangesInfoData.EActionChangesInfoDataType.EVADE:
-				text4 = LocaleResources.GetStringByName("Glossary/Evade").ToUpperInvariant().Colorize(actionColor);
+				text = LocaleResources.GetStringByName("Glossary/Evade").ToUpperInvariant().Colorize(actionColor);
 				break;
 			case ActionChangesInfoData.EActionChangesInfoDataType.BLOCK:
-				text4 = LocaleResources.GetStringByName("Glossary/Blocking").ToUpperInvariant().Colorize(actionColor);
+				text = LocaleResources.GetStringByName("Glossary/Blocking").ToUpperInvariant().Colorize(actionColor);
 				break;
 			case ActionChangesInfoData.EActionChangesInfoDataType.TOTAL_RESIST:
-				text4 = LocaleResources.GetStringByName("Glossary/TotalResist").ToUpperInvariant().Colorize(actionColor);
+				text = LocaleResources.GetStringByName("Glossary/TotalResist").ToUpperInvariant().Colorize(actionColor);
 				break;
 			case ActionChangesInfoData.EActionChangesInfoDataType.BLEEDING:
-				text4 = LocaleResources.GetStringByName("Glossary/Bleeding").ToUpperInvariant().Colorize(GameDictionaries.GetCharacterWeaknessColorByWeakness(ECharacterWeakness.BLOOD));
+				text = LocaleResources.GetStringByName("Glossary/Bleeding").ToUpperInvariant().Colorize(GameDictionaries.GetCharacterWeaknessColorByWeakness(ECharacterWeakness.BLOOD));
 				break;
 			}
-			commonLabel.text = text4.Size(smallFontSize);
+			commonLabel.text = text.Size(smallFontSize);
 		}
 		else if (data is AbilityChangesInfoData)
 		{
 			AbilityChangesInfoData ac = data as AbilityChangesInfoData;
-			string text5 = string.Empty;
+			string text = string.Empty;
 			if (ac.type == AbilityChangesInfoData.EAbilityChangesInfoDataType.USED)
 			{
-				text5 = LocaleResources.GetStringByName(ac.entity.AbilityNameLocaleKey).ToUpperInvariant();
+				text = LocaleResources.GetStringByName(ac.entity.AbilityNameLocaleKey).ToUpperInvariant();
 			}
-			commonLabel.text = text5.Size(smallFontSize).Colorize(actionColor);
+			commonLabel.text = text.Size(smallFontSize).Colorize(actionColor);
 		}
 		else if (data is ItemChangesInfoData)
 		{
 			ItemChangesInfoData itemChangesInfoData = data as ItemChangesInfoData;
-			string text6 = LocaleResources.GetStringByName(itemChangesInfoData.entity.NameLocaleKey);
+			string text = LocaleResources.GetStringByName(itemChangesInfoData.entity.NameLocaleKey);
 			switch (itemChangesInfoData.type)
 			{
 			case ItemChangesInfoData.EItemChangesInfoDataType.ADDED_OR_REMOVED:
-				text6 += " " + itemChangesInfoData.delta.ToPrettyString();
+				text += " " + itemChangesInfoData.delta.ToPrettyString();
 				break;
 			case ItemChangesInfoData.EItemChangesInfoDataType.USED:
 				break;
 			}
-			commonLabel.text = text6.ToUpperInvariant().Size(smallFontSize).Colorize(itemColor);
+			commonLabel.text = text.ToUpperInvariant().Size(smallFontSize).Colorize(itemColor);
 		}
 		else if (data is PassiveEffectChangesInfoData)
 		{
 			PassiveEffectChangesInfoData passiveEffectChangesInfoData = data as PassiveEffectChangesInfoData;
-			string text7 = passiveEffectChangesInfoData.passiveEffect.ToLocalizedNameString();
+			string text = passiveEffectChangesInfoData.passiveEffect.ToLocalizedNameString();
 			Color passiveEffectColor = GetPassiveEffectColor(passiveEffectChangesInfoData.passiveEffect);
-			commonLabel.text = text7.ToUpperInvariant().Size(smallFontSize).Colorize(passiveEffectColor);
+			commonLabel.text = text.ToUpperInvariant().Size(smallFontSize).Colorize(passiveEffectColor);
 		}
 		else if (data is LocationQuestChangesInfoData)
 		{
 			LocationQuestChangesInfoData locationQuestChangesInfoData = data as LocationQuestChangesInfoData;
-			string text8 = string.Empty;
+			string text = string.Empty;
 			switch (locationQuestChangesInfoData.type)
 			{
 			case LocationQuestChangesInfoData.ELocationQuestChangesInfoDataType.ACCEPTED:
-				text8 = LocaleResources.GetStringByName("Glossary/Quests/Accepted");
+				text = LocaleResources.GetStringByName("Glossary/Quests/Accepted");
 				break;
 			case LocationQuestChangesInfoData.ELocationQuestChangesInfoDataType.CHANGED:
-				text8 = LocaleResources.GetStringByName("Glossary/Quests/Changed");
+				text = LocaleResources.GetStringByName("Glossary/Quests/Changed");
 				break;
 			case LocationQuestChangesInfoData.ELocationQuestChangesInfoDataType.COMPLETED:
-				text8 = LocaleResources.GetStringByName("Glossary/Quests/Completed");
+				text = LocaleResources.GetStringByName("Glossary/Quests/Completed");
 				break;
 			}
-			commonLabel.text = text8.ToUpperInvariant().Size(smallFontSize).Colorize(questColor);
+			commonLabel.text = text.ToUpperInvariant().Size(smallFontSize).Colorize(questColor);
 		}
 		else if (data is SinmeterChangesInfoData)
 		{
 			SinmeterChangesInfoData sinmeterChangesInfoData = data as SinmeterChangesInfoData;
-			string text9 = sinmeterChangesInfoData.delta.ToPrettyString() + " " + LocaleResources.GetStringByName("Glossary/Common/ToSinmeter");
-			commonLabel.text = text9.ToUpperInvariant().Size(smallFontSize).Colorize(sinmeterColor);
+			string text = sinmeterChangesInfoData.delta.ToPrettyString() + " " + LocaleResources.GetStringByName("Glossary/Common/ToSinmeter");
+			commonLabel.text = text.ToUpperInvariant().Size(smallFontSize).Colorize(sinmeterColor);
 		}
 		else if (data is LocalizationTextChangesInfoData)
 		{
 			LocalizationTextChangesInfoData localizationTextChangesInfoData = data as LocalizationTextChangesInfoData;
-			string text10 = LocaleResources.GetStringByName(localizationTextChangesInfoData.localeKey);
-			commonLabel.text = text10.ToUpperInvariant().Size(smallFontSize).Colorize(actionColor);
+			string text = LocaleResources.GetStringByName(localizationTextChangesInfoData.localeKey);
+			commonLabel.text = text.ToUpperInvariant().Size(smallFontSize).Colorize(actionColor);
 		}
 		else
 		{

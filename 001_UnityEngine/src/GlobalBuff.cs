@@ -89,13 +89,13 @@ public class GlobalBuff
 		{
 			return null;
 		}
-		GlobalBuffEntity entityById = GameDictionaries.GetEntityById<int, GlobalBuffEntity>(globalBuffEntityId);
-		if (entityById == null)
+		GlobalBuffEntity globalBuffEntity = GameDictionaries.GetEntityById<int, GlobalBuffEntity>(globalBuffEntityId);
+		if (globalBuffEntity == null)
 		{
 			GlobalBuff.logger.Error("AddGlobalBuffs: entity is null for entityId=" + globalBuffEntityId);
 			return null;
 		}
-		return GlobalBuff.Create(owner, sideAtRight, sprite, entityById.NameLocaleKey, string.Empty, entityById.Elements);
+		return GlobalBuff.Create(owner, sideAtRight, sprite, globalBuffEntity.NameLocaleKey, string.Empty, globalBuffEntity.Elements);
 	}
 
 	public static GlobalBuff Create(object owner, bool sideAtRight, Sprite sprite, string titleLocaleKey, string titleAdditionalText, GlobalBuffModifierElement[] elements)
@@ -147,38 +147,38 @@ public class GlobalBuff
 
 	public static float GetGlobalBuffMultiplier(List<IGlobalBuffModifier> modificators, EGlobalBuffModifierType type)
 	{
-		float num = 1f;
+		float multiplier = 1f;
 		if (modificators == null)
 		{
-			return num;
+			return multiplier;
 		}
 		for (int i = 0; i < modificators.Count; i++)
 		{
 			IGlobalBuffModifier globalBuffModifier = modificators[i];
 			if (globalBuffModifier.buffType == type)
 			{
-				num *= globalBuffModifier.value;
+				multiplier *= globalBuffModifier.value;
 			}
 		}
-		return num;
+		return multiplier;
 	}
 
 	public static int GetGlobalBuffValue(List<IGlobalBuffModifier> modificators, EGlobalBuffModifierType type)
 	{
-		int num = 0;
+		int total = 0;
 		if (modificators == null)
 		{
-			return num;
+			return total;
 		}
 		for (int i = 0; i < modificators.Count; i++)
 		{
 			IGlobalBuffModifier globalBuffModifier = modificators[i];
 			if (globalBuffModifier.buffType == type)
 			{
-				num += (int)globalBuffModifier.value;
+				total += (int)globalBuffModifier.value;
 			}
 		}
-		return num;
+		return total;
 	}
 
 	public static string ToLocalizedDescription(GlobalBuff buff)
@@ -373,8 +373,8 @@ public class SinmeterChangeByUseTileTypeGlobalBuffModifier : AbstractUseTileType
 
 	public override bool Affected(ERogueLikeTileType tileTypeMask, out int sinmeterDelta)
 	{
-		bool flag = base.Affected(tileTypeMask, out sinmeterDelta);
-		if (!flag)
+		bool affected = base.Affected(tileTypeMask, out sinmeterDelta);
+		if (!affected)
 		{
 			return false;
 		}
@@ -384,11 +384,11 @@ public class SinmeterChangeByUseTileTypeGlobalBuffModifier : AbstractUseTileType
 
 	public override string ToLocalizedString(string localeKey, string hexcode)
 	{
-		string arg = SinmeterChangeByUseTileTypeGlobalBuffModifier.ToLocalizedString(this.tileTypes);
+		string tileTypesText = SinmeterChangeByUseTileTypeGlobalBuffModifier.ToLocalizedString(this.tileTypes);
 		return LocaleResources.GetStringByName(localeKey, new object[]
 		{
 			this.modifierString.Colorize(hexcode),
-			arg
+			tileTypesText
 		});
 	}
 
