@@ -139,7 +139,7 @@ public class GlobalBuff
 			IGlobalBuffModifier globalBuffModifier = modificators[i];
 			if (globalBuffModifier is T)
 			{
-				list.Add((T)((object)globalBuffModifier));
+				list.Add((T)globalBuffModifier);
 			}
 		}
 		return list;
