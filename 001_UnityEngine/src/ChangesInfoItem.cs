@@ -258,8 +258,7 @@ public class ChangesInfoItem : AbstractUIItem
 		}
 		if (value > 0f)
 		{
-			string result = "+" + notEquals0;
-			return result;
+			return "+" + notEquals0;
 		}
 		return string.Empty;
 	}
