@@ -95,17 +95,17 @@ public class BattleRewardsController : UnityEngine.MonoBehaviour
 		float currencyMultiplier = battleInfo.GetGlobalBuffMultiplier(EGlobalBuffModifierType.CURRENCY_IN_BATTLE_MULTIPLIER);
 		float resourcesMultiplier = battleInfo.GetGlobalBuffMultiplier(EGlobalBuffModifierType.RESOURCES_IN_BATTLE_MULTIPLIER);
 		logger.Info("CreateBattleItems: " + EGlobalBuffModifierType.CURRENCY_IN_BATTLE_MULTIPLIER + "=" + currencyMultiplier + ", " + EGlobalBuffModifierType.RESOURCES_IN_BATTLE_MULTIPLIER + "=" + resourcesMultiplier);
-		LocationEntity entityById = GameDictionaries.GetEntityById<int, LocationEntity>(locationId);
-		if (entityById == null)
+		LocationEntity locationEntity = GameDictionaries.GetEntityById<int, LocationEntity>(locationId);
+		if (locationEntity == null)
 		{
 			logger.Error("CreateBattleItems: can't create rewards, " + TypeOf<LocationEntity>.Name + " is null with id=" + locationId);
 			return;
 		}
-		uint currencyAmount = (uint)((float)Randomx.Range(entityById.CommonRewardsCurrencyMin, entityById.CommonRewardsCurrencyMax + 1u) * currencyMultiplier);
+		uint currencyAmount = (uint)((float)Randomx.Range(locationEntity.CommonRewardsCurrencyMin, locationEntity.CommonRewardsCurrencyMax + 1u) * currencyMultiplier);
 		rewards.AddReward(BuiltinSettingsController.GameplayCurrencySoulItemId, currencyAmount);
 		uint minItemsCount;
 		RewardWeightElement[] items;
-		if (!GameDictionaries.GetLocationSettingsRewards(entityById.Id, out minItemsCount, out items))
+		if (!GameDictionaries.GetLocationSettingsRewards(locationEntity.Id, out minItemsCount, out items))
 		{
 			return;
 		}

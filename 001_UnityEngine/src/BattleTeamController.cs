@@ -428,21 +428,21 @@ public class BattleTeamController : MonoBehaviour
 
     private void OnBattleComplete(EBattleResultType resultType)
     {
-        List<CharacterInfo> list = new List<CharacterInfo>();
+        List<CharacterInfo> characterInfos = new List<CharacterInfo>();
         for (int index = 0; index < this.teamLeft.members.Count; ++index)
         {
             Character member = this.teamLeft.members[index];
             if (member != null)
-                list.Add(new CharacterInfo(member.baseId, member.level, member.curHealth, member.curRage));
+                characterInfos.Add(new CharacterInfo(member.baseId, member.level, member.curHealth, member.curRage));
         }
-        List<ItemInfo> list1 = new List<ItemInfo>();
+        List<ItemInfo> itemInfos = new List<ItemInfo>();
         for (int index = 0; index < this.teamLeft.items.Count; ++index)
         {
-            Item obj = this.teamLeft.items[index];
-            if (obj != null)
-                list1.Add(new ItemInfo(obj.id, obj.amount));
+            Item item = this.teamLeft.items[index];
+            if (item != null)
+                itemInfos.Add(new ItemInfo(item.id, item.amount));
         }
-        BattleController.StopBattle(resultType, list, list1);
+        BattleController.StopBattle(resultType, characterInfos, itemInfos);
     }
 
     public enum ENextCharacterResult : byte
