@@ -30,6 +30,7 @@ public class AbilityEntity : ActionSchemeEntity
         AbilityNameLocaleKey = reader.ReadString();
         AbilityDescriptionLocaleKey = reader.ReadString();
         RageCost = reader.ReadInt32();
+        IsSuperAbility = reader.ReadBoolean();
         TargetType = (EAbilityTargetType)reader.ReadByte();
         TargetPermissionsMask = reader.ReadInt32();
         PassiveEffects = reader.ReadArray<PassiveEffectElement>();
@@ -43,6 +44,7 @@ public class AbilityEntity : ActionSchemeEntity
         writer.Write(AbilityNameLocaleKey);
         writer.Write(AbilityDescriptionLocaleKey);
         writer.Write(RageCost);
+        writer.Write(IsSuperAbility);
         writer.Write((byte)TargetType);
         writer.Write(TargetPermissionsMask);
         writer.Write(PassiveEffects);

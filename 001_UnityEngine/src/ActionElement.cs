@@ -33,6 +33,9 @@ public class ActionElement : IBinarySerializable
         pla_animationName = string.Empty;
         plaaw_animationName = string.Empty;
         poawa_animationName = string.Empty;
+        rangeProjectile_fromSocket = string.Empty;
+        rangeProjectile_toSocket = string.Empty;
+        showVFX_customSocket = string.Empty;
         showVFX_vfxId = 0;
         showVFXwaitSync_waitTime01 = 1f;
         summonCharacter_characterLevel = 1;
@@ -230,6 +233,7 @@ public class ActionElement : IBinarySerializable
         plaaw_animationLength = reader.ReadSingle();
 
         poawa_animationName = reader.ReadString();
+        poawa_animationEvents = reader.ReadArray<AnimationEventElement>();
 
         stepback_offset = reader.ReadSingle();
         stepback_stepDuration = reader.ReadSingle();
@@ -248,6 +252,7 @@ public class ActionElement : IBinarySerializable
         showVFX_flipFromPosition = (EActionTaskTargetPosition)reader.ReadByte();
         
         showVFXwaitSync_waitTime01 = reader.ReadSingle();
+        showVFXwaitAsync_animationEvents = reader.ReadArray<AnimationEventElement>();
         
         showBanter_phraseLocaleKeys = reader.ReadArray<string>();
         
@@ -257,6 +262,7 @@ public class ActionElement : IBinarySerializable
         randomAction_actions = reader.ReadArray<ActionElement>();
         randomChance_chance = reader.ReadSingle();
         randomChance_actions = reader.ReadArray<ActionElement>();
+        forTargets_actions = reader.ReadArray<ActionElement>();
 
         summonCharacter_summonType = (ESummonCharacterType)reader.ReadByte();
         summonCharacter_summonCharacterIdType = (ESummonCharacterIdType)reader.ReadByte();
@@ -264,6 +270,7 @@ public class ActionElement : IBinarySerializable
         summonCharacter_customCharacterLevel = reader.ReadBoolean();
         summonCharacter_characterLevel = reader.ReadInt32();
         summonCharacter_asShadow = reader.ReadBoolean();
+        summonCharacter_toOwnerTeamEmptyPlaceholder = reader.ReadBoolean();
         
         repeatAbility_abilityId = reader.ReadInt32();
         sound_soundId = reader.ReadInt32();
@@ -340,6 +347,7 @@ public class ActionElement : IBinarySerializable
         writer.Write(plaaw_animationLength);
         
         writer.Write(poawa_animationName);
+        writer.Write(poawa_animationEvents);
 
         writer.Write(stepback_offset);
         writer.Write(stepback_stepDuration);
@@ -358,6 +366,7 @@ public class ActionElement : IBinarySerializable
         writer.Write((byte)showVFX_flipFromPosition);
         
         writer.Write(showVFXwaitSync_waitTime01);
+        writer.Write(showVFXwaitAsync_animationEvents);
         
         writer.Write(showBanter_phraseLocaleKeys);
         
@@ -367,6 +376,7 @@ public class ActionElement : IBinarySerializable
         writer.Write(randomAction_actions);
         writer.Write(randomChance_chance);
         writer.Write(randomChance_actions);
+        writer.Write(forTargets_actions);
 
         writer.Write((byte)summonCharacter_summonType);
         writer.Write((byte)summonCharacter_summonCharacterIdType);
@@ -374,6 +384,7 @@ public class ActionElement : IBinarySerializable
         writer.Write(summonCharacter_customCharacterLevel);
         writer.Write(summonCharacter_characterLevel);
         writer.Write(summonCharacter_asShadow);
+        writer.Write(summonCharacter_toOwnerTeamEmptyPlaceholder);
         
         writer.Write(repeatAbility_abilityId);
         writer.Write(sound_soundId);

@@ -45,6 +45,8 @@ public class LocationEntity : BaseEntity
         RoomIds = reader.ReadArray<int>();
         SettingsIds = reader.ReadArray<int>();
         DelayedEvents = reader.ReadArray<LocationDelayedEventElement>();
+        GlobalBuffsIconName = reader.ReadString();
+        GlobalBuffsLocaleKey = reader.ReadString();
         GlobalBuffs = reader.ReadArray<GlobalBuffModifierElement>();
         CommonRewardsCurrencyMin = reader.ReadUInt32();
         CommonRewardsCurrencyMax = reader.ReadUInt32();
@@ -65,6 +67,8 @@ public class LocationEntity : BaseEntity
         writer.Write(RoomIds);
         writer.Write(SettingsIds);
         writer.Write(DelayedEvents);
+        writer.Write(GlobalBuffsIconName);
+        writer.Write(GlobalBuffsLocaleKey);
         writer.Write(GlobalBuffs);
         writer.Write(CommonRewardsCurrencyMin);
         writer.Write(CommonRewardsCurrencyMax);

@@ -36,6 +36,7 @@ public class QuestElement : IBinarySerializable
         closeAfterCompletion = reader.ReadBoolean();
         roguelikeDialogue_phrases = reader.ReadArray<DialogueElement>();
         questItems_items = reader.ReadArray<QuestItemElement>();
+        questItems_from = (ERogueLikeTileType) reader.ReadInt32();
         questItems_fromAfterCount = reader.ReadInt32();
         questItems_completion = reader.ReadSerializable<QuestCompletionElement>();
         battleKillsByMonsterId_targets = reader.ReadArray<MonsterElement>();
@@ -54,6 +55,7 @@ public class QuestElement : IBinarySerializable
         writer.Write(closeAfterCompletion);
         writer.Write(roguelikeDialogue_phrases);
         writer.Write(questItems_items);
+        writer.Write((int) questItems_from);
         writer.Write(questItems_fromAfterCount);
         writer.Write(questItems_completion);
         writer.Write(battleKillsByMonsterId_targets);

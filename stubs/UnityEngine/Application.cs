@@ -1,8 +1,14 @@
-// Stands in for Unity's engine: Application (folders set by the host or a test; Quit sends OnApplicationQuit), Screen, Resolution and QualitySettings.
+// Stands in for Unity's engine: Application (folders set by the host or a test; the platform is the machine's; Quit sends OnApplicationQuit), Screen, Resolution and QualitySettings.
 using System.IO;
+using System.Runtime.InteropServices;
 
 namespace UnityEngine
 {
+	public enum RuntimePlatform
+	{
+		WindowsPlayer, WindowsEditor, OSXPlayer, OSXEditor, LinuxPlayer, LinuxEditor
+	}
+
 	public static class Application
 	{
 		private static string persistentPath;
@@ -18,6 +24,20 @@ namespace UnityEngine
 		}
 
 		public static bool isPlaying { get { return true; } }
+
+		/// <summary>The player of the machine the host runs on.</summary>
+		public static RuntimePlatform platform
+		{
+			get
+			{
+				if (RuntimeInformation.IsOSPlatform(OSPlatform.OSX))
+				{
+					return RuntimePlatform.OSXPlayer;
+				}
+				return RuntimeInformation.IsOSPlatform(OSPlatform.Linux) ? RuntimePlatform.LinuxPlayer : RuntimePlatform.WindowsPlayer;
+			}
+		}
+
 		public static bool isConsolePlatform { get { return false; } }
 		public static bool isMobilePlatform { get { return false; } }
 		public static string version { get; set; } = "1.0";

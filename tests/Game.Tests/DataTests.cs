@@ -1,3 +1,7 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
 using Xunit;
 
 public class DataTests
@@ -23,5 +27,26 @@ public class DataTests
 		{
 			Assert.NotEmpty(GameDictionaries.GetEntityById<int, LocationRoomEntity>(roomId).PrefabNames);
 		}
+	}
+
+	[Fact]
+	public void DictionariesSavedInTheirBinaryFormReadBackEveryField()
+	{
+		TestGame.Reset();
+		List<AbilityEntity> abilities = GameDictionaries.LoadEntities<int, AbilityEntity>(); // one is a super ability
+		abilities[0].Elements[0].summonCharacter_toOwnerTeamEmptyPlaceholder = true;
+		abilities[0].Elements[0].poawa_animationEvents = abilities[0].Elements[0].showVFXwaitAsync_animationEvents = new[] { new AnimationEventElement { waitTime01 = 0.5F } };
+		List<LocationEntity> locations = GameDictionaries.LoadEntities<int, LocationEntity>(); // with their global buffs' icon and text
+		List<LocationQuestEntity> quests = GameDictionaries.LoadEntities<int, LocationQuestEntity>();
+		quests[0].Elements[0].questItems_from = ERogueLikeTileType.CHEST;
+		string shipped = abilities.ToJson() + locations.ToJson() + quests.ToJson();
+
+		Application.dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+		GameDictionaries.SaveEntities<int, AbilityEntity>(abilities, EDictionaryLoadingType.BINARY);
+		GameDictionaries.SaveEntities<int, LocationEntity>(locations, EDictionaryLoadingType.BINARY);
+		GameDictionaries.SaveEntities<int, LocationQuestEntity>(quests, EDictionaryLoadingType.BINARY);
+		Assert.Equal(shipped, GameDictionaries.LoadEntities<int, AbilityEntity>(EDictionaryLoadingType.BINARY).ToJson()
+			+ GameDictionaries.LoadEntities<int, LocationEntity>(EDictionaryLoadingType.BINARY).ToJson()
+			+ GameDictionaries.LoadEntities<int, LocationQuestEntity>(EDictionaryLoadingType.BINARY).ToJson());
 	}
 }

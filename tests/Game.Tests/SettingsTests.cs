@@ -48,6 +48,8 @@ public class SettingsTests
 		UniversalInput.onInputChanged += changes.Add;
 		TestGame.Press(KeyCode.JoystickButton4);
 		Assert.True(GamepadCursor.IsActivated);
+		KeyCode stickClick = Application.platform == RuntimePlatform.LinuxPlayer ? KeyCode.JoystickButton9 : Application.platform == RuntimePlatform.OSXPlayer ? KeyCode.JoystickButton11 : KeyCode.JoystickButton8;
+		Assert.Equal(stickClick, XBox360.Button.LEFT_STICK_CLICK.keycode); // each platform's own code
 
 		Input.SetAxis("Horizontal", 1f);
 		Input.SetAxis("Vertical", 1f);
